@@ -1,0 +1,127 @@
+/*
+ * Reads and posts scores through GameSparks. LoadLeaderboards fetches the entries around the
+ * player on the PlayersTop board into four parallel lists. The rank, score and top-list getters
+ * read only those cached lists, whatever leaderboard id they are given. Every call first checks
+ * that player services report a live connection, and otherwise does nothing or returns -1 or null.
+ */
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+using GameSparks.Api.Requests;
+using GameSparks.Api.Responses;
+
+public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeaderboadrs
+{
+    /// <summary>
+    /// Parallel lists filled together in LoadLeaderboards: index i in each describes the same row,
+    /// so they must keep the same length and order.
+    /// </summary>
+    List<string> LeaderboardNames = new List<string>();
+    List<long> LeaderboadrRanks = new List<long>();
+    List<long> LeaderboardValues = new List<long>();
+    List<string> LeaderboardUserIDs = new List<string>();
+	bool leaderboardsloaded = false;
+
+	/// <summary>
+	/// JSON attribute that holds the score, both in posted events and in loaded entries.
+	/// </summary>
+	readonly string ScoreAttribute = "Score";
+
+    public void LoadLeaderboards(Action onLoad, Action onFailed)
+    {
+       if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return;
+
+        new AroundMeLeaderboardRequest()
+        .SetLeaderboardShortCode(LeaderboardID.PlayersTop.ToString())
+        .SetEntryCount(10)
+            .Send((response) =>
+            {
+                if (response.HasErrors)
+                {
+                    Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { response.Errors.JSON });
+                    if (onFailed != null) onFailed();
+                    return;
+                }
+
+                // Clearing all four lists together before refilling keeps their indices aligned.
+                LeaderboardNames.Clear();
+                LeaderboadrRanks.Clear();
+                LeaderboardValues.Clear();
+                LeaderboardUserIDs.Clear();
+
+                foreach (var leaderboardEntry in response.Data)
+                {
+                    LeaderboardNames.Add(leaderboardEntry.UserName);
+                    LeaderboadrRanks.Add(leaderboardEntry.Rank.Value);
+                    // The score is read from the entry's Score attribute as text and parsed to a
+                    // long.
+                    LeaderboardValues.Add(Convert.ToInt64(leaderboardEntry.JSONData[ScoreAttribute].ToString()));
+                    LeaderboardUserIDs.Add(leaderboardEntry.UserId);
+                }
+                // onLoad runs before leaderboardsloaded is set, so on the first load the score and
+                // rank getters still return -1 inside it.
+                if (onLoad != null)
+                    onLoad();
+
+				leaderboardsloaded = true;
+
+            });
+    }
+
+    public long GetCurrentPlayerScore(LeaderboardID leaderboardId)
+    {
+        if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return -1;
+        if (!leaderboardsloaded) return -1;
+        // Finds the player's row by comparing each stored user id with the locally saved PlayerID.
+        return LeaderboardValues[LeaderboardUserIDs.FindIndex(query => query == PlayerBinaryDataManager.PlayerData.PlayerID)];
+    }
+
+    public long GetCurrentPlayerRank(LeaderboardID leaderboardId)
+    {
+        if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return -1;
+        if (!leaderboardsloaded) return -1;
+        return LeaderboadrRanks[LeaderboardUserIDs.FindIndex(query => query == PlayerBinaryDataManager.PlayerData.PlayerID)];
+    }
+
+    public void PostScore(long score, LeaderboardID leaderboardId, Action onPost)
+    {
+        if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return;
+
+        // Posts the score as an event named after the leaderboard id, carrying the score
+        // attribute. onPost runs only on success; errors are only logged.
+        new LogEventRequest().SetEventKey(leaderboardId.ToString())
+        .SetEventAttribute(ScoreAttribute, score)
+            .Send((response) =>
+            {
+                if (response.HasErrors)
+                {
+                    Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { response.Errors.JSON });
+                }
+                else
+                {
+                    if (onPost != null)
+                        onPost();
+                }
+            });
+    }
+
+    public LeaderboardEntry[] GetTop(LeaderboardID leaderboardId, int count, string timeSpan = null, string group = null)
+    {
+        if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return null;
+		// Starts a fresh asynchronous load; the loop below reads the lists left by the last
+		// completed load.
+		LoadLeaderboards(null, null);
+        List<LeaderboardEntry> list = new List<LeaderboardEntry>();
+        for (int i = 0; i < LeaderboardUserIDs.Count; i++)
+        {
+            // Orders rows by rank and expects ranks 1 to N. For ranks [3,1,2] the output takes
+            // rows 1, 2, 0. count, timeSpan and group are not used.
+            int index = LeaderboadrRanks.FindIndex(query => query == (i + 1));
+            LeaderboardEntry entry = new LeaderboardEntry();
+            entry.Name = LeaderboardNames[index];
+            entry.Score = LeaderboardValues[index];
+            list.Add(entry);
+        }
+        return list.ToArray();
+    }
+}

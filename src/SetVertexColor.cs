@@ -1,0 +1,8 @@
+/*
+ * MonoBehaviour with no members, so attaching it adds no behaviour.
+ */
+using UnityEngine;
+
+public class SetVertexColor : MonoBehaviour
+{
+}
