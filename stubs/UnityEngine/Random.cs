@@ -1,0 +1,95 @@
+// Stand-in for UnityEngine (Unity engine maths): Random (seedable xorshift128 generator).
+using System;
+
+namespace UnityEngine
+{
+    public static class Random
+    {
+        private static uint s0, s1, s2, s3;
+        private static int currentSeed;
+
+        static Random()
+        {
+            InitState(Environment.TickCount ^ (int)DateTime.Now.Ticks);
+        }
+
+        public static void InitState(int seed)
+        {
+            currentSeed = seed;
+            s0 = (uint)seed;
+            s1 = s0 * 1812433253u + 1u;
+            s2 = s1 * 1812433253u + 1u;
+            s3 = s2 * 1812433253u + 1u;
+        }
+
+        public static int seed
+        {
+            get => currentSeed;
+            set => InitState(value);
+        }
+
+        private static uint NextUInt()
+        {
+            uint t = s0 ^ (s0 << 11);
+            s0 = s1;
+            s1 = s2;
+            s2 = s3;
+            s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
+            return s3;
+        }
+
+        // Uniform in [0, 1], both ends included.
+        public static float value => (NextUInt() & 0x7FFFFFu) / 8388607f;
+
+        public static float Range(float min, float max) => min + (max - min) * value;
+
+        public static int Range(int min, int max)
+        {
+            if (min < max)
+            {
+                return (int)(min + (long)(NextUInt() % (uint)((long)max - min)));
+            }
+            if (min > max)
+            {
+                return (int)(min - (long)(NextUInt() % (uint)((long)min - max)));
+            }
+            return min;
+        }
+
+        public static Vector3 onUnitSphere
+        {
+            get
+            {
+                float z = Range(-1f, 1f);
+                float phi = Range(0f, 2f * Mathf.PI);
+                float r = MathF.Sqrt(MathF.Max(0f, 1f - z * z));
+                return new Vector3(r * MathF.Cos(phi), r * MathF.Sin(phi), z);
+            }
+        }
+
+        public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
+
+        public static Vector2 insideUnitCircle
+        {
+            get
+            {
+                float phi = Range(0f, 2f * Mathf.PI);
+                float r = MathF.Sqrt(value);
+                return new Vector2(r * MathF.Cos(phi), r * MathF.Sin(phi));
+            }
+        }
+
+        public static Quaternion rotation
+        {
+            get
+            {
+                float u1 = value;
+                float u2 = Range(0f, 2f * Mathf.PI);
+                float u3 = Range(0f, 2f * Mathf.PI);
+                float a = MathF.Sqrt(1f - u1);
+                float b = MathF.Sqrt(u1);
+                return new Quaternion(a * MathF.Sin(u2), a * MathF.Cos(u2), b * MathF.Sin(u3), b * MathF.Cos(u3));
+            }
+        }
+    }
+}
