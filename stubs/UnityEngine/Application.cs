@@ -1,0 +1,89 @@
+// Stand-in for UnityEngine (Unity engine): Application (settings, log event, level loading).
+using System;
+using System.IO;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        public static string version => "1.0";
+        public static string productName => "UnityGame";
+        public static string companyName => "DefaultCompany";
+        public static RuntimePlatform platform => RuntimePlatform.Android;
+        public static bool isMobilePlatform => true;
+        public static bool isEditor => false;
+        public static bool isPlaying => true;
+        public static int targetFrameRate { get; set; } = -1;
+
+        // Settable by the host and tests (stand-in only); the real ones come from the device.
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+        public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        // Stand-in only: set once Quit was called.
+        public static bool quitRequested { get; private set; }
+
+        public static string persistentDataPath
+        {
+            get
+            {
+                string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
+                if (string.IsNullOrEmpty(path))
+                {
+                    path = Path.Combine(Path.GetTempPath(), "UnityGame");
+                }
+                Directory.CreateDirectory(path);
+                return path;
+            }
+        }
+
+        public static string loadedLevelName => SceneManager.GetActiveScene().name;
+        public static int loadedLevel => SceneManager.GetActiveScene().buildIndex;
+
+        public static void LoadLevel(string name) => SceneManager.LoadScene(name);
+        public static void LoadLevel(int index) => SceneManager.LoadScene(index);
+
+        public static void Quit()
+        {
+            if (quitRequested)
+            {
+                return;
+            }
+            quitRequested = true;
+            foreach (Component c in Engine.components.ToArray())
+            {
+                if (!c.destroyed && c.go.activeInHierarchy)
+                {
+                    Messages.Run(c, Messages.Of(c).OnApplicationQuit);
+                }
+            }
+        }
+
+        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            try
+            {
+                logMessageReceived?.Invoke(condition, stackTrace, type);
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("Exception in a logMessageReceived handler: " + e);
+            }
+        }
+
+        internal static void Reset()
+        {
+            logMessageReceived = null;
+            systemLanguage = SystemLanguage.English;
+            internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            quitRequested = false;
+            targetFrameRate = -1;
+        }
+    }
+}

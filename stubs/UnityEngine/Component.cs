@@ -1,0 +1,114 @@
+// Stand-in for UnityEngine (Unity engine): object model, Component and Behaviour.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        [ThreadStatic] internal static GameObject constructing;
+        internal GameObject go;
+        internal bool awoken, started, enabledCalled;
+        internal Messages messages;
+
+        public Component()
+        {
+            go = constructing;
+        }
+
+        internal override string GetName() => go != null ? go.name : base.GetName();
+        internal override void SetName(string value)
+        {
+            if (go != null)
+            {
+                go.name = value;
+            }
+            else
+            {
+                base.SetName(value);
+            }
+        }
+
+        internal virtual bool IsEnabled => true;
+
+        public GameObject gameObject => go;
+        public Transform transform => go?.tf;
+
+        public string tag
+        {
+            get => go.tag;
+            set => go.tag = value;
+        }
+
+        public bool CompareTag(string tag) => go.tag == tag;
+
+        public T GetComponent<T>() => go.GetComponent<T>();
+        public Component GetComponent(Type type) => go.GetComponent(type);
+        public Component GetComponent(string type) => go.GetComponent(type);
+        public T[] GetComponents<T>() => go.GetComponents<T>();
+        public void GetComponents<T>(List<T> results) => go.GetComponents(results);
+        public Component[] GetComponents(Type type) => go.GetComponents(type);
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
+        public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
+        public Component GetComponentInChildren(Type t) => go.GetComponentInChildren(t);
+        public Component GetComponentInChildren(Type t, bool includeInactive) => go.GetComponentInChildren(t, includeInactive);
+        public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
+        public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) => go.GetComponentsInChildren(includeInactive, result);
+        public void GetComponentsInChildren<T>(List<T> results) => go.GetComponentsInChildren(results);
+        public Component[] GetComponentsInChildren(Type t) => go.GetComponentsInChildren(t);
+        public Component[] GetComponentsInChildren(Type t, bool includeInactive) => go.GetComponentsInChildren(t, includeInactive);
+        public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
+        public Component GetComponentInParent(Type t) => go.GetComponentInParent(t);
+        public T[] GetComponentsInParent<T>() => go.GetComponentsInParent<T>();
+        public T[] GetComponentsInParent<T>(bool includeInactive) => go.GetComponentsInParent<T>(includeInactive);
+        public Component[] GetComponentsInParent(Type t) => go.GetComponentsInParent(t);
+        public Component[] GetComponentsInParent(Type t, bool includeInactive) => go.GetComponentsInParent(t, includeInactive);
+
+        public void SendMessage(string methodName) => go.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
+        public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
+        public void SendMessageUpwards(string methodName) => go.SendMessageUpwards(methodName);
+        public void SendMessageUpwards(string methodName, object value) => go.SendMessageUpwards(methodName, value);
+        public void SendMessageUpwards(string methodName, SendMessageOptions options) => go.SendMessageUpwards(methodName, options);
+        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) => go.SendMessageUpwards(methodName, value, options);
+        public void BroadcastMessage(string methodName) => go.BroadcastMessage(methodName);
+        public void BroadcastMessage(string methodName, object parameter) => go.BroadcastMessage(methodName, parameter);
+        public void BroadcastMessage(string methodName, SendMessageOptions options) => go.BroadcastMessage(methodName, options);
+        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => go.BroadcastMessage(methodName, parameter, options);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool isEnabled = true;
+
+        internal override bool IsEnabled => isEnabled;
+
+        public bool enabled
+        {
+            get => isEnabled;
+            set
+            {
+                if (isEnabled == value)
+                {
+                    return;
+                }
+                isEnabled = value;
+                if (!destroyed && awoken && go.activeInHierarchy)
+                {
+                    if (value)
+                    {
+                        Lifecycle.Enable(this);
+                    }
+                    else
+                    {
+                        Lifecycle.Disable(this);
+                    }
+                }
+            }
+        }
+
+        public bool isActiveAndEnabled => enabledCalled;
+    }
+}

@@ -1,0 +1,54 @@
+// Stand-in for UnityEngine (Unity engine): Screen and QualitySettings (stored values).
+using System;
+
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1280;
+        public static int height { get; private set; } = 720;
+        public static float dpi => 160f;
+        public static bool fullScreen { get; set; } = true;
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
+        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+            fullScreen = fullscreen;
+        }
+
+        internal static void Reset()
+        {
+            SetResolution(1280, 720, true);
+            orientation = ScreenOrientation.LandscapeLeft;
+            sleepTimeout = SleepTimeout.SystemSetting;
+        }
+    }
+
+    public sealed class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class QualitySettings
+    {
+        public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        public static int antiAliasing { get; set; }
+        static int level = 3;
+
+        public static int GetQualityLevel() => level;
+
+        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
+
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Math.Clamp(index, 0, names.Length - 1);
+
+        internal static void Reset()
+        {
+            level = 3;
+            antiAliasing = 0;
+        }
+    }
+}
