@@ -1,0 +1,56 @@
+// Stand-in for UnityEngine (Unity engine, UI module): canvas components and text enums.
+namespace UnityEngine
+{
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+
+    public enum HorizontalWrapMode { Wrap, Overflow }
+
+    public enum VerticalWrapMode { Truncate, Overflow }
+
+    public sealed class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+        public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
+        public bool pixelPerfect { get; set; }
+        public Camera worldCamera { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+        public float planeDistance { get; set; } = 100f;
+    }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    public sealed class CanvasRenderer : Component
+    {
+        Color m_Color = Color.white;
+
+        public void SetColor(Color color)
+        {
+            m_Color = color;
+        }
+
+        public Color GetColor()
+        {
+            return m_Color;
+        }
+
+        public void SetAlpha(float alpha)
+        {
+            m_Color.a = alpha;
+        }
+
+        public float GetAlpha()
+        {
+            return m_Color.a;
+        }
+    }
+}

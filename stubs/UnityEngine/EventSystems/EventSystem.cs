@@ -1,0 +1,78 @@
+// Stand-in for UnityEngine.EventSystems (Unity UI): the UI base behaviour, the event system and input modules.
+using System.Collections.Generic;
+
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive()
+        {
+            return isActiveAndEnabled;
+        }
+    }
+
+    public class EventSystem : UIBehaviour
+    {
+        static readonly List<EventSystem> s_Systems = new List<EventSystem>();
+        GameObject m_Selected;
+
+        // The first enabled event system that still exists.
+        public static EventSystem current
+        {
+            get
+            {
+                s_Systems.RemoveAll(s => s == null);
+                return s_Systems.Count > 0 ? s_Systems[0] : null;
+            }
+            set
+            {
+                s_Systems.Remove(value);
+                if (value != null)
+                {
+                    s_Systems.Insert(0, value);
+                }
+            }
+        }
+
+        public GameObject currentSelectedGameObject
+        {
+            get { return m_Selected; }
+        }
+
+        public void SetSelectedGameObject(GameObject selected)
+        {
+            m_Selected = selected;
+        }
+
+        public bool IsPointerOverGameObject()
+        {
+            return false;
+        }
+
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            return false;
+        }
+
+        protected virtual void OnEnable()
+        {
+            if (!s_Systems.Contains(this))
+            {
+                s_Systems.Add(this);
+            }
+        }
+
+        protected virtual void OnDisable()
+        {
+            s_Systems.Remove(this);
+        }
+    }
+
+    public abstract class BaseInputModule : UIBehaviour
+    {
+    }
+
+    public class StandaloneInputModule : BaseInputModule
+    {
+    }
+}

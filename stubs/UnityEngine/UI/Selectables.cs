@@ -1,0 +1,243 @@
+// Stand-in for UnityEngine.UI (Unity UI): Selectable, ColorBlock, Button, Toggle and ToggleGroup.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    [Serializable]
+    public struct ColorBlock
+    {
+        public Color normalColor { get; set; }
+        public Color highlightedColor { get; set; }
+        public Color pressedColor { get; set; }
+        public Color disabledColor { get; set; }
+        public float colorMultiplier { get; set; }
+        public float fadeDuration { get; set; }
+
+        public static ColorBlock defaultColorBlock
+        {
+            get
+            {
+                return new ColorBlock
+                {
+                    normalColor = new Color(1f, 1f, 1f, 1f),
+                    highlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
+                    pressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f),
+                    disabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f),
+                    colorMultiplier = 1f,
+                    fadeDuration = 0.1f
+                };
+            }
+        }
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public enum Transition { None, ColorTint, SpriteSwap, Animation }
+
+        public bool interactable { get; set; } = true;
+        public Transition transition { get; set; } = Transition.ColorTint;
+        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
+        public Graphic targetGraphic { get; set; }
+
+        public Image image
+        {
+            get { return targetGraphic as Image; }
+            set { targetGraphic = value; }
+        }
+
+        protected virtual void Awake()
+        {
+            if (targetGraphic == null)
+            {
+                targetGraphic = GetComponent<Graphic>();
+            }
+        }
+
+        // Interactable unless this or a parent CanvasGroup says otherwise.
+        public virtual bool IsInteractable()
+        {
+            if (!interactable)
+            {
+                return false;
+            }
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled && !group.interactable)
+                {
+                    return false;
+                }
+            }
+            return true;
+        }
+
+        public virtual void Select()
+        {
+            if (EventSystem.current != null)
+            {
+                EventSystem.current.SetSelectedGameObject(gameObject);
+            }
+        }
+    }
+
+    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left)
+            {
+                Press();
+            }
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            Press();
+        }
+
+        void Press()
+        {
+            if (IsActive() && IsInteractable())
+            {
+                onClick.Invoke();
+            }
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        bool m_IsOn;
+        ToggleGroup m_Group;
+
+        public Graphic graphic;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                if (m_Group != null)
+                {
+                    m_Group.UnregisterToggle(this);
+                }
+                m_Group = value;
+                if (m_Group != null)
+                {
+                    m_Group.RegisterToggle(this);
+                    if (m_IsOn)
+                    {
+                        m_Group.NotifyToggleOn(this);
+                    }
+                }
+            }
+        }
+
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set { Set(value); }
+        }
+
+        void Set(bool value)
+        {
+            // In a group that may not be switched off, the last toggle on stays on.
+            if (!value && m_IsOn && m_Group != null && !m_Group.allowSwitchOff && !m_Group.AnyOtherOn(this))
+            {
+                return;
+            }
+            if (m_IsOn == value)
+            {
+                return;
+            }
+            m_IsOn = value;
+            if (m_IsOn && m_Group != null)
+            {
+                m_Group.NotifyToggleOn(this);
+            }
+            if (graphic != null)
+            {
+                graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, 0f, true);
+            }
+            onValueChanged.Invoke(m_IsOn);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button == PointerEventData.InputButton.Left)
+            {
+                InternalToggle();
+            }
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            InternalToggle();
+        }
+
+        void InternalToggle()
+        {
+            if (IsActive() && IsInteractable())
+            {
+                isOn = !isOn;
+            }
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        readonly List<Toggle> m_Toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get; set; }
+
+        public void RegisterToggle(Toggle toggle)
+        {
+            if (!m_Toggles.Contains(toggle))
+            {
+                m_Toggles.Add(toggle);
+            }
+        }
+
+        public void UnregisterToggle(Toggle toggle)
+        {
+            m_Toggles.Remove(toggle);
+        }
+
+        // Turns every other toggle of the group off.
+        public void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (Toggle other in m_Toggles.ToArray())
+            {
+                if (other != toggle)
+                {
+                    other.isOn = false;
+                }
+            }
+        }
+
+        public bool AnyTogglesOn()
+        {
+            return m_Toggles.Exists(t => t.isOn);
+        }
+
+        internal bool AnyOtherOn(Toggle toggle)
+        {
+            return m_Toggles.Exists(t => t != toggle && t.isOn);
+        }
+    }
+}

@@ -1,0 +1,468 @@
+// Stand-in for UnityEngine.UI (Unity UI): Slider, Scrollbar, Dropdown, InputField and ScrollRect.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Slider : Selectable
+    {
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        float m_MinValue;
+        float m_MaxValue = 1f;
+        bool m_WholeNumbers;
+        float m_Value;
+        RectTransform m_FillRect;
+        RectTransform m_HandleRect;
+
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
+
+        public float minValue
+        {
+            get { return m_MinValue; }
+            set
+            {
+                if (m_MinValue != value)
+                {
+                    m_MinValue = value;
+                    Set(m_Value);
+                    UpdateVisuals();
+                }
+            }
+        }
+
+        public float maxValue
+        {
+            get { return m_MaxValue; }
+            set
+            {
+                if (m_MaxValue != value)
+                {
+                    m_MaxValue = value;
+                    Set(m_Value);
+                    UpdateVisuals();
+                }
+            }
+        }
+
+        public bool wholeNumbers
+        {
+            get { return m_WholeNumbers; }
+            set
+            {
+                if (m_WholeNumbers != value)
+                {
+                    m_WholeNumbers = value;
+                    Set(m_Value);
+                    UpdateVisuals();
+                }
+            }
+        }
+
+        public float value
+        {
+            get { return m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; }
+            set { Set(value); }
+        }
+
+        public float normalizedValue
+        {
+            get
+            {
+                if (Math.Abs(m_MaxValue - m_MinValue) < 1e-6f)
+                {
+                    return 0f;
+                }
+                return Clamp((value - m_MinValue) / (m_MaxValue - m_MinValue), 0f, 1f);
+            }
+            set { this.value = m_MinValue + (m_MaxValue - m_MinValue) * Clamp(value, 0f, 1f); }
+        }
+
+        public RectTransform fillRect
+        {
+            get { return m_FillRect; }
+            set
+            {
+                m_FillRect = value;
+                UpdateVisuals();
+            }
+        }
+
+        public RectTransform handleRect
+        {
+            get { return m_HandleRect; }
+            set
+            {
+                m_HandleRect = value;
+                UpdateVisuals();
+            }
+        }
+
+        static float Clamp(float v, float min, float max)
+        {
+            return v < min ? min : v > max ? max : v;
+        }
+
+        void Set(float input)
+        {
+            float v = Clamp(input, m_MinValue, m_MaxValue);
+            if (m_WholeNumbers)
+            {
+                v = (float)Math.Round(v);
+            }
+            if (m_Value == v)
+            {
+                return;
+            }
+            m_Value = v;
+            UpdateVisuals();
+            onValueChanged.Invoke(v);
+        }
+
+        // Left to right: the fill spans up to the value, the handle sits on it.
+        void UpdateVisuals()
+        {
+            float n = normalizedValue;
+            if (m_FillRect != null)
+            {
+                m_FillRect.anchorMin = new Vector2(0f, 0f);
+                m_FillRect.anchorMax = new Vector2(n, 1f);
+            }
+            if (m_HandleRect != null)
+            {
+                m_HandleRect.anchorMin = new Vector2(n, 0f);
+                m_HandleRect.anchorMax = new Vector2(n, 1f);
+            }
+        }
+    }
+
+    public class Scrollbar : Selectable
+    {
+        public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
+
+        [Serializable]
+        public class ScrollEvent : UnityEvent<float>
+        {
+        }
+
+        float m_Value;
+        float m_Size = 0.2f;
+
+        public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
+        public RectTransform handleRect { get; set; }
+        public Direction direction { get; set; }
+        public int numberOfSteps { get; set; }
+
+        public float value
+        {
+            get { return m_Value; }
+            set
+            {
+                float v = value < 0f ? 0f : value > 1f ? 1f : value;
+                if (numberOfSteps > 1)
+                {
+                    v = (float)Math.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
+                }
+                if (m_Value != v)
+                {
+                    m_Value = v;
+                    onValueChanged.Invoke(v);
+                }
+            }
+        }
+
+        public float size
+        {
+            get { return m_Size; }
+            set { m_Size = value < 0f ? 0f : value > 1f ? 1f : value; }
+        }
+    }
+
+    public class Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            public OptionData()
+            {
+            }
+
+            public OptionData(string text)
+            {
+                this.text = text;
+            }
+
+            public OptionData(Sprite image)
+            {
+                this.image = image;
+            }
+
+            public OptionData(string text, Sprite image)
+            {
+                this.text = text;
+                this.image = image;
+            }
+
+            public string text { get; set; }
+            public Sprite image { get; set; }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        List<OptionData> m_Options = new List<OptionData>();
+        int m_Value;
+
+        public RectTransform template { get; set; }
+        public Text captionText { get; set; }
+        public Text itemText { get; set; }
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
+
+        public List<OptionData> options
+        {
+            get { return m_Options; }
+            set
+            {
+                m_Options = value;
+                RefreshShownValue();
+            }
+        }
+
+        // Clamped to the options' range; listeners hear only real changes.
+        public int value
+        {
+            get { return m_Value; }
+            set
+            {
+                int v = value < 0 || m_Options.Count == 0 ? 0 : value > m_Options.Count - 1 ? m_Options.Count - 1 : value;
+                if (m_Value == v)
+                {
+                    return;
+                }
+                m_Value = v;
+                RefreshShownValue();
+                onValueChanged.Invoke(v);
+            }
+        }
+
+        public void RefreshShownValue()
+        {
+            if (captionText == null)
+            {
+                return;
+            }
+            if (m_Options.Count == 0)
+            {
+                captionText.text = string.Empty;
+                return;
+            }
+            int i = m_Value < 0 ? 0 : m_Value > m_Options.Count - 1 ? m_Options.Count - 1 : m_Value;
+            captionText.text = m_Options[i].text ?? string.Empty;
+        }
+
+        public void AddOptions(List<OptionData> options)
+        {
+            m_Options.AddRange(options);
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (string text in options)
+            {
+                m_Options.Add(new OptionData(text));
+            }
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<Sprite> options)
+        {
+            foreach (Sprite image in options)
+            {
+                m_Options.Add(new OptionData(image));
+            }
+            RefreshShownValue();
+        }
+
+        public void ClearOptions()
+        {
+            m_Options.Clear();
+            m_Value = 0;
+            RefreshShownValue();
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum InputType { Standard, AutoCorrect, Password }
+
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
+        string m_Text = string.Empty;
+        Text m_TextComponent;
+        Graphic m_Placeholder;
+        ContentType m_ContentType;
+
+        public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+        public InputType inputType { get; set; }
+        public int characterLimit { get; set; }
+        public bool isFocused { get; private set; }
+
+        public ContentType contentType
+        {
+            get { return m_ContentType; }
+            set
+            {
+                m_ContentType = value;
+                if (value != ContentType.Custom)
+                {
+                    inputType = value == ContentType.Password || value == ContentType.Pin ? InputType.Password : InputType.Standard;
+                }
+                UpdateLabel();
+            }
+        }
+
+        public Text textComponent
+        {
+            get { return m_TextComponent; }
+            set
+            {
+                m_TextComponent = value;
+                UpdateLabel();
+            }
+        }
+
+        public Graphic placeholder
+        {
+            get { return m_Placeholder; }
+            set
+            {
+                m_Placeholder = value;
+                UpdateLabel();
+            }
+        }
+
+        public string text
+        {
+            get { return m_Text; }
+            set
+            {
+                string v = value ?? string.Empty;
+                if (characterLimit > 0 && v.Length > characterLimit)
+                {
+                    v = v.Substring(0, characterLimit);
+                }
+                if (m_Text == v)
+                {
+                    return;
+                }
+                m_Text = v;
+                UpdateLabel();
+                onValueChanged.Invoke(m_Text);
+            }
+        }
+
+        public void ActivateInputField()
+        {
+            if (IsActive() && IsInteractable())
+            {
+                isFocused = true;
+            }
+        }
+
+        // Ending the edit reports the text to onEndEdit, as leaving the field does.
+        public void DeactivateInputField()
+        {
+            if (isFocused)
+            {
+                isFocused = false;
+                onEndEdit.Invoke(m_Text);
+            }
+        }
+
+        // The shown text hides a password; the placeholder shows only while the field is empty.
+        void UpdateLabel()
+        {
+            if (m_TextComponent != null)
+            {
+                m_TextComponent.text = inputType == InputType.Password ? new string('*', m_Text.Length) : m_Text;
+            }
+            if (m_Placeholder != null)
+            {
+                m_Placeholder.enabled = m_Text.Length == 0;
+            }
+        }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        public enum MovementType { Unrestricted, Elastic, Clamped }
+        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
+
+        [Serializable]
+        public class ScrollRectEvent : UnityEvent<Vector2>
+        {
+        }
+
+        Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
+
+        public RectTransform content { get; set; }
+        public RectTransform viewport { get; set; }
+        public bool horizontal { get; set; } = true;
+        public bool vertical { get; set; } = true;
+        public MovementType movementType { get; set; } = MovementType.Elastic;
+        public float elasticity { get; set; } = 0.1f;
+        public bool inertia { get; set; } = true;
+        public float decelerationRate { get; set; } = 0.135f;
+        public float scrollSensitivity { get; set; } = 1f;
+        public Scrollbar horizontalScrollbar { get; set; }
+        public Scrollbar verticalScrollbar { get; set; }
+        public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
+        public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
+        public float horizontalScrollbarSpacing { get; set; }
+        public float verticalScrollbarSpacing { get; set; }
+        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
+
+        public Vector2 normalizedPosition
+        {
+            get { return m_NormalizedPosition; }
+            set
+            {
+                if (m_NormalizedPosition.x == value.x && m_NormalizedPosition.y == value.y)
+                {
+                    return;
+                }
+                m_NormalizedPosition = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public float horizontalNormalizedPosition
+        {
+            get { return m_NormalizedPosition.x; }
+            set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
+        }
+
+        public float verticalNormalizedPosition
+        {
+            get { return m_NormalizedPosition.y; }
+            set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
+        }
+    }
+}
