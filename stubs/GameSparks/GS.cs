@@ -1,0 +1,69 @@
+// Stand-in for the GameSparks SDK (a game's server), in-process: the GS entry point.
+using System;
+using System.Collections.Generic;
+
+namespace GameSparks.Core
+{
+    public static class GS
+    {
+        static bool connected = true;
+
+        public static Action<bool> GameSparksAvailable;
+        public static Action<string> GameSparksAuthenticated;
+
+        public static bool Available
+        {
+            get { return connected; }
+        }
+
+        public static bool Authenticated
+        {
+            get { return InProcessServer.Current != null; }
+        }
+
+        // Forgets the signed-in player, as the SDK does with its stored auth token.
+        public static void Reset()
+        {
+            InProcessServer.Current = null;
+        }
+
+        public static void Disconnect()
+        {
+            connected = false;
+            if (GameSparksAvailable != null)
+            {
+                GameSparksAvailable(false);
+            }
+        }
+
+        public static void Reconnect()
+        {
+            connected = true;
+            if (GameSparksAvailable != null)
+            {
+                GameSparksAvailable(true);
+            }
+        }
+
+        // Stand-in only: empties the in-memory server (accounts, events, leaderboards, achievement
+        // definitions) and signs out, for tests.
+        public static void ResetServer()
+        {
+            InProcessServer.Clear();
+            connected = true;
+        }
+
+        // Stand-in only: what the server's configuration would hold; see InProcessServer for the rule.
+        public static void DefineAchievement(string shortCode, string name, string description)
+        {
+            InProcessServer.Achievements.RemoveAll(d => d.ShortCode == shortCode);
+            InProcessServer.Achievements.Add(new InProcessServer.AchievementDefinition { ShortCode = shortCode, Name = name, Description = description });
+        }
+
+        // Stand-in only: every event the server has stored, in order (player id, key, attributes).
+        public static IReadOnlyList<(string UserId, string EventKey, GSData Attributes)> ServerEvents
+        {
+            get { return InProcessServer.Events; }
+        }
+    }
+}

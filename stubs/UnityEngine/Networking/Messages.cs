@@ -1,0 +1,145 @@
+// Stand-in for UNET (UnityEngine.Networking): messages and their little-endian binary writer and reader.
+using System.IO;
+using System.Text;
+
+namespace UnityEngine.Networking
+{
+    public class MsgType
+    {
+        public const short Connect = 32;
+        public const short Disconnect = 33;
+        public const short Error = 34;
+        public const short Highest = 47;
+    }
+
+    public abstract class MessageBase
+    {
+        public virtual void Deserialize(NetworkReader reader)
+        {
+        }
+
+        public virtual void Serialize(NetworkWriter writer)
+        {
+        }
+    }
+
+    public delegate void NetworkMessageDelegate(NetworkMessage netMsg);
+
+    public class NetworkMessage
+    {
+        public short msgType;
+        public NetworkReader reader;
+
+        public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
+        {
+            TMsg msg = new TMsg();
+            msg.Deserialize(reader);
+            return msg;
+        }
+    }
+
+    // Strings are a ushort byte count followed by their UTF-8 bytes (null is written as "").
+    public class NetworkWriter
+    {
+        readonly MemoryStream stream = new MemoryStream();
+        readonly BinaryWriter writer;
+
+        public NetworkWriter()
+        {
+            writer = new BinaryWriter(stream);
+        }
+
+        public void Write(string value)
+        {
+            byte[] bytes = Encoding.UTF8.GetBytes(value ?? string.Empty);
+            writer.Write((ushort)bytes.Length);
+            writer.Write(bytes);
+        }
+
+        public void Write(int value)
+        {
+            writer.Write(value);
+        }
+
+        public void Write(short value)
+        {
+            writer.Write(value);
+        }
+
+        public void Write(ushort value)
+        {
+            writer.Write(value);
+        }
+
+        public void Write(float value)
+        {
+            writer.Write(value);
+        }
+
+        public void Write(bool value)
+        {
+            writer.Write(value);
+        }
+
+        public void Write(byte[] buffer, int count)
+        {
+            writer.Write(buffer, 0, count);
+        }
+
+        public byte[] ToArray()
+        {
+            return stream.ToArray();
+        }
+
+        public byte[] AsArray()
+        {
+            return stream.ToArray();
+        }
+    }
+
+    public class NetworkReader
+    {
+        readonly BinaryReader reader;
+
+        public NetworkReader(byte[] buffer)
+        {
+            reader = new BinaryReader(new MemoryStream(buffer));
+        }
+
+        public string ReadString()
+        {
+            ushort count = reader.ReadUInt16();
+            return Encoding.UTF8.GetString(reader.ReadBytes(count));
+        }
+
+        public int ReadInt32()
+        {
+            return reader.ReadInt32();
+        }
+
+        public short ReadInt16()
+        {
+            return reader.ReadInt16();
+        }
+
+        public ushort ReadUInt16()
+        {
+            return reader.ReadUInt16();
+        }
+
+        public float ReadSingle()
+        {
+            return reader.ReadSingle();
+        }
+
+        public bool ReadBoolean()
+        {
+            return reader.ReadBoolean();
+        }
+
+        public byte[] ReadBytes(int count)
+        {
+            return reader.ReadBytes(count);
+        }
+    }
+}

@@ -1,0 +1,257 @@
+// Stand-in for Unity IAP (billing): products come from the builder; every purchase is declined unless a test switches payment on.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType
+    {
+        Consumable,
+        NonConsumable,
+        Subscription
+    }
+
+    public enum InitializationFailureReason
+    {
+        PurchasingUnavailable,
+        NoProductsAvailable,
+        AppNotKnown
+    }
+
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable,
+        ExistingPurchasePending,
+        ProductUnavailable,
+        SignatureInvalid,
+        UserCancelled,
+        PaymentDeclined,
+        DuplicateTransaction,
+        Unknown
+    }
+
+    public enum PurchaseProcessingResult
+    {
+        Complete,
+        Pending
+    }
+
+    public interface IPurchasingModule
+    {
+    }
+
+    public interface IStoreExtension
+    {
+    }
+
+    public interface IExtensionProvider
+    {
+        T GetExtension<T>() where T : IStoreExtension;
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product);
+        void InitiatePurchase(string productId);
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
+    }
+
+    public class ProductDefinition
+    {
+        public ProductDefinition(string id, ProductType type)
+        {
+            this.id = id;
+            this.type = type;
+        }
+
+        public string id { get; private set; }
+        public ProductType type { get; private set; }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; internal set; }
+        public string localizedTitle { get; internal set; }
+        public string localizedDescription { get; internal set; }
+        public string isoCurrencyCode { get; internal set; }
+        public decimal localizedPrice { get; internal set; }
+    }
+
+    public class Product
+    {
+        internal Product(ProductDefinition definition, bool available)
+        {
+            this.definition = definition;
+            availableToPurchase = available;
+            decimal price = StandardPurchasingModule.PriceOf(definition.id);
+            metadata = new ProductMetadata
+            {
+                localizedPrice = price,
+                localizedPriceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture),
+                localizedTitle = definition.id,
+                localizedDescription = string.Empty,
+                isoCurrencyCode = "USD"
+            };
+        }
+
+        public ProductDefinition definition { get; private set; }
+        public ProductMetadata metadata { get; private set; }
+        public bool availableToPurchase { get; private set; }
+        public bool hasReceipt { get { return receipt != null; } }
+        public string receipt { get; internal set; }
+        public string transactionID { get; internal set; }
+    }
+
+    public class ProductCollection
+    {
+        readonly Product[] products;
+
+        internal ProductCollection(Product[] products)
+        {
+            this.products = products;
+        }
+
+        public Product[] all
+        {
+            get { return products; }
+        }
+
+        public Product WithID(string id)
+        {
+            return Array.Find(products, p => p.definition.id == id);
+        }
+    }
+
+    public class PurchaseEventArgs
+    {
+        internal PurchaseEventArgs(Product product)
+        {
+            purchasedProduct = product;
+        }
+
+        public Product purchasedProduct { get; private set; }
+    }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        static readonly decimal[] tiers = { 0.99m, 1.99m, 2.99m, 4.99m, 9.99m, 19.99m };
+        static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
+
+        // Stand-in only: false (the default) declines every payment; only tests may set it to true,
+        // so that purchases are paid and reach IStoreListener.ProcessPurchase.
+        public static bool SimulatePaid;
+
+        // Stand-in only: a product's price; without one a price tier is derived from the product id.
+        public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>();
+
+        public static StandardPurchasingModule Instance()
+        {
+            return instance;
+        }
+
+        internal static decimal PriceOf(string id)
+        {
+            decimal price;
+            if (Prices.TryGetValue(id, out price))
+            {
+                return price;
+            }
+            int sum = 0;
+            foreach (char c in id)
+            {
+                sum = (sum * 31 + c) & 0xFFFF;
+            }
+            return tiers[sum % tiers.Length];
+        }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+        {
+            return new ConfigurationBuilder();
+        }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            definitions.RemoveAll(d => d.id == id);
+            definitions.Add(new ProductDefinition(id, type));
+            return this;
+        }
+    }
+
+    public static class UnityPurchasing
+    {
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            if (builder.definitions.Count == 0)
+            {
+                listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+                return;
+            }
+            Product[] products = builder.definitions.ConvertAll(d => new Product(d, true)).ToArray();
+            listener.OnInitialized(new StoreController(listener, new ProductCollection(products)), new ExtensionProvider());
+        }
+
+        sealed class ExtensionProvider : IExtensionProvider
+        {
+            public T GetExtension<T>() where T : IStoreExtension
+            {
+                return default(T);
+            }
+        }
+
+        sealed class StoreController : IStoreController
+        {
+            readonly IStoreListener listener;
+            int transactions;
+
+            public StoreController(IStoreListener listener, ProductCollection products)
+            {
+                this.listener = listener;
+                this.products = products;
+            }
+
+            public ProductCollection products { get; private set; }
+
+            public void InitiatePurchase(string productId)
+            {
+                InitiatePurchase(products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false));
+            }
+
+            public void InitiatePurchase(Product product)
+            {
+                if (!product.availableToPurchase)
+                {
+                    listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable);
+                    return;
+                }
+                if (!StandardPurchasingModule.SimulatePaid)
+                {
+                    listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                    return;
+                }
+                transactions++;
+                product.transactionID = "T" + transactions.ToString(CultureInfo.InvariantCulture);
+                product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.definition.id + "\"}";
+                listener.ProcessPurchase(new PurchaseEventArgs(product));
+            }
+
+            public void ConfirmPendingPurchase(Product product)
+            {
+            }
+        }
+    }
+}
