@@ -52,7 +52,8 @@ namespace GameSparks.Core
         internal static readonly List<AchievementDefinition> Achievements = new List<AchievementDefinition>();
         internal static readonly Queue<Action> PendingMessages = new Queue<Action>();
         internal static Account Current;
-        static long counter;
+        static long players;
+        static long postings;
 
         internal static void Clear()
         {
@@ -62,7 +63,8 @@ namespace GameSparks.Core
             Achievements.Clear();
             PendingMessages.Clear();
             Current = null;
-            counter = 0;
+            players = 0;
+            postings = 0;
         }
 
         internal static Dictionary<string, object> Error(string field, string reason)
@@ -77,10 +79,10 @@ namespace GameSparks.Core
 
         internal static Account Create(string userName, string password, string displayName)
         {
-            counter++;
+            players++;
             Account a = new Account
             {
-                UserId = counter.ToString("x24", CultureInfo.InvariantCulture),
+                UserId = players.ToString("x24", CultureInfo.InvariantCulture),
                 UserName = userName,
                 Password = password,
                 DisplayName = displayName
@@ -144,14 +146,14 @@ namespace GameSparks.Core
                 list = new List<Posting>();
                 Boards[board] = list;
             }
-            counter++;
+            postings++;
             Posting old = list.Find(p => p.Player == Current);
             if (old != null && old.Value >= value)
             {
                 return;
             }
             list.Remove(old);
-            list.Add(new Posting { Player = Current, Value = value, Order = counter, When = DateTime.UtcNow, Attributes = new Dictionary<string, object>(attributes) });
+            list.Add(new Posting { Player = Current, Value = value, Order = postings, When = DateTime.UtcNow, Attributes = new Dictionary<string, object>(attributes) });
             list.Sort((a, b) => a.Value != b.Value ? b.Value.CompareTo(a.Value) : a.Order.CompareTo(b.Order));
         }
 
