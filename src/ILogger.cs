@@ -1,0 +1,5 @@
+public interface ILogger
+{
+    void WriteLog(params object[] input);
+    void SendLog();
+}
