@@ -4,7 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
-using Weapon;
+using static Weapon;
 using UnityEngine;
 
 [Serializable]
