@@ -61,7 +61,9 @@ namespace UnityEngine
     {
         private static readonly Dictionary<int, string> Names = new Dictionary<int, string>();
         private readonly Dictionary<int, object> m_Parameters = new Dictionary<int, object>();
+        [System.NonSerialized]
         private int m_StateHash;
+        [System.NonSerialized]
         private float m_StateStart;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }

@@ -12,6 +12,7 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
+        [field: System.NonSerialized]
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = true;

@@ -19,20 +19,10 @@ namespace UnityEngine
 
         internal virtual Bounds WorldBounds() => WorldBox(Vector3.zero, Vector3.one);
 
-        internal Vector3 LossyScale()
-        {
-            Vector3 scale = transform.localScale;
-            for (Transform p = transform.parent; p != null; p = p.parent)
-            {
-                scale = Vector3.Scale(scale, p.localScale);
-            }
-            return scale;
-        }
-
         // Axis-aligned world box around a local box (center, size) moved, scaled and turned by the transform.
         internal Bounds WorldBox(Vector3 center, Vector3 size)
         {
-            Vector3 scale = LossyScale();
+            Vector3 scale = transform.lossyScale;
             Quaternion rotation = transform.rotation;
             Vector3 half = Vector3.Scale(size, scale) * 0.5f;
             Vector3 ax = rotation * new Vector3(half.x, 0f, 0f);
@@ -66,7 +56,7 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         internal override Bounds WorldBounds()
         {
-            Vector3 scale = LossyScale();
+            Vector3 scale = transform.lossyScale;
             float s = Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
             return new Bounds(transform.position + transform.rotation * Vector3.Scale(center, scale), Vector3.one * (radius * 2f * s));
         }

@@ -63,7 +63,9 @@ namespace UnityEngine
 
     public sealed class NavMeshAgent : Behaviour
     {
+        [System.NonSerialized]
         private Vector3 m_Destination;
+        [System.NonSerialized]
         private bool m_Stopped;
 
         public float speed { get; set; } = 3.5f;
@@ -72,8 +74,10 @@ namespace UnityEngine
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public bool updateRotation { get; set; } = true;
+        [field: System.NonSerialized]
         public bool hasPath { get; private set; }
         public bool pathPending => false;
+        [field: System.NonSerialized]
         public Vector3 velocity { get; private set; }
         public bool isOnNavMesh => isActiveAndEnabled;
 

@@ -4,6 +4,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material m_Material;
+        [System.NonSerialized]
         private bool m_Instanced;
 
         public bool enabled { get; set; } = true;
@@ -38,11 +39,7 @@ namespace UnityEngine
         {
             get
             {
-                Vector3 scale = transform.localScale;
-                for (Transform p = transform.parent; p != null; p = p.parent)
-                {
-                    scale = Vector3.Scale(scale, p.localScale);
-                }
+                Vector3 scale = transform.lossyScale;
                 return new Bounds(transform.position, new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
             }
         }
@@ -64,6 +61,7 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float startSize { get; set; } = 1f;
+        [field: System.NonSerialized]
         public bool isPlaying { get; private set; }
 
         public void Play() => isPlaying = true;

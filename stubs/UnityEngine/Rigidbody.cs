@@ -3,19 +3,17 @@ namespace UnityEngine
 {
     public class Rigidbody : Component
     {
-        // One physics step of Unity's default fixed timestep turns a force into a velocity change.
-        private const float Step = 0.02f;
-
         public bool isKinematic { get; set; }
         public float mass { get; set; } = 1f;
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
 
+        // A force acts for one fixed step: the velocity changes by force / mass * fixedDeltaTime.
         public void AddForce(Vector3 force)
         {
             if (!isKinematic)
             {
-                velocity += force / mass * Step;
+                velocity += force / mass * Time.fixedDeltaTime;
             }
         }
 
@@ -23,7 +21,7 @@ namespace UnityEngine
         {
             if (!isKinematic)
             {
-                angularVelocity += torque / mass * Step;
+                angularVelocity += torque / mass * Time.fixedDeltaTime;
             }
         }
 
