@@ -109,7 +109,7 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderBottom", new Vector2(0.5f, 0f), new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, 0f, 1f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
 		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderLeft", new Vector2(0f, 0.5f), new Vector4(0f, 0f, 0f, 1f), new Vector4(0f, 1f, 0f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
 		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderRight", new Vector2(1f, 0.5f), new Vector4(1f, 1f, 0f, 1f), new Vector4(-1f, 0f, 0f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
-		Transform transform3 = PBGUITools.UIExtensions.AddVLayout(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "ItemPropertiesList", new Vector4(0f, 0.3f, 0f, 1f), new Vector4(10f, -10f, 10f, -10f)), new Color(0f, 0f, 0f, 0.5019608f), null, Image.Type.Sliced), 0, new RectOffset(10, 10, 10, 5), childControlWidth: true, childControlHeight: false, TextAnchor.UpperLeft);
+		Transform transform3 = PBGUITools.UIExtensions.AddVLayout(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "ItemPropertiesList", new Vector4(0f, 0.3f, 0f, 1f), new Vector4(10f, -10f, 10f, -10f)), new Color(0f, 0f, 0f, 0.5019608f), null, Image.Type.Sliced), 0, new RectOffset(10, 10, 10, 5), true, false, TextAnchor.UpperLeft);
 		// This name label and the class label below are kept in SelectedWeapon so later fills can
 		// overwrite their starting text.
 		Transform transform4 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(transform3, "ItemName", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 210f, -45f, -10f)), "model: Gavno", new Color(1f, 1f, 1f, 1f), DefaultFont, 18, TextAnchor.UpperLeft), -1f, 35f, -1f, -1f, -1f, -1f);
@@ -128,17 +128,17 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		Transform transform7 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform6, "Image", new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, -0.5f, 0.5f)), new Color(0.5019608f, 0.5019608f, 0.5019608f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple), -1f, -1f, -1f, -1f, -1f, -1f);
 		// Row2 is added to the vertical layout before Row1, so laser, silencer and launcher icons
 		// sit above the sight icons.
-		Transform transform8 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform3, "SlotWeaponAttachmentsRow2", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -61f, -36f)), 3, new RectOffset(0, 0, 0, 0), childControlWidth: false, childControlHeight: false, TextAnchor.LowerLeft), -1f, 20f, -1f, -1f, -1f, -1f);
+		Transform transform8 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform3, "SlotWeaponAttachmentsRow2", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -61f, -36f)), 3, new RectOffset(0, 0, 0, 0), false, false, TextAnchor.LowerLeft), -1f, 20f, -1f, -1f, -1f, -1f);
 		SelectedWeapon.ALaser = BuildAttachment(transform8, ShopLaser, 40f, 30f);
 		SelectedWeapon.ASilencer = BuildAttachment(transform8, ShopSilencer, 40f, 30f);
 		SelectedWeapon.AGlauncher = BuildAttachment(transform8, ShopGLauncher, 40f, 30f);
-		Transform transform9 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform3, "SlotWeaponAttachmentsRow1", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -86f, -61f)), 3, new RectOffset(0, 0, 0, 0), childControlWidth: false, childControlHeight: false, TextAnchor.LowerLeft), -1f, 20f, -1f, -1f, -1f, -1f);
+		Transform transform9 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform3, "SlotWeaponAttachmentsRow1", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -86f, -61f)), 3, new RectOffset(0, 0, 0, 0), false, false, TextAnchor.LowerLeft), -1f, 20f, -1f, -1f, -1f, -1f);
 		SelectedWeapon.ACP70301 = BuildAttachment(transform9, ShopCP70301, 40f, 30f);
 		SelectedWeapon.APDP2ST = BuildAttachment(transform9, ShopCP2ST, 40f, 30f);
 		SelectedWeapon.AACOG = BuildAttachment(transform9, ShopACOG, 40f, 30f);
 		// Right-hand panel with the sight dropdown and the three attachment toggles; each toggle
 		// comes with a plus button that leads to buying that attachment.
-		Transform transform10 = PBGUITools.UIExtensions.AddVLayout(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "ItemAttachmentsList", new Vector4(0.7f, 1f, 0f, 1f), new Vector4(10f, -10f, 10f, -10f)), new Color(0f, 0f, 0f, 0.5019608f), null, Image.Type.Sliced), 20, new RectOffset(30, 30, 10, 5), childControlWidth: true, childControlHeight: false, TextAnchor.UpperLeft);
+		Transform transform10 = PBGUITools.UIExtensions.AddVLayout(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "ItemAttachmentsList", new Vector4(0.7f, 1f, 0f, 1f), new Vector4(10f, -10f, 10f, -10f)), new Color(0f, 0f, 0f, 0.5019608f), null, Image.Type.Sliced), 20, new RectOffset(30, 30, 10, 5), true, false, TextAnchor.UpperLeft);
 		SelectedWeapon.SightsDropdown = BuildSightDropDown(transform10, out SelectedWeapon.Sights, out SelectedWeapon.PlusSight);
 		SelectedWeapon.TGLauncher = BuildToggle(transform10, "<GrenadeLauncher>", out SelectedWeapon.Glauncher, out SelectedWeapon.PlusGLauncher);
 		SelectedWeapon.TSilencer = BuildToggle(transform10, "<Silencer>", out SelectedWeapon.Silencer, out SelectedWeapon.PlusSilencer);
@@ -149,7 +149,7 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		SelectedWeapon.ActionButton = transform11.gameObject.AddComponent<Button>();
 		Transform transform12 = PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(transform11, "BuyButtonText", PBGUITools.UIStyleDefault.FillRect, new Vector4(5f, -5f, 5f, -5f)), Localize("<Buy>"), new Color(0f, 0f, 0f), DefaultFont, 25, TextAnchor.MiddleCenter);
 		SelectedWeapon.ActionButtonText = transform12.GetComponent<Text>();
-		Transform transform13 = PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform2, "ItemPrice", new Vector4(0.3f, 0.5f, 0f, 0.25f), new Vector4(10f, -10f, 10f, -10f)), 10, new RectOffset(5, 5, 5, 5), childControlWidth: false, childControlHeight: false, TextAnchor.MiddleCenter);
+		Transform transform13 = PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform2, "ItemPrice", new Vector4(0.3f, 0.5f, 0f, 0.25f), new Vector4(10f, -10f, 10f, -10f)), 10, new RectOffset(5, 5, 5, 5), false, false, TextAnchor.MiddleCenter);
 		// Starting price text is unformatted; FillActionButton rewrites it with "N0" grouping,
 		// e.g. 12500 becomes "12,500" in an English culture.
 		Transform transform14 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(transform13, "ItemPriceText", new Vector4(0f, 0f, 1f, 1f), new Vector4(8.999992f, 90.99999f, -37.8125f, -7.8125f)), SelectedWeapon.CurrentItem.ItemPrice.ToString(), MainYellow, DefaultFont, 20, TextAnchor.MiddleCenter), -1f, 30f, -1f, -1f, -1f, -1f);
@@ -160,7 +160,7 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		// Bottom strip holding the category tabs and the scrolling item list built by
 		// FillItemsList.
 		AllItemsList = PBGUITools.UIExtensions.BuildRect(Canvas, "AllItems", new Vector4(0f, 1f, 0f, 0.25f), PBGUITools.UIStyleDefault.ZeroOffset);
-		Transform transform16 = PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(AllItemsList, "Categories", new Vector4(0f, 1f, 0.7f, 1f), PBGUITools.UIStyleDefault.ZeroOffset), 0, new RectOffset(0, 0, 0, 0), childControlWidth: true, childControlHeight: false, TextAnchor.LowerLeft);
+		Transform transform16 = PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(AllItemsList, "Categories", new Vector4(0f, 1f, 0.7f, 1f), PBGUITools.UIStyleDefault.ZeroOffset), 0, new RectOffset(0, 0, 0, 0), true, false, TextAnchor.LowerLeft);
 		BuildSpacer(transform16);
 		// These fixed tab captions hold only until the first FillCategory, which replaces them
 		// with localized class names for the current slot.

@@ -29,6 +29,30 @@ using static PBGUITools.UIExtensions;
 /// </summary>
 public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
 
+    #region PBGUITools builders by plain name
+    // A using static directive brings extension methods in only as extensions, so the builders this
+    // screen calls by plain name forward to them.
+    static Transform BuildRect(Transform parent, string name, Vector4 Anchors, Vector4 Offsets = default(Vector4)) { return parent.BuildRect(name, Anchors, Offsets); }
+    static Transform BuildRect(Transform parent, string name, Vector2 pivot, Vector4 Anchors, Vector4 Offsets) { return parent.BuildRect(name, pivot, Anchors, Offsets); }
+    static Transform AddImage(Transform t) { return t.AddImage(Color.white, (Sprite)null); }
+    static Transform AddImage(Transform t, Color color, Sprite sprite = null, Image.Type type = Image.Type.Simple) { return t.AddImage(color, sprite, type); }
+    static Transform AddImage(Transform t, Color color, SVGAsset sprite, bool pixelPerfect = true, SVGImage.Type type = SVGImage.Type.Simple) { return t.AddImage(color, sprite, pixelPerfect, type); }
+    static Transform AddText(Transform t, string text, UIStyle style = null) { return t.AddText(text, style); }
+    static Transform AddText(Transform t, string text, Color color, Font font, int fontSize, TextAnchor alignment = TextAnchor.UpperLeft) { return t.AddText(text, color, font, fontSize, alignment); }
+    static Transform AddButton(Transform t, string text, UIStyle style = null, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(text, style, onClick); }
+    static Transform AddButton(Transform t, Sprite image, UIStyle style = null, UnityEngine.Events.UnityAction onClick = null, Image.Type type = Image.Type.Simple) { return t.AddButton(image, style, onClick, type); }
+    static Transform AddButton(Transform t, UIStyle style = null, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(style, onClick); }
+    static Transform AddButton(Transform t, SVGAsset image, UIStyle style = null, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(image, style, onClick); }
+    static Transform AddButton(Transform t, UnityEngine.Events.UnityAction onClick) { return t.AddButton(onClick); }
+    static Transform AddButton(Transform t, bool isInteractable, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(isInteractable, onClick); }
+    static Transform AddButton(Transform t, bool isInteractable, ColorBlock colors, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(isInteractable, colors, onClick); }
+    static Transform AddLayoutElement(Transform t, float minw = -1, float minh = -1, float prew = -1, float preh = -1, float flexw = -1, float flexh = -1) { return t.AddLayoutElement(minw, minh, prew, preh, flexw, flexh); }
+    static Transform AddHLayout(Transform t, int space, int offset, bool expandw = true, bool expandh = true, TextAnchor alignement = TextAnchor.MiddleCenter) { return t.AddHLayout(space, offset, expandw, expandh, alignement); }
+    static Transform AddHLayout(Transform t, int space, RectOffset offset, bool expandw = true, bool expandh = true, TextAnchor alignement = TextAnchor.MiddleCenter) { return t.AddHLayout(space, offset, expandw, expandh, alignement); }
+    static Transform AddVLayout(Transform t, int space, int offset, bool expandw = true, bool expandh = true, TextAnchor alignement = TextAnchor.MiddleCenter) { return t.AddVLayout(space, offset, expandw, expandh, alignement); }
+    static Transform AddVLayout(Transform t, int space, RectOffset offset, bool expandw = true, bool expandh = true, TextAnchor alignement = TextAnchor.MiddleCenter) { return t.AddVLayout(space, offset, expandw, expandh, alignement); }
+    #endregion
+
     /// <summary>
     /// Down makes a horizontal list with its bar along the bottom edge. Right makes a vertical list
     /// with its bar on the list's left edge, and Left puts the bar on the right edge, so on the

@@ -469,7 +469,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		for (int i = 0; i < joys.Length; i++)
 		{
 			// Only joystick-type controllers are toggled. Others stay as they are.
-			if (joys[i].ControllerType == Joystick.ControllerTypes.Joystick)
+			if (joys[i].ControllerType == Joystick._ControllerType.Movement)
 				joys[i].enabled = false;
 		}
 		NextStep();
@@ -480,7 +480,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		Joystick[] joys = FindObjectsOfType<Joystick>();
 		for (int i = 0; i < joys.Length; i++)
 		{
-			if (joys[i].ControllerType == Joystick.ControllerTypes.Joystick)
+			if (joys[i].ControllerType == Joystick._ControllerType.Movement)
 				joys[i].enabled = true;
 		}
 		NextStep();

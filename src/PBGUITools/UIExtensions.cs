@@ -66,7 +66,7 @@ namespace PBGUITools
 		/// (0.1,0.9,0.1,0.9) insets 10% on each side. Adding RectTransform replaces the plain
 		/// Transform, so callers can cast the returned transform to RectTransform.
 		/// </summary>
-		public static Transform BuildRect(this Transform parent, string name, Vector4 Anchors, Vector4 Offsets)
+		public static Transform BuildRect(this Transform parent, string name, Vector4 Anchors, Vector4 Offsets = default(Vector4))
 		{
 			GameObject go = new GameObject(name);
 			go.transform.SetParent(parent);
@@ -118,12 +118,12 @@ namespace PBGUITools
 		/// SVG counterpart of the sprite overload using SVGImage, where preserveAspect is a
 		/// parameter that defaults to true.
 		/// </summary>
-		public static Transform AddImage(this Transform t, Color color, SVGAsset sprite, bool preserveaspect = true, SVGImage.Type type = SVGImage.Type.Simple)
+		public static Transform AddImage(this Transform t, Color color, SVGAsset sprite, bool preserveAspect = true, SVGImage.Type type = SVGImage.Type.Simple)
 		{
 			SVGImage image = t.gameObject.AddComponent<SVGImage>();
 			image.color = color;
 			image.vectorGraphics = sprite;
-			image.preserveAspect = preserveaspect;
+			image.preserveAspect = preserveAspect;
 			image.type = type;
 
 			return t;
@@ -173,7 +173,7 @@ namespace PBGUITools
 		/// Explicit-parameter version of the style overload with the same best-fit range of 1 to
 		/// fontSize; font is assigned as given.
 		/// </summary>
-		public static Transform AddText(this Transform t, string text, Color color, Font font, int fontSize, TextAnchor alignment)
+		public static Transform AddText(this Transform t, string text, Color color, Font font, int fontSize, TextAnchor alignment = TextAnchor.UpperLeft)
 		{
 			//create text element
 			Text ctext = t.gameObject.AddComponent<Text>();
@@ -209,7 +209,7 @@ namespace PBGUITools
 			}
 
 			//add image and button component
-			t.AddImage(style.BackgroundColor, null);
+			t.AddImage(style.BackgroundColor, (Sprite)null);
 			Button b = t.gameObject.AddComponent<Button>();
 			if (onClick != null)
 				b.onClick.AddListener(onClick);
@@ -252,7 +252,7 @@ namespace PBGUITools
 			}
 
 			//add image and button component
-			t.AddImage(style.HighlightColor, null);
+			t.AddImage(style.HighlightColor, (Sprite)null);
 			Button b = t.gameObject.AddComponent<Button>();
 			if (onClick != null)
 				b.onClick.AddListener(onClick);
@@ -330,7 +330,7 @@ namespace PBGUITools
 			}
 
 			//Background
-			t.BuildRect("Background", UIStyleDefault.FillRect, UIStyleDefault.ZeroOffset).AddImage(style.BackgroundColor, null);
+			t.BuildRect("Background", UIStyleDefault.FillRect, UIStyleDefault.ZeroOffset).AddImage(style.BackgroundColor, (Sprite)null);
 
 			//Create Slider
 			Slider slider = t.gameObject.AddComponent<Slider>();
@@ -340,7 +340,7 @@ namespace PBGUITools
 			// Fill starts full-size, but once assigned as fillRect the Slider rewrites its anchors
 			// from value. For example, 0.25 on a 0..1 range leaves the fill covering the left
 			// quarter.
-			fillRect.AddImage(style.ForegroundColor, null);
+			fillRect.AddImage(style.ForegroundColor, (Sprite)null);
 			slider.fillRect = fillRect;
 
 			// The handle is anchored at the left edge and stretched vertically. Offsets (-17.5,
@@ -350,7 +350,7 @@ namespace PBGUITools
 			{
 				//Handle
 				RectTransform handleRect = t.BuildRect("Handle", new Vector4(0.0f, 0.0f, 0.0f, 1.0f), new Vector4(-17.5f, 17.5f, -5.0f, 5.0f)) as RectTransform;
-				handleRect.AddImage(style.HighlightColor, null);
+				handleRect.AddImage(style.HighlightColor, (Sprite)null);
 				slider.handleRect = handleRect;
 			}
 
@@ -382,13 +382,13 @@ namespace PBGUITools
 
 			//background
 			var bgt = t.BuildRect("Background", UIStyleDefault.FillRect, UIStyleDefault.ZeroOffset);
-			bgt.AddImage(style.BackgroundColor, null);
+			bgt.AddImage(style.BackgroundColor, (Sprite)null);
 
 			//handle
 			Transform hdt = bgt.BuildRect("Handle", UIStyleDefault.FillRect, UIStyleDefault.ZeroOffset);
 			// Handle is a full-size child of Background, drawn in HighlightColor over the
 			// BackgroundColor fill.
-			hdt.AddImage(style.HighlightColor, null);
+			hdt.AddImage(style.HighlightColor, (Sprite)null);
 
 			Toggle toggle = t.gameObject.AddComponent<Toggle>();
 			// Making the handle image the toggle graphic shows it when the toggle is on and hides
@@ -420,7 +420,7 @@ namespace PBGUITools
 
 			//Viewport	
 			Transform viewport = t.BuildRect("Viewport", UIStyleDefault.FillRect, UIStyleDefault.ZeroOffset);
-			viewport.AddImage(style.BackgroundColor, null);
+			viewport.AddImage(style.BackgroundColor, (Sprite)null);
 
 			//add mask
 			Mask mask = viewport.gameObject.AddComponent<Mask>();
@@ -435,26 +435,26 @@ namespace PBGUITools
 			Transform vcontainer = t.BuildRect("VScroll", new Vector4(1,1,0,1), new Vector4(-17.5f,17.5f,0,0));
 			// VScroll is anchored to t's right edge and stretched vertically, 35 units wide and
 			// centred on that edge.
-			vcontainer.AddImage(style.ForegroundColor, null);
+			vcontainer.AddImage(style.ForegroundColor, (Sprite)null);
 			Scrollbar vscrollbar = vcontainer.gameObject.AddComponent<Scrollbar>();
 			vscrollbar.direction = Scrollbar.Direction.BottomToTop;
 			vscrollbar.transition = Selectable.Transition.None;
 
 			//handle for vscroll
 			var vscrollhandle = vcontainer.BuildRect("Handle", UIStyleDefault.FillRect, UIStyleDefault.ZeroOffset);
-			vscrollhandle.AddImage(style.ForegroundColor, null);
+			vscrollhandle.AddImage(style.ForegroundColor, (Sprite)null);
 			vscrollbar.handleRect = vscrollhandle as RectTransform;
 
 			//horizontal container
 			Transform hcontainer = t.BuildRect("HScroll", new Vector4(0,1,0,0), new Vector4(0,0,-17.5f,17.5f));
-			hcontainer.AddImage(style.ForegroundColor, null);
+			hcontainer.AddImage(style.ForegroundColor, (Sprite)null);
 			Scrollbar hscrollbar = hcontainer.gameObject.AddComponent<Scrollbar>();
 			hscrollbar.direction = Scrollbar.Direction.BottomToTop;
 			hscrollbar.transition = Selectable.Transition.None;
 
 			//handle for hscroll
 			var hscrollhandle = hcontainer.BuildRect("Handle", UIStyleDefault.FillRect, UIStyleDefault.ZeroOffset);
-			hscrollhandle.AddImage(style.ForegroundColor, null);
+			hscrollhandle.AddImage(style.ForegroundColor, (Sprite)null);
 			hscrollbar.handleRect = hscrollhandle as RectTransform;
 
 			//Setup ScrollRect

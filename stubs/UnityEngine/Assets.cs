@@ -137,6 +137,9 @@ namespace UnityEngine
         public float GetFloat(string name) => properties.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public void SetTexture(string name, Texture value) => properties[name] = value;
         public Texture GetTexture(string name) => properties.TryGetValue(name, out object v) ? v as Texture : null;
+        public void SetInt(string name, int value) => properties[name] = (float)value;
+        public void SetVector(string name, Vector4 value) => properties[name] = value;
+        public Vector4 GetVector(string name) => properties.TryGetValue(name, out object v) && v is Vector4 c ? c : default;
     }
 
     public sealed class Mesh : Object

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class AudioLoopPlayer : MonoBehaviour
+{
+    public void Play() { }
+    public void Stop() { }
+}

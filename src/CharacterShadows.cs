@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CharacterShadows : MonoBehaviour
+{
+    public void Init() { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GPGToGamesparksHelper : Singleton<GPGToGamesparksHelper>
+{
+    public void TransferPurchases() { }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GraphicsOptimizer : Singleton<GraphicsOptimizer>
+{
+    public bool hasLowMemory;
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class LoadGameplayComponent : Singleton<LoadGameplayComponent>
+{
+    public bool isLoaded;
+    public GameObject PlayerGO;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RadarMark : MonoBehaviour
+{
+    public Material GetMaterial() { return null; }
+}

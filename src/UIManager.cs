@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class UIManager : MonoBehaviour
+{
+    public static void SetSprite(GameObject ui) { }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ZoomControl : Singleton<ZoomControl>
+{
+    public Weapon CurrentWeapon;
+
+    public void ZoomToggle() { }
+    public void ZoomOut() { }
+}
