@@ -79,7 +79,6 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            logMessageReceived = null;
             systemLanguage = SystemLanguage.English;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             quitRequested = false;

@@ -125,7 +125,7 @@ namespace UnityEngine
             {
                 bool engine = IsEngine(t);
                 fields = Array.FindAll(t.GetFields(Flags), f =>
-                    (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+                    !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsLiteral && !typeof(Delegate).IsAssignableFrom(f.FieldType)
                     && (engine || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))));
                 fieldCache[t] = fields;
             }

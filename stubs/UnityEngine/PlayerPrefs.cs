@@ -105,7 +105,7 @@ namespace UnityEngine
                 string text = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
                 sb.Append(type).Append(' ').Append(Escape(kv.Key)).Append('\t').Append(Escape(text)).Append('\n');
             }
-            File.WriteAllText(loadedFrom, sb.ToString(), Encoding.UTF8);
+            File.WriteAllText(loadedFrom, sb.ToString(), new UTF8Encoding(false));
         }
 
         static string Escape(string s) => s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
