@@ -91,12 +91,12 @@ namespace UnityEngine
         }
 
         // Steps until that much unscaled time has passed.
-        public static void Run(float seconds, float deltaTime = 1f / 60f)
+        public static void Run(float seconds, float dt = 1f / 60f)
         {
-            int steps = (int)Math.Ceiling(seconds / deltaTime - 1e-4);
+            int steps = (int)Math.Ceiling(seconds / dt - 1e-4);
             for (int i = 0; i < steps; i++)
             {
-                Step(deltaTime);
+                Step(dt);
             }
         }
 

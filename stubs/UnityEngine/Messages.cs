@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): messages called by name by reflection (Awake, Update, SendMessage ...).
+// Stand-in for UnityEngine (Unity engine): messages called by name by reflection (Awake, Update ... on every component; SendMessage on MonoBehaviours).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +11,7 @@ namespace UnityEngine
         const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly Dictionary<(Type, string), MethodInfo[]> byName = new Dictionary<(Type, string), MethodInfo[]>();
         static readonly Dictionary<Type, Messages> byType = new Dictionary<Type, Messages>();
+        static readonly HashSet<MethodInfo> lifecycle = new HashSet<MethodInfo>();
 
         public MethodInfo Awake, OnEnable, OnDisable, Start, Update, LateUpdate, OnDestroy, OnApplicationQuit;
 
@@ -35,6 +36,13 @@ namespace UnityEngine
                     OnApplicationQuit = Find(t, "OnApplicationQuit", 0),
                 };
                 byType[t] = m;
+                foreach (MethodInfo mi in new[] { m.Awake, m.OnEnable, m.OnDisable, m.Start, m.Update, m.LateUpdate, m.OnDestroy, m.OnApplicationQuit })
+                {
+                    if (mi != null)
+                    {
+                        lifecycle.Add(mi);
+                    }
+                }
             }
             return m;
         }
@@ -84,8 +92,8 @@ namespace UnityEngine
         public static object Call(Object target, MethodInfo m, object arg)
         {
             object[] args = null;
-            ParameterInfo[] ps = m.GetParameters();
-            if (ps.Length == 1)
+            ParameterInfo[] ps = arg == null && lifecycle.Contains(m) ? null : m.GetParameters();
+            if (ps != null && ps.Length == 1)
             {
                 Type pt = ps[0].ParameterType;
                 args = new[] { arg == null && pt.IsValueType ? Activator.CreateInstance(pt) : arg };
@@ -125,7 +133,7 @@ namespace UnityEngine
                 }
                 foreach (Component c in go.components.ToArray())
                 {
-                    MethodInfo m = c.destroyed ? null : Receiver(c.GetType(), name, value);
+                    MethodInfo m = c.destroyed || !(c is MonoBehaviour) ? null : Receiver(c.GetType(), name, value);
                     if (m != null)
                     {
                         received = true;
