@@ -43,8 +43,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera[] allCameras => Cameras().ToArray();
-
         static readonly List<Camera> cameras = new List<Camera>();
 
         public Camera()
@@ -93,18 +91,5 @@ namespace UnityEngine
             Vector3 v = WorldToViewportPoint(position);
             return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
-
-        public Vector3 ViewportToWorldPoint(Vector3 position)
-        {
-            Transform t = transform;
-            float x = (position.x - 0.5f) * 2f, y = (position.y - 0.5f) * 2f;
-            Vector3 local = orthographic
-                ? new Vector3(x * orthographicSize * aspect, y * orthographicSize, position.z)
-                : new Vector3(x * TanHalfFov * aspect * position.z, y * TanHalfFov * position.z, position.z);
-            return t.position + t.rotation * local;
-        }
-
-        public Vector3 ScreenToWorldPoint(Vector3 position) =>
-            ViewportToWorldPoint(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
     }
 }
