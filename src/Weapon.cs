@@ -7,7 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class Weapon : MonoBehaviour
+public partial class Weapon : MonoBehaviour
 {
     public enum WeaponClassType { None, Melee, Pistol, SMG, AssaultRifle, SniperRifle, Shotgun, Mashinegun, Projectile, Attachment }
     public enum _Slot { None, LightWeapon, HeavyWeapon }
@@ -65,40 +65,6 @@ public class Weapon : MonoBehaviour
     public Action onAmmoChanged;
     public Action OutOfAmmo;
 
-    [SerializeField] private int clip;
-    [SerializeField] private int ammo;
-
-    public int Clip
-    {
-        get { return clip; }
-        set
-        {
-            clip = value;
-            if (onClipChanged != null) onClipChanged();
-        }
-    }
-
-    public virtual int Ammo
-    {
-        get { return ammo; }
-        set
-        {
-            ammo = value;
-            if (onAmmoChanged != null) onAmmoChanged();
-        }
-    }
-
-    private bool initialized;
-
-    void Awake()
-    {
-        if (!initialized)
-        {
-            initialized = true;
-            Init();
-        }
-    }
-
     public void LoadCSVData()
     {
     }
@@ -115,35 +81,4 @@ public class Weapon : MonoBehaviour
     {
     }
 
-    public void StartFire()
-    {
-        isFiring = true;
-        Fire();
-    }
-
-    public void EndFire()
-    {
-        isFiring = false;
-    }
-
-    public void Reload()
-    {
-    }
-
-    public void AnimatorRewind()
-    {
-    }
-
-    public void _CollectAmmo(int id)
-    {
-    }
-
-    protected virtual void Init() { }
-    protected virtual void Fire() { }
-    protected virtual void FireNow() { }
-    protected virtual void AnimateStatAmmo() { }
-    protected virtual void ReloadAnimation() { }
-    protected virtual void ReloadIfEmpty() { }
-    protected virtual void OnAmmoCollected() { }
-    protected virtual void LoadAmmoIntoClip(int count, int AmmoDecrement) { }
 }
