@@ -174,7 +174,7 @@ public class NewAI : Singleton<NewAI>
     {
         if (Beacon == null)
         {
-            Beacon = new GameObject("Beacon");
+            Beacon = new GameObject("Beacon", typeof(AI_Agent));
             Beacon.tag = "Beacon";
         }
         RaycastHit hit;
@@ -861,6 +861,7 @@ public class NewAI : Singleton<NewAI>
             // Crawl only steers while CrawlTarget is set. SetCrawlTarget is the only place in this
             // class that assigns it.
             agent.speed = 0.5f;
+            SetCrawlTarget();
             SetNewAIState(null, new AIActionDelegate(Crawl), null);
         }
 

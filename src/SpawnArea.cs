@@ -161,6 +161,7 @@ public class SpawnArea : MonoBehaviour
             if (CurrentProcessingArea != null && CurrentProcessingArea.CurrentProcessor != null)
                 CurrentProcessingArea.StopCoroutine(CurrentProcessingArea.CurrentProcessor);
 
+            FillList(this, 0, ref ActivationList, ref DeactivationList);
             CurrentProcessor = StartCoroutine(ProcessList());
             CurrentProcessingArea = this;
 
