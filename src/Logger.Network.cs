@@ -33,6 +33,12 @@ public class NetworkLogger : Singleton<NetworkLogger>, ILogger
         }
     }
 
+    /// <summary>
+    /// Where the debug server listens; a build for another network sets its own address here.
+    /// </summary>
+    public string DebugServer = "127.0.0.1";
+    public int DebugPort = 7777;
+
     private StringBuilder builder;
     private NetworkClient client = new NetworkClient();
     private List<string> stack = new List<string>();
@@ -41,7 +47,7 @@ public class NetworkLogger : Singleton<NetworkLogger>, ILogger
     private void InitOnAwake()
     {
         Application.logMessageReceived += HandleLog;
-        client.Connect("192.168.1.50", 7777);
+        client.Connect(DebugServer, DebugPort);
     }
 
     void HandleLog(string logString, string stackTrace, LogType type)

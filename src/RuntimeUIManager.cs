@@ -1341,7 +1341,7 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         }
         BuildStyles();
 
-        Loader = BuildCanvas("Loader");
+        Loader = BuildCanvas("RuntimeLoader");
 
         // Recorded so that only DestroyLoader calls with the same string remove the overlay.
         LoaderOwner = requester;
