@@ -80,9 +80,13 @@ public class BootTests : GameTest
             Singleton<NetworkLogger>.GetInstance().WriteLog("queued ", 1);
             using (TcpClient server = listener.AcceptTcpClient())
             {
-                System.Threading.Thread.Sleep(200);
-                logger.WriteLog("live");
                 NetworkStream stream = server.GetStream();
+                // Lines written before the client sees its connection are queued behind "queued 1".
+                for (int i = 0; i < 100 && !stream.DataAvailable; i++)
+                {
+                    logger.WriteLog("live");
+                    System.Threading.Thread.Sleep(50);
+                }
                 stream.ReadTimeout = 5000;
                 Assert.Equal("queued 1", ReadLogEntry(stream));
                 Assert.Equal("live", ReadLogEntry(stream));
