@@ -258,6 +258,17 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void ZombieDespawnedTwiceGoesBackToItsPoolOnce()
+    {
+        IRespawner respawner = Singleton<Dispather>.GetInstance().Respawner;
+        AI_Agent_Enemy zombie = Spawn(Point(Vector3.zero));
+        respawner.Despawn(zombie);
+        respawner.Despawn(zombie);
+        Assert.Same(zombie.gameObject, Pools.Enemies.EnemyPools[0].Borrow());
+        Assert.NotSame(zombie.gameObject, Pools.Enemies.EnemyPools[0].Borrow());
+    }
+
+    [Fact]
     public void ArenaSendsPresentAndNewZombiesAfterThePlayerUntilOff()
     {
         Agent_Human player = Player(new Vector3(0, 1.5f, 100));
