@@ -2,7 +2,8 @@
  * Reads and posts scores through GameSparks. LoadLeaderboards fetches the entries around the
  * player on the PlayersTop board into four parallel lists. The rank, score and top-list getters
  * read only those cached lists, whatever leaderboard id they are given. Every call first checks
- * that player services report a live connection, and otherwise does nothing or returns -1 or null.
+ * that player services report a live connection, and otherwise does nothing or returns -1 or null;
+ * a player without an entry also gets -1.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -58,12 +59,9 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
                     LeaderboardValues.Add(Convert.ToInt64(leaderboardEntry.JSONData[ScoreAttribute].ToString()));
                     LeaderboardUserIDs.Add(leaderboardEntry.UserId);
                 }
-                // onLoad runs before leaderboardsloaded is set, so on the first load the score and
-                // rank getters still return -1 inside it.
+				leaderboardsloaded = true;
                 if (onLoad != null)
                     onLoad();
-
-				leaderboardsloaded = true;
 
             });
     }
@@ -73,14 +71,16 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
         if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return -1;
         if (!leaderboardsloaded) return -1;
         // Finds the player's row by comparing each stored user id with the locally saved PlayerID.
-        return LeaderboardValues[LeaderboardUserIDs.FindIndex(query => query == PlayerBinaryDataManager.PlayerData.PlayerID)];
+        int i = LeaderboardUserIDs.FindIndex(query => query == PlayerBinaryDataManager.PlayerData.PlayerID);
+        return i < 0 ? -1 : LeaderboardValues[i];
     }
 
     public long GetCurrentPlayerRank(LeaderboardID leaderboardId)
     {
         if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return -1;
         if (!leaderboardsloaded) return -1;
-        return LeaderboadrRanks[LeaderboardUserIDs.FindIndex(query => query == PlayerBinaryDataManager.PlayerData.PlayerID)];
+        int i = LeaderboardUserIDs.FindIndex(query => query == PlayerBinaryDataManager.PlayerData.PlayerID);
+        return i < 0 ? -1 : LeaderboadrRanks[i];
     }
 
     public void PostScore(long score, LeaderboardID leaderboardId, Action onPost)

@@ -83,6 +83,7 @@ public class LoginManager : MonoBehaviour
             PlayerBinaryDataManager.PlayerData.PlayerID = id;
             PlayerBinaryDataManager.SaveBinaryPrefs();
         }
+        Singleton<Dispather>.GetInstance().Leaderboards.LoadLeaderboards(OnLeaderBoardsLoaded, OnLeaderBoardsFailed);
     }
 
     
