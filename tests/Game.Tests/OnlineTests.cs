@@ -397,6 +397,23 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
+    public void DummyAchievementsOnlyLogFromAnotherThread()
+    {
+        var d = Singleton<Dispather>.GetInstance();
+        d.CurrentAchievements = Dispather.AchievementsProviders.Dummy;
+        d.CurrentLogger = Dispather.Loggers.Debug;
+        d.Logger.WriteLog("start");
+        var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
+        Application.LogCallback log = (text, stack, type) => lines.Enqueue(text);
+        Application.logMessageReceived += log;
+        d.Achievements.UnlockAchievement(AchievementListZD1.achievement_eat_this);
+        bool logged = System.Threading.SpinWait.SpinUntil(() => lines.Any(l => l.StartsWith("Unlock achievement_eat_this")), 2000);
+        Application.logMessageReceived -= log;
+        Assert.True(logged);
+        Assert.Empty(GS.ServerEvents);
+    }
+
+    [Fact]
     public void KillsRaiseOnFragAndLevelsRunFromOneToTwentyFive()
     {
         var stats = Singleton<StatisticsManager>.GetInstance();
