@@ -178,7 +178,7 @@ public class OnlineTests : GameTest
         Tap(d.LoginOK);
         Assert.True(d.gameObject.activeSelf);
         Assert.True(d.Error.activeSelf);
-        Assert.Contains("UNRECOGNISED", d.ErrorText.text);
+        Assert.Equal("Wrong login or password", d.ErrorText.text);
         Assert.False(Services.ConnectedNow);
 
         d.ShowRegisterUI();
