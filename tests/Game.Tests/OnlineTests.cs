@@ -185,7 +185,7 @@ public class OnlineTests : GameTest
         d.Register_Pass2Field.text = "x";
         d.Register_LoginField.text = "ann";
         Tap(d.RegisterOK);
-        Assert.Contains("TAKEN", d.ErrorText.text);
+        Assert.Equal("This login is already taken", d.ErrorText.text);
     }
 
     // J16: on sign-in the menu reconciles saved and online scores and shows the rank.
