@@ -1215,12 +1215,14 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
     }
 
     /// <summary>
-    /// Subscribes the login and coin windows to their signals, so dispatching GPG_LoginLogout or
-    /// S_BuyCoins builds those windows. Listeners are added on every call.
+    /// Subscribes the login, coin, equipment and shop windows to their signals, so dispatching
+    /// GPG_LoginLogout, S_BuyCoins, RTUI_OpenEquip or RTUI_OpenShopFromEquip builds those windows. Listeners are added on every call.
     /// </summary>
     void InitOnAwake() {
         Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.GPG_LoginLogout, LoginWindow);
         Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.S_BuyCoins, BuyCoins);
+        Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.RTUI_OpenEquip, () => RuntimeMonoUI.Create<RuintimeUIMonoEquip>("Equip", null));
+        Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.RTUI_OpenShopFromEquip, () => RuntimeMonoUI.Create<RuntimeMonoUIShop>("Shop", null));
     }
 
     /// <summary>
