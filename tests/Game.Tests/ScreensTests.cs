@@ -1,20 +1,146 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class ScreensTests : GameTest
 {
-    [Fact]
-    public void Scratch()
+    /// <summary>
+    /// Boots the game and the menu scene's RuntimeUIManager, then opens a window by its signal.
+    /// </summary>
+    internal static void Open(Signal signal)
     {
         Singleton<Dispather>.GetInstance();
         Singleton<RuntimeUIManager>.GetInstance();
-        var logs = new System.Collections.Generic.List<string>();
-        Application.logMessageReceived += (c, s, t) => { if (t == LogType.Exception || t == LogType.Error) logs.Add(c + s); };
-        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.RTUI_OpenEquip);
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(signal);
         Frames(1);
-        Assert.Empty(logs);
+    }
+
+    internal static T Find<T>(string name) where T : Component
+    {
+        return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(c => c.name == name || c.GetComponentInChildren<Text>()?.text == name);
+    }
+
+    internal static void Click(string name)
+    {
+        Find<Button>(name).OnPointerClick(new PointerEventData(EventSystem.current));
+        Frames(1);
+    }
+
+    internal static GameObject Canvas(string name)
+    {
+        return GameObject.Find(name);
+    }
+
+    [Fact]
+    public void EquipScreenShowsOwnedWeaponsAndSavesSightAndAttachment()
+    {
+        PlayerBinaryDataManager.Data.Goods.AddRange(new[] { "scope_acog", "attachment_silencer" });
+        Open(Signal.RTUI_OpenEquip);
+        Assert.NotNull(Find<Button>("Service pistol"));
+        Assert.NotNull(Find<Button>("Carbine"));
+
+        Find<Toggle>("Silencer").OnPointerClick(new PointerEventData(EventSystem.current));
+        Dropdown sights = UnityEngine.Object.FindObjectsOfType<Dropdown>().First(d => d.options.Count == 2);
+        sights.value = 1;
+        PlayerBinaryDataManager.Reload();
+        Assert.True(PlayerBinaryDataManager.WeaponsData.GetSilencer("defaultLightWeapon") || PlayerBinaryDataManager.WeaponsData.GetSilencer("defaultHeavyWeapon"));
+        Assert.Equal((int)Weapon.SightType.acog, PlayerBinaryDataManager.WeaponsData.GetSight("defaultHeavyWeapon"));
+    }
+
+    [Fact]
+    public void EquipPlayStartsTheGameAndShopButtonOpensTheShop()
+    {
+        Open(Signal.RTUI_OpenEquip);
+        bool started = false;
+        Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.RTUI_StartGame, () => started = true);
+        Click("StartButton");
+        Assert.True(started);
+        Assert.Null(Find<Button>("StartButton"));
+
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.RTUI_OpenEquip);
+        Click("ShopButton");
+        Assert.NotNull(Find<Button>("BuyButton"));
+        Assert.Null(Find<Button>("ShopButton"));
+    }
+
+    [Fact]
+    public void TopBarGrenadePlusShowsRewardedAdAndAddsThree()
+    {
+        Open(Signal.RTUI_OpenEquip);
+        GameObject.Find("GrenadesButton").GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
+        Frames(1);
+        PlayerBinaryDataManager.Reload();
+        Assert.Equal(6, PlayerBinaryDataManager.WeaponsData.Grenades);
+        Assert.Equal("6", GameObject.Find("GrenadesButtonText").GetComponent<Text>().text);
+    }
+
+    [Fact]
+    public void LoginSignalOpensTheLoginWindow()
+    {
+        Open(Signal.GPG_LoginLogout);
+        Assert.NotNull(Canvas("LoginWindow"));
+    }
+
+    [Fact]
+    public void DialogsRunTheirActionsAndClose()
+    {
+        Open(Signal.S_Exit);
+        RuntimeUIManager ui = Singleton<RuntimeUIManager>.GetInstance();
+        int closed = 0, ok = 0;
+        ui.Error("Broken", () => closed++);
+        Click("OK");
+        ui.Success("Done");
+        Click("OK");
+        Assert.Equal(1, closed);
+        Assert.Null(Canvas("Error"));
+        Assert.Null(Canvas("Success"));
+
+        ui.ShopConfirm(() => ok++, "<NoMoney>", "SCAR-H", "1500", false);
+        Assert.Null(Find<Button>("OkButton"));
+        Click("CloseButton");
+        ui.ShopConfirm(() => ok++, "<Buy>", "SCAR-H", "1500");
+        Click("OkButton");
+        Assert.Equal(1, ok);
+        Assert.Null(Canvas("ShopConfirm"));
+    }
+
+    [Fact]
+    public void StaticShopAndEquipScreensBuild()
+    {
+        Open(Signal.S_Exit);
+        Singleton<RuntimeUIManager>.GetInstance().BuildShop();
+        Singleton<RuntimeUIManager>.GetInstance().BuildEquip();
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Canvas>().Count(c => c.name == "Canvas"));
+    }
+
+    [Fact]
+    public void LevelButtonShowsItsLevelAndPlayLoadsIt()
+    {
+        Open(Signal.S_Exit);
+        PlayerBinaryDataManager.SetLevelData("Level_2", new LevelData { Stars = 2 });
+        var go = new GameObject("Level_2");
+        var level = go.AddComponent<Level>();
+        level.id = "Level_2";
+        level.Lock = new GameObject("Lock");
+        new GameObject("Text").transform.SetParent(level.Lock.transform);
+        level.image = new GameObject("Image").AddComponent<Image>();
+        level.text = new GameObject("Name").AddComponent<Text>();
+        level.button = go.AddComponent<Button>();
+        level.Stars = new[] { new GameObject("S1"), new GameObject("S2"), new GameObject("S3") };
+        level.SetLevelData();
+        Assert.Equal(new[] { true, true, false }, level.Stars.Select(s => s.activeSelf));
+        Assert.True(level.Lock.activeSelf);
+        Assert.NotEqual("<Level_2>", level.text.text);
+
+        Frames(1);
+        level.button.OnPointerClick(new PointerEventData(EventSystem.current));
+        Frames(1);
+        Click("StartButton");
+        Assert.Equal("Level_2", SceneManager.GetActiveScene().name);
+        Assert.Equal("Level_2", Singleton<Levels_Manager>.GetInstance().currentLevel.ID);
     }
 }
