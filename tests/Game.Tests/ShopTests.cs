@@ -62,4 +62,76 @@ public class ShopTests : GameTest
         Assert.Equal("weapon_ar_scarh", PlayerBinaryDataManager.WeaponsData.HeavyWeapon);
         Assert.True(Shop.LoadShopItems().Single(i => i.SKU == "weapon_ar_scarh").isEquiped);
     }
+
+    /// <summary>
+    /// A scene-held component with each of its object fields wired to its own object, two levels
+    /// under the component's object as the scene's rows hold them.
+    /// </summary>
+    static T Scene<T>() where T : MonoBehaviour
+    {
+        var root = new GameObject(typeof(T).Name);
+        root.SetActive(false);
+        T component = root.AddComponent<T>();
+        foreach (FieldInfo field in typeof(T).GetFields())
+        {
+            var go = new GameObject(field.Name);
+            var row = new GameObject("Row");
+            row.transform.SetParent(root.transform);
+            new GameObject("Bar").transform.SetParent(row.transform);
+            go.transform.SetParent(row.transform.GetChild(0));
+            if (field.FieldType == typeof(GameObject))
+                field.SetValue(component, go);
+            else if (typeof(Component).IsAssignableFrom(field.FieldType))
+                field.SetValue(component, go.AddComponent(field.FieldType));
+        }
+        root.SetActive(true);
+        return component;
+    }
+
+    [Fact]
+    public void ShopPanelShowsGoodsAndBuysAndEquipsWithConfirmation()
+    {
+        Open(Signal.S_Exit);
+        new GameObject("Goods").AddComponent<AllGoodsLoader>();
+        ShopGoodsInfo info = Scene<ShopGoodsInfo>();
+        ShopUI shop = Scene<ShopUI>();
+        Frames(2);
+        shop.EnterShop();
+        Frames(1);
+        Assert.True(shop.OfflineTitle.activeSelf);
+        Assert.False(shop.OfflineMode.activeSelf);
+        Assert.Equal("Carbine", info.Title.text);
+        Assert.True(info.AlreadyHave.activeSelf);
+
+        PlayerBinaryDataManager.Data.Coins = 2000;
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_Next);
+        Assert.Equal("SCAR-H", info.Title.text);
+        Assert.True(info.BuyButton.activeSelf);
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_BuyThisItem);
+        Frames(1);
+        Click("OkButton");
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_EquipThisItem);
+        Assert.Equal(500, Shop.GetBalance());
+        Assert.False(info.BuyButton.activeSelf);
+        Assert.Equal("weapon_ar_scarh", PlayerBinaryDataManager.WeaponsData.HeavyWeapon);
+    }
+
+    [Fact]
+    public void LoadWeaponsBuildsTheSavedWeaponsWithOnlyOwnedAttachments()
+    {
+        PlayerBinaryDataManager.WeaponsData.HeavyWeapon = "weapon_ar_scarh";
+        PlayerBinaryDataManager.WeaponsData.SetGrenadeLaucher("weapon_ar_scarh", true);
+        PlayerBinaryDataManager.WeaponsData.SetSilencer("weapon_ar_scarh", true);
+        PlayerBinaryDataManager.Data.Goods.Add("attachment_grenade_launcher");
+        Weapon[] weapons = Singleton<LoadWeapons>.GetInstance().Load();
+
+        Assert.Equal(Weapon._Slot.LightWeapon, weapons[0].Slot);
+        Assert.Equal("SCAR-H", weapons[1].WeaponName);
+        Assert.Equal(Weapon._Slot.HeavyWeapon, weapons[1].Slot);
+        Assert.True(weapons[1].HasGrenade);
+        Assert.Equal(70f, weapons[1].Loudness);
+        Assert.Equal(20, weapons[1].Clip);
+        Assert.IsType<Weapon_Medkit>(weapons[2]);
+        Assert.Equal(3, weapons[3].Ammo);
+    }
 }
