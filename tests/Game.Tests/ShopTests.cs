@@ -1,0 +1,137 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Xunit;
+using static ScreensTests;
+
+public class ShopTests : GameTest
+{
+    public override void Dispose()
+    {
+        StandardPurchasingModule.SimulatePaid = false;
+        base.Dispose();
+    }
+
+    static IShop Shop { get { return Singleton<Dispather>.GetInstance().Shop; } }
+
+    [Fact]
+    public void ShopBuyWithTooFewCoinsFailsAndKeepsTheBalance()
+    {
+        PlayerBinaryDataManager.Data.Coins = 1000;
+        Open(Signal.RTUI_OpenShopFromEquip);
+        Click("SCAR-H");
+        Click("BuyButton");
+        Assert.Equal(1000, Shop.GetBalance());
+        Assert.False(Shop.CheckIAP("weapon_ar_scarh"));
+        Assert.Equal("Buy", Find<Button>("BuyButton").GetComponentInChildren<Text>().text);
+    }
+
+    [Fact]
+    public void UnpaidCoinPackClosesTheWindowWithTheBalanceUnchanged()
+    {
+        Open(Signal.S_BuyCoins);
+        string[] packs = Enum.GetNames(typeof(IAPid)).Where(n => n.StartsWith("currency")).ToArray();
+        Assert.Equal(6, packs.Length);
+        foreach (string pack in packs)
+            Assert.Equal(new[] { Shop.GetCoinsPackValue(pack), Shop.GetItemPrice(pack) + " RUB" },
+                Find<Button>(pack).GetComponentsInChildren<Text>().Select(t => t.text).Where(t => t.Length > 0));
+        Click("currency_lite_pack");
+        Assert.Null(Canvas("BuyCoins"));
+        Assert.Equal(0, Shop.GetBalance());
+    }
+
+    [Fact]
+    public void PaidCoinPackThenWeaponBoughtWithCoinsAndEquipped()
+    {
+        StandardPurchasingModule.SimulatePaid = true;
+        Open(Signal.S_BuyCoins);
+        Click("currency_medium_pack");
+        Assert.Equal(2000, Shop.GetBalance());
+
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.RTUI_OpenShopFromEquip);
+        Frames(1);
+        Click("SCAR-H");
+        Click("BuyButton");
+        Click("BuyButton");
+        PlayerBinaryDataManager.Reload();
+        Assert.Equal(500, Shop.GetBalance());
+        Assert.Equal("weapon_ar_scarh", PlayerBinaryDataManager.WeaponsData.HeavyWeapon);
+        Assert.True(Shop.LoadShopItems().Single(i => i.SKU == "weapon_ar_scarh").isEquiped);
+    }
+
+    /// <summary>
+    /// A scene-held component with each of its object fields wired to its own object, two levels
+    /// under the component's object as the scene's rows hold them.
+    /// </summary>
+    static T Scene<T>() where T : MonoBehaviour
+    {
+        var root = new GameObject(typeof(T).Name);
+        root.SetActive(false);
+        T component = root.AddComponent<T>();
+        foreach (FieldInfo field in typeof(T).GetFields())
+        {
+            var go = new GameObject(field.Name);
+            var row = new GameObject("Row");
+            row.transform.SetParent(root.transform);
+            new GameObject("Bar").transform.SetParent(row.transform);
+            go.transform.SetParent(row.transform.GetChild(0));
+            if (field.FieldType == typeof(GameObject))
+                field.SetValue(component, go);
+            else if (typeof(Component).IsAssignableFrom(field.FieldType))
+                field.SetValue(component, go.AddComponent(field.FieldType));
+        }
+        root.SetActive(true);
+        return component;
+    }
+
+    [Fact]
+    public void ShopPanelShowsGoodsAndBuysAndEquipsWithConfirmation()
+    {
+        Open(Signal.S_Exit);
+        new GameObject("Goods").AddComponent<AllGoodsLoader>();
+        ShopGoodsInfo info = Scene<ShopGoodsInfo>();
+        ShopUI shop = Scene<ShopUI>();
+        Frames(2);
+        shop.EnterShop();
+        Frames(1);
+        Assert.True(shop.OfflineTitle.activeSelf);
+        Assert.False(shop.OfflineMode.activeSelf);
+        Assert.Equal("Carbine", info.Title.text);
+        Assert.True(info.AlreadyHave.activeSelf);
+
+        PlayerBinaryDataManager.Data.Coins = 2000;
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_Next);
+        Assert.Equal("SCAR-H", info.Title.text);
+        Assert.True(info.BuyButton.activeSelf);
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_BuyThisItem);
+        Frames(1);
+        Click("OkButton");
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_EquipThisItem);
+        Assert.Equal(500, Shop.GetBalance());
+        Assert.False(info.BuyButton.activeSelf);
+        Assert.Equal("weapon_ar_scarh", PlayerBinaryDataManager.WeaponsData.HeavyWeapon);
+    }
+
+    [Fact]
+    public void LoadWeaponsBuildsTheSavedWeaponsWithOnlyOwnedAttachments()
+    {
+        PlayerBinaryDataManager.WeaponsData.HeavyWeapon = "weapon_ar_scarh";
+        PlayerBinaryDataManager.WeaponsData.SetGrenadeLaucher("weapon_ar_scarh", true);
+        PlayerBinaryDataManager.WeaponsData.SetSilencer("weapon_ar_scarh", true);
+        PlayerBinaryDataManager.Data.Goods.Add("attachment_grenade_launcher");
+        Weapon[] weapons = Singleton<LoadWeapons>.GetInstance().Load();
+
+        Assert.Equal(Weapon._Slot.LightWeapon, weapons[0].Slot);
+        Assert.Equal("SCAR-H", weapons[1].WeaponName);
+        Assert.Equal(Weapon._Slot.HeavyWeapon, weapons[1].Slot);
+        Assert.True(weapons[1].HasGrenade);
+        Assert.Equal(70f, weapons[1].Loudness);
+        Assert.Equal(20, weapons[1].Clip);
+        Assert.IsType<Weapon_Medkit>(weapons[2]);
+        Assert.Equal(3, weapons[3].Ammo);
+    }
+}
