@@ -24,6 +24,8 @@ public static class Program
     public static void Main()
     {
         Singleton<Dispather>.GetInstance();
+        // The menu scene holds the manager of the screens built at run time.
+        Singleton<RuntimeUIManager>.GetInstance();
         Engine.Step(Frame);
 
         string line;

@@ -27,13 +27,12 @@ public class PlayServices : Singleton<PlayServices>
 
     /// <summary>
     /// Expects "Loader" to have a first child with children "Text", "Slider" and "Tips". Without
-    /// "Loader", or when the one found is RuntimeUIManager's overlay of the same name, the fields
-    /// stay null and later show and hide calls retry.
+    /// "Loader", the fields stay null and later show and hide calls retry.
     /// </summary>
     private void Init()
     {
         var gob = GameObject.Find("Loader");
-        if (gob == null || gob.transform.GetChild(0).FindChild("Text") == null)
+        if (gob == null)
         {
             return;
         }
