@@ -1,3 +1,7 @@
+/*
+ * A level's script as it ships in its binary asset: the steps in order and the dialogue lines the
+ * ShowDialogue steps point at by index. The shape of GameScript.
+ */
 using System;
 using System.Collections.Generic;
 

@@ -1,3 +1,7 @@
+/*
+ * Holds the level's baked lighting sets (day, night ...) and switches the scene to one of them:
+ * its lightmap textures and, when it has them, its light probes.
+ */
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,10 +15,25 @@ public class Lightmap_Controller : Singleton<Lightmap_Controller>
     {
         public string Name;
         public _LigtmapType LightmapType;
+        public Texture2D[] Textures = new Texture2D[0];
+        public LightProbeData Probes;
     }
 
     public List<LightmapEntry> Lightmaps = new List<LightmapEntry>();
 
-    public void LoadLM(int index) { }
-    public void LoadLM(string name) { }
+    public void LoadLM(int index)
+    {
+        LightmapEntry entry = Lightmaps[index];
+        LightmapData[] data = new LightmapData[entry.Textures.Length];
+        for (int i = 0; i < data.Length; i++)
+            data[i] = new LightmapData { lightmapFar = entry.Textures[i] };
+        LightmapSettings.lightmaps = data;
+        if (entry.Probes != null)
+            LightmapSettings.lightProbes.bakedProbes = Serializer.DeSerializeSH(entry.Probes.ProbesValues);
+    }
+
+    public void LoadLM(string name)
+    {
+        LoadLM(Lightmaps.FindIndex(entry => entry.Name == name));
+    }
 }

@@ -819,7 +819,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	private void HideObject(string ObjectName)
 	{
 		GameObject obj = GameObject.Find(ObjectName);
-        obj = obj ?? GameObject.Find("_Interaction").transform.FindChild(ObjectName).gameObject;
+        obj = obj ?? GameObject.Find("05_Interaction").transform.FindChild(ObjectName).gameObject;
         obj.SetActive(false);
 		NextStep();
 	}
@@ -972,7 +972,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		// Each chunk is stored as a new Dialogue and inserted at index + increment. Chunk 1 lands
 		// at index+1 and chunk 2 at index+2, which keeps the sentence order. They are skippable,
 		// so checkpoint replay ignores them.
-		LevelScript.Insert(index + increment, new ScriptEntry(Methods.ShowDialogue.ToString(), binaryScript.Dialogues.Count - 1, true));
+		LevelScript.Insert(index + increment, new ScriptEntry(Methods.ShowDialogue.ToString(), binaryScript.Dialogues.Count - 1f, true));
 		
 		// builder is passed by ref, so the caller carries on with this fresh builder.
 		builder = new StringBuilder();

@@ -17,7 +17,7 @@ namespace UnityEngine
             data = Encoding.UTF8.GetBytes(text);
         }
 
-        internal TextAsset(byte[] bytes)
+        public TextAsset(byte[] bytes)
         {
             data = bytes;
         }
