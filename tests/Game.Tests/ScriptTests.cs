@@ -1,0 +1,185 @@
+using System.Collections.Generic;
+using MessagePack;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class ScriptTests : GameTest
+{
+    static readonly string S1 = new string('a', 120) + ".", S2 = new string('b', 120) + ".", S3 = new string('c', 120) + ".";
+
+    static GameObject Go(string name, Transform parent = null, bool active = true)
+    {
+        var go = new GameObject(name);
+        if (parent != null)
+            go.transform.SetParent(parent);
+        go.SetActive(active);
+        return go;
+    }
+
+    static T Ui<T>(string name, Transform parent) where T : Component
+    {
+        return Go(name, parent).AddComponent<T>();
+    }
+
+    static void Tap(Button button)
+    {
+        button.OnPointerClick(new PointerEventData(EventSystem.current));
+    }
+
+    static ScriptEditor.Script Step(ScriptEditor.Methods method, string parameters = null)
+    {
+        return new ScriptEditor.Script { methodname = method, parameters = parameters };
+    }
+
+    static MessageBox BuildMessageBox()
+    {
+        var box = Go("MessageBox").AddComponent<MessageBox>();
+        box.UI = Ui<Text>("Text", box.transform);
+        box.Handler = Go("Handler", box.transform, false);
+        box.Info = Go("Info", box.transform);
+        box.Warning = Go("Warning", box.transform);
+        box.Done = Go("Done", box.transform);
+        box.BigMessage = Go("Big", box.transform, false);
+        box.BigMessageText = Ui<Text>("BigText", box.BigMessage.transform);
+        return box;
+    }
+
+    static InteractionManager BuildPrompt()
+    {
+        var manager = Go("InteractionManager").AddComponent<InteractionManager>();
+        manager.Prompt = Go("Prompt", manager.transform, false);
+        manager.PromptText = Ui<Text>("PromptText", manager.Prompt.transform);
+        manager.UseButton = Ui<Button>("Use", manager.Prompt.transform);
+        manager.Fill = Ui<Image>("Fill", manager.Prompt.transform);
+        return manager;
+    }
+
+    /// <summary>
+    /// A level scene as it holds the script: player with camera and weapons, dialogue box, objectives,
+    /// message box, blackout, the interaction root with a hidden crate, a siren and the points.
+    /// </summary>
+    sealed class Level
+    {
+        public GameObject Player, Blackout, Crate, Arrow;
+        public Dialogue Dialogue;
+        public Text Counter;
+        public AudioSource Siren;
+    }
+
+    static Level BuildLevel(string scene, BinaryGameScript script)
+    {
+        SceneManager.LoadScene(scene);
+        Resources.Register(scene, new TextAsset(MessagePackSerializer.Typeless.Serialize(script)));
+        var level = new Level();
+        level.Player = Go("Player");
+        level.Player.tag = "Player";
+        level.Player.AddComponent<CharacterController>();
+        var camera = Go("Camera", level.Player.transform);
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        var human = camera.AddComponent<Agent_Human>();
+        human.enabled = false;
+        human.Flashlight = Go("Flashlight", null, false).AddComponent<Weapon_Flashlight>();
+        human.WeaponSlots = new List<Agent_Human.WeaponSlot>
+        {
+            new Agent_Human.WeaponSlot { SlotWeapon = Go("Pistol", null, false).AddComponent<Weapon>() },
+            new Agent_Human.WeaponSlot { SlotWeapon = Go("Shotgun", null, false).AddComponent<Weapon>() },
+        };
+        Singleton<LoadGameplayComponent>.GetInstance().PlayerGO = level.Player;
+        Singleton<LoadGameplayComponent>.GetInstance().isLoaded = true;
+
+        var ground = Go("Ground").AddComponent<BoxCollider>();
+        ground.size = new Vector3(100, 1, 100);
+        ground.transform.position = new Vector3(0, -0.5f, 0);
+        Go("Spawn1").transform.position = new Vector3(5, 0.5f, 5);
+        Go("Exit").transform.position = new Vector3(20, 0, 0);
+        level.Blackout = Go("Blackout");
+        var interaction = Go("05_Interaction");
+        level.Crate = Go("Crate", interaction.transform, false);
+        var siren = Go("Siren", interaction.transform);
+        level.Siren = siren.AddComponent<AudioSource>();
+        siren.AddComponent<AudioLoopPlayer>();
+
+        level.Dialogue = Go("Dialogue").AddComponent<Dialogue>();
+        var panel = Go("Panel", level.Dialogue.transform, false);
+        level.Dialogue.Panel = panel;
+        level.Dialogue.Line = Ui<Text>("Line", panel.transform);
+        level.Dialogue.Portraits = new[] { Go("PlayerFace", panel.transform), Go("RadioFace", panel.transform) };
+        level.Dialogue.NextButton = Ui<Button>("Next", panel.transform);
+        level.Dialogue.SkipButton = Ui<Button>("Skip", panel.transform);
+
+        var objectives = Go("ObjectiveManager").AddComponent<ObjectiveManager>();
+        level.Arrow = objectives.Arrow = Go("Arrow", objectives.transform, false);
+        level.Counter = objectives.Counter = Ui<Text>("Counter", objectives.transform);
+        BuildMessageBox();
+        Go("ScriptEditor").AddComponent<ScriptEditor>();
+        Frames(3);
+        return level;
+    }
+
+    static BinaryGameScript Script(params ScriptEditor.Script[] steps)
+    {
+        var script = new BinaryGameScript();
+        script.Script.AddRange(steps);
+        script.Dialogues.Add(new ScriptEditor.DialogueEntry { actor = Dialogue.Actors.Radio, Text = "<Intro>" });
+        script.Dialogues.Add(new ScriptEditor.DialogueEntry { actor = Dialogue.Actors.Player, Text = "Roger." });
+        return script;
+    }
+
+    /// <summary>
+    /// A localisation table whose one dialogue line is three sentences too long for one box.
+    /// </summary>
+    static void RegisterLongIntro()
+    {
+        Resources.Register("Localization", new TextAsset("{\"Languages\": [\"English\"], \"LocalizationDictionary\": ["
+            + "{\"ID\": \"<Intro>\", \"Localized\": [\"" + S1 + " " + S2 + " " + S3 + "\"]}]}"));
+    }
+
+    [Fact]
+    public void LevelScriptRunsStepByStepAndARestartResumesAtTheCheckpoint()
+    {
+        RegisterLongIntro();
+        var script = Script(
+            Step(ScriptEditor.Methods.ShowObject, "Crate"),
+            Step(ScriptEditor.Methods.PlayLoop, "Siren"),
+            Step(ScriptEditor.Methods.ShowDialogue, "0"),
+            Step(ScriptEditor.Methods.WaitForTimer, "1"),
+            Step(ScriptEditor.Methods.Checkpoint1, "Spawn1"),
+            Step(ScriptEditor.Methods.SetFragGoal, "2"),
+            Step(ScriptEditor.Methods.HideObject, "Crate"),
+            Step(ScriptEditor.Methods.GoTo, "Exit"));
+        var level = BuildLevel("Level_1", script);
+
+        Assert.False(level.Blackout.activeSelf);
+        Assert.True(level.Crate.activeSelf);
+        Assert.True(level.Siren.isPlaying);
+        Assert.Equal(S1 + " " + S2 + " ", level.Dialogue.Line.text);
+        Assert.True(level.Dialogue.Portraits[1].activeSelf);
+        Tap(level.Dialogue.NextButton);
+        Assert.Equal(S3 + " ", level.Dialogue.Line.text);
+        Tap(level.Dialogue.NextButton);
+        Assert.False(level.Dialogue.Panel.activeSelf);
+
+        Engine.Run(1.1f, 1f / 30f);
+        var saved = PlayerBinaryDataManager.GetLevelData("Level_1").Checkpoints;
+        Assert.Equal(0, saved[saved.Count - 1].CheckpointID);
+        Assert.Equal("2", level.Counter.text);
+        Singleton<StatisticsManager>.GetInstance().Kills += 2;
+        Frames(1);
+        Assert.False(level.Crate.activeSelf);
+        Assert.True(level.Arrow.activeSelf);
+        level.Player.transform.position = new Vector3(19, 0, 0);
+        Frames(1);
+        Assert.False(level.Arrow.activeSelf);
+
+        level = BuildLevel("Level_1", script);
+        Assert.True(level.Crate.activeSelf);
+        Assert.True(level.Siren.isPlaying);
+        Assert.False(level.Dialogue.Panel.activeSelf);
+        Assert.Equal(new Vector3(5, 1, 5), level.Player.transform.position);
+        Assert.Equal("2", level.Counter.text);
+    }
+}
