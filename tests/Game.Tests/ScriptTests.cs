@@ -8,6 +8,19 @@ using Xunit;
 
 public class ScriptTests : GameTest
 {
+    /// <summary>
+    /// The main camera's sound receiver, as the scene holds it.
+    /// </summary>
+    sealed class Speaker : MonoBehaviour
+    {
+        public List<string> Played = new List<string>();
+
+        void PlaySound(string name)
+        {
+            Played.Add(name);
+        }
+    }
+
     static readonly string S1 = new string('a', 120) + ".", S2 = new string('b', 120) + ".", S3 = new string('c', 120) + ".";
 
     static GameObject Go(string name, Transform parent = null, bool active = true)
@@ -69,7 +82,7 @@ public class ScriptTests : GameTest
         public AudioSource Siren;
     }
 
-    static Level BuildLevel(string scene, BinaryGameScript script)
+    static Level BuildLevel(string scene, BinaryGameScript script, System.Action addToScene = null)
     {
         SceneManager.LoadScene(scene);
         Resources.Register(scene, new TextAsset(MessagePackSerializer.Typeless.Serialize(script)));
@@ -116,6 +129,7 @@ public class ScriptTests : GameTest
         level.Counter = objectives.Counter = Ui<Text>("Counter", objectives.transform);
         BuildMessageBox();
         Go("ScriptEditor").AddComponent<ScriptEditor>();
+        addToScene?.Invoke();
         Frames(3);
         return level;
     }
@@ -181,5 +195,181 @@ public class ScriptTests : GameTest
         Assert.False(level.Dialogue.Panel.activeSelf);
         Assert.Equal(new Vector3(5, 1, 5), level.Player.transform.position);
         Assert.Equal("2", level.Counter.text);
+    }
+
+    static InteractionTarget_Door BuildDoor(string name, Transform leaf)
+    {
+        var go = Go(name);
+        go.AddComponent<NavMeshObstacle>();
+        go.AddComponent<OcclusionPortal>();
+        var door = go.AddComponent<InteractionTarget_Door>();
+        door.TimeToFill = 0.5f;
+        door.Buttons = new MeshRenderer[0];
+        door.MovingObjects = new[] { leaf };
+        door.MovingObjectsClosed = new[] { Vector3.zero };
+        door.MovingObjectsOpen = new[] { new Vector3(0, 3, 0) };
+        door.RotatingObjects = new Transform[0];
+        return door;
+    }
+
+    static Collider BuildPlayerBody()
+    {
+        Singleton<LoadGameplayComponent>.GetInstance().isLoaded = true;
+        var body = Go("Player").AddComponent<CapsuleCollider>();
+        body.gameObject.tag = "Player";
+        return body;
+    }
+
+    [Fact]
+    public void DoorOpensAndClosesALockedOneRefusesAndABarricadeIsBrokenAndRebuilt()
+    {
+        SceneManager.LoadScene("Arena");
+        var prompt = BuildPrompt();
+        var player = BuildPlayerBody();
+        var leaf = Go("Leaf").transform;
+        var door = BuildDoor("Door", leaf);
+        var barricade = Go("Barricade");
+        var agent = barricade.AddComponent<AI_Agent>();
+        agent.BaseHealth = 300;
+        var parts = barricade.AddComponent<InteractionTarget_Barricade>();
+        parts.TimeToFill = 0.5f;
+        parts.Full = Go("Full", barricade.transform);
+        parts.Half = Go("Half", barricade.transform);
+        parts.Destroyed = Go("Destroyed", barricade.transform);
+        Frames(1);
+
+        door.SendMessage("OnTriggerEnter", player);
+        Assert.Equal("Open", prompt.PromptText.text);
+        Tap(prompt.UseButton);
+        Engine.Run(2f, 1f / 30f);
+        Assert.Equal(new Vector3(0, 3, 0), leaf.localPosition);
+        Assert.Equal("Close", prompt.PromptText.text);
+        Tap(prompt.UseButton);
+        Engine.Run(2f, 1f / 30f);
+        Assert.Equal(Vector3.zero, leaf.localPosition);
+        door.SendMessage("Lock");
+        Assert.False(prompt.Prompt.activeSelf);
+        door.SendMessage("OnTriggerEnter", player);
+        door.Interact();
+        Engine.Run(2f, 1f / 30f);
+        Assert.False(prompt.Prompt.activeSelf);
+        Assert.Equal(Vector3.zero, leaf.localPosition);
+
+        Assert.True(parts.Destroyed.activeSelf);
+        barricade.SendMessage("OnTriggerEnter", player);
+        Assert.Equal("Construct", prompt.PromptText.text);
+        Tap(prompt.UseButton);
+        Engine.Run(1f, 1f / 30f);
+        Assert.True(parts.Full.activeSelf);
+        Assert.Equal("Destroy", prompt.PromptText.text);
+        Assert.False(prompt.UseButton.interactable);
+        agent.TakeDamage(200);
+        Assert.True(parts.Half.activeSelf);
+        agent.TakeDamage(100);
+        Assert.True(parts.Destroyed.activeSelf);
+        Assert.False(prompt.Prompt.activeSelf);
+    }
+
+    [Fact]
+    public void LeavingAnotherTargetKeepsThePromptOfTheOneThePlayerStandsAt()
+    {
+        var prompt = BuildPrompt();
+        var player = BuildPlayerBody();
+        var near = BuildDoor("Near", Go("NearLeaf").transform);
+        var far = BuildDoor("Far", Go("FarLeaf").transform);
+        Frames(1);
+        near.SendMessage("OnTriggerEnter", player);
+        far.SendMessage("OnTriggerExit", player);
+        Assert.True(prompt.Prompt.activeSelf);
+        near.SendMessage("OnTriggerExit", player);
+        Assert.False(prompt.Prompt.activeSelf);
+    }
+
+    [Fact]
+    public void TutorialTipsShowOnceEachInOrder()
+    {
+        SceneManager.LoadScene("Level_1");
+        var box = BuildMessageBox();
+        var shown = new List<string>();
+        for (int frame = 0; frame < 30 * 16; frame++)
+        {
+            if (frame == 45)
+            {
+                box.ShowFireTip();
+                box.ShowInteractTip();
+                box.ShowInteractTip();
+            }
+            bool wasShown = box.Handler.activeSelf;
+            Frames(1);
+            if (box.Handler.activeSelf && !wasShown)
+                shown.Add(box.UI.text);
+        }
+        Assert.Equal(new[]
+        {
+            "Release the stick to stop.", "Drag on the right side of the screen to aim.",
+            "Aim at a zombie and your weapon fires by itself.", "Follow the arrow to your objective.",
+            "Change controls and sound in the settings.", "Hold your aim on an object to use it.",
+        }, shown);
+    }
+
+    [Fact]
+    public void TipsWaitWhileTheTutorialIsOffAndShowOnceItIsOn()
+    {
+        SceneManager.LoadScene("Level_1");
+        var box = BuildMessageBox();
+        PlayerBinaryDataManager.SettingsData.Tutorial = false;
+        box.ShowInteractTip();
+        Frames(2);
+        Assert.False(box.Handler.activeSelf);
+        PlayerBinaryDataManager.SettingsData.Tutorial = true;
+        box.ShowInteractTip();
+        Frames(2);
+        Assert.Equal("Hold your aim on an object to use it.", box.UI.text);
+    }
+
+    [Fact]
+    public void ScriptGoesOnPastHidingAHiddenObjectAndSkipJumpsOverTheWholeDialogue()
+    {
+        RegisterLongIntro();
+        var level = BuildLevel("Level_1", Script(
+            Step(ScriptEditor.Methods.HideObject, "Crate"),
+            Step(ScriptEditor.Methods.ShowDialogue, "0"),
+            Step(ScriptEditor.Methods.ShowDialogue, "1"),
+            Step(ScriptEditor.Methods.PlayLoop, "Siren")));
+        Assert.True(level.Dialogue.Panel.activeSelf);
+        Tap(level.Dialogue.SkipButton);
+        Assert.False(level.Dialogue.Panel.activeSelf);
+        Assert.True(level.Siren.isPlaying);
+    }
+
+    [Fact]
+    public void TimerGoalCountsOutItsLastTenSecondsThenTheScriptGoesOn()
+    {
+        PlayerBinaryDataManager.SettingsData.Tutorial = false;
+        var level = BuildLevel("Level_1", Script(
+            Step(ScriptEditor.Methods.SetTimerGoal, "12"),
+            Step(ScriptEditor.Methods.ShowObject, "Crate")));
+        var speaker = Camera.main.gameObject.AddComponent<Speaker>();
+        Engine.Run(12.2f, 1f / 30f);
+        Assert.Equal(new[] { "10", "9", "8", "7", "6", "5", "4", "3", "2", "1" }, speaker.Played);
+        Assert.True(level.Crate.activeSelf);
+    }
+
+    [Fact]
+    public void SwitchToLMLoadsTheNamedLightmapsAndProbes()
+    {
+        var night = new Texture2D(4, 4);
+        var probes = ScriptableObject.CreateInstance<LightProbeData>();
+        probes.ProbesValues = new float[27];
+        probes.ProbesValues[0] = 0.5f;
+        LightmapSettings.lightProbes = new LightProbes();
+        BuildLevel("Level_1", Script(Step(ScriptEditor.Methods.SwitchToLM, "Night")), () =>
+        {
+            var lightmaps = Go("Lightmaps").AddComponent<Lightmap_Controller>();
+            lightmaps.Lightmaps.Add(new Lightmap_Controller.LightmapEntry { Name = "Day", Textures = new[] { new Texture2D(4, 4) } });
+            lightmaps.Lightmaps.Add(new Lightmap_Controller.LightmapEntry { Name = "Night", Textures = new[] { night }, Probes = probes });
+        });
+        Assert.Same(night, LightmapSettings.lightmaps[0].lightmapFar);
+        Assert.Equal(0.5f, LightmapSettings.lightProbes.bakedProbes[0][0, 0]);
     }
 }
