@@ -53,7 +53,7 @@ public class ObjectiveManager : MonoBehaviour
         this.timer = timer;
         killsAtStart = Singleton<StatisticsManager>.GetInstance().Kills;
         Arrow.SetActive(arrow);
-        Counter.gameObject.SetActive(target == null);
+        Counter.gameObject.SetActive(frags > 0 || timer > 0f);
     }
 
     private void Update()
@@ -87,7 +87,6 @@ public class ObjectiveManager : MonoBehaviour
     private void Done()
     {
         Set(null, false, 0, 0);
-        Counter.gameObject.SetActive(false);
         Singleton<ScriptEditor>.GetInstance().NextStep();
     }
 }
