@@ -68,8 +68,10 @@ public class FileLogger : Singleton<FileLogger>, ILogger
         if (HasError && !Sended)
         {
             Sended = true;
-            // Closing flushes the writer, so ReadAllLines in SendLog sees every row.
+            // Closing flushes the writer, so ReadAllLines in SendLog sees every row. A later
+            // WriteLog starts a new file.
             SW.Close();
+            SW = null;
             SendLog();
         }
     }

@@ -119,9 +119,13 @@ public static class PlayerBinaryDataManager
         return level;
     }
 
+    /// <summary>
+    /// Stores and saves a level's progress, so a checkpoint outlasts the session.
+    /// </summary>
     public static void SetLevelData(string levelID, LevelData level)
     {
         Data.Levels[levelID] = level;
+        SaveBinaryPrefs();
     }
 
     public static void SaveBinaryPrefs()

@@ -52,6 +52,7 @@ public class BootTests : GameTest
         Debug.Log("player entered the hospital");
         Debug.LogError("boom");
         Debug.LogError("second error");
+        Singleton<Dispather>.GetInstance().Logger.WriteLog("still logging");
 
         var crash = UnityAnalyticsApi.Sent.Single(e => e.Name == "Error Message");
         string report = (string)crash.Data["Error Message"];
