@@ -47,6 +47,7 @@ public class PlayerTests : GameTest
     /// </summary>
     static Agent_Human Player()
     {
+        new GameObject("Gameplay").AddComponent<LoadGameplayComponent>();
         var root = new GameObject("Player") { tag = "Player" };
         root.AddComponent<CharacterController>();
         root.AddComponent<Rigidbody>();
@@ -129,7 +130,7 @@ public class PlayerTests : GameTest
         var player = Player();
         var zombie = Zombie(5);
         Weapon pistol = player.CurrentWeapon;
-        Assert.True(Singleton<LoadGameplayComponent>.GetInstance().isLoaded);
+        Assert.True(Singleton<LoadGameplayComponent>.GetInstance().isLoaded, string.Join("\n", errors));
 
         player.StartFire();
         Frames(1);
@@ -152,5 +153,174 @@ public class PlayerTests : GameTest
         Engine.Run(6, 1f / 30f);
         Assert.True(player.GameOverUI.activeSelf);
         Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void MovementStickSetsTheAxesThatMoveThePlayer()
+    {
+        InputAxisWrapper.DisableKeyboardInput = true;
+        var player = Player();
+        var stick = Ui<Joystick>("MoveStick");
+        stick.Pointer = Ui<RectTransform>("Pointer");
+        stick.Joystick_Image = Ui<RectTransform>("Stick");
+        Frames(1);
+
+        ((IPointerDownHandler)stick).OnPointerDown(new PointerEventData(null) { position = new Vector2(100, 100) });
+        ((IDragHandler)stick).OnDrag(new PointerEventData(null) { position = new Vector2(100, 180) });
+        Assert.Equal(1f, InputAxisWrapper.Vertical);
+        Assert.Equal(0f, InputAxisWrapper.Horizontal);
+        Engine.Run(1, 1f / 30f);
+        Assert.InRange(player.transform.parent.position.z, 0.5f, 10f);
+
+        ((IPointerUpHandler)stick).OnPointerUp(new PointerEventData(null));
+        Assert.Equal(0f, InputAxisWrapper.Vertical);
+        Assert.False(InputAxisWrapper.LeftTouch);
+    }
+
+    [Fact]
+    public void AutoFireRepeatsAtTheFireRateReloadsAnEmptyClipAndRaisesOutOfAmmoOnce()
+    {
+        Player();
+        var zombie = Zombie(5);
+        var gun = Gun(3, 3);
+        int outOfAmmo = 0;
+        gun.OutOfAmmo += () => outOfAmmo++;
+
+        gun.StartFire();
+        Engine.Run(0.25f, 0.01f);
+        Assert.Equal(0, gun.Clip);
+        Assert.True(gun.Reloading);
+        gun.StartFire();
+        Assert.Equal(70, zombie.Health);
+
+        Engine.Run(1.1f, 0.01f);
+        Assert.Equal(new[] { 0, 0 }, new[] { gun.Ammo, outOfAmmo });
+        Engine.Run(0.5f, 0.01f);
+        gun.EndFire();
+        Assert.Equal(new[] { 0, 1 }, new[] { gun.Clip, outOfAmmo });
+        gun.StartFire();
+        Frames(5);
+        Assert.Equal(1, outOfAmmo);
+        Assert.Equal(40, zombie.Health);
+    }
+
+    [Fact]
+    public void AWeaponWithoutAmmoTypeNeverSpendsItsAmmoNorRunsOut()
+    {
+        Player();
+        var gun = Gun(1, 0, Weapon.AmmoType.None);
+        bool outOfAmmo = false;
+        gun.OutOfAmmo += () => outOfAmmo = true;
+        gun.StartFire();
+        gun.EndFire();
+        Engine.Run(1.2f, 0.05f);
+        Assert.Equal(new[] { 3, 0 }, new[] { gun.Clip, gun.Ammo });
+        Assert.False(outOfAmmo);
+    }
+
+    [Fact]
+    public void AnAmmoPickupAddsAClipOnlyToItsOwnWeaponsUpToTheirMaximum()
+    {
+        var player = Player();
+        Weapon heavy = player.WeaponSlots[1].SlotWeapon;
+        Weapon light = player.WeaponSlots[0].SlotWeapon;
+        heavy.Ammo = 0;
+        int lightAmmo = light.Ammo;
+        player.CollectAmmo(heavy.CollectableClipID);
+        Assert.Equal(heavy.ClipSize, heavy.Ammo);
+        Assert.Equal(lightAmmo, light.Ammo);
+        for (int i = 0; i < heavy.MaxClips + 1; i++) player.CollectAmmo(heavy.CollectableClipID);
+        Assert.Equal(heavy.ClipSize * heavy.MaxClips, heavy.Ammo);
+    }
+
+    [Fact]
+    public void TheFlashlightDrainsItsBatteryUntilMadeInfinite()
+    {
+        var player = Player();
+        player.CollectAmmo(Weapon.AmmoType.Batteries);
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.G_PlayerFlashlight_Toggle);
+        Engine.Run(3.05f, 0.05f);
+        Assert.Equal(97, player.Flashlight.Clip);
+
+        player.Flashlight.CollectableClipID = Weapon.AmmoType.None;
+        Engine.Run(3, 0.05f);
+        Assert.Equal(97, player.Flashlight.Clip);
+        Assert.True(player.Flashlight.Flashlight.enabled);
+    }
+
+    [Fact]
+    public void AMedkitHealsAndCountsDownTheSavedMedkits()
+    {
+        PlayerBinaryDataManager.WeaponsData.Medkits = 2;
+        var player = Player();
+        player.TakeDamage(70);
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.G_PlayerUseMedkit);
+        Engine.Run(2.5f, 1f / 30f);
+        Assert.Equal(100, player.Health);
+        PlayerBinaryDataManager.Reload();
+        Assert.Equal(1, PlayerBinaryDataManager.WeaponsData.Medkits);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AThrownGrenadeSpendsOneGrenade()
+    {
+        PlayerBinaryDataManager.WeaponsData.Grenades = 3;
+        var player = Player();
+        Input.PressKey(KeyCode.Space);
+        Engine.Run(3, 1f / 30f);
+        Assert.Equal(2, player.Grenade.Ammo);
+        Assert.False(player.Grenade.gameObject.activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void AWeaponCrateGivesAnExtraWeaponThatIsDroppedWhenEmpty()
+    {
+        var player = Player();
+        var crate = new GameObject("Crate").AddComponent<WeaponCrate>();
+        crate.Weapon = IAPid.weapon_ar_scarh;
+        crate.AmmoClips = 1;
+        crate.SendMessage("OnTriggerEnter", player.transform.parent.GetComponent<CharacterController>());
+        Engine.Run(2, 1f / 30f);
+        Weapon extra = player.CurrentWeapon;
+        Assert.Equal(IAPid.weapon_ar_scarh, extra.GoogleIAPKey);
+        Assert.False(crate.gameObject.activeSelf);
+
+        extra.Clip = 1;
+        extra.Ammo = 0;
+        player.StartFire();
+        Engine.Run(2, 1f / 30f);
+        Assert.Same(player.WeaponSlots[0].SlotWeapon, player.CurrentWeapon);
+        Assert.Equal(2, player.WeaponSlots.Count);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheLevelEndCompletesTheLevelAndShowsItsScreen()
+    {
+        var player = Player();
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.G_LevelComplete);
+        Engine.Run(7, 1f / 30f);
+        Assert.True(player.LevelCompleteUI.activeSelf);
+        Assert.True(PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).isCompleted);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void ZoomMagnifiesFourTimesThroughASavedScopeAndEndsOnASwitch()
+    {
+        PlayerBinaryDataManager.WeaponsData.SetSight(IAPid.defaultHeavyWeapon.ToString(), (int)Weapon.SightType.acog);
+        var player = Player();
+        Input.PressKey(KeyCode.F);
+        Frames(1);
+        Assert.Equal(30f, Camera.main.fieldOfView);
+        Input.PressKey(KeyCode.E);
+        Frames(1);
+        Assert.Equal(60f, Camera.main.fieldOfView);
+        Engine.Run(2, 1f / 30f);
+        Input.PressKey(KeyCode.F);
+        Frames(1);
+        Assert.Equal(15f, Camera.main.fieldOfView);
     }
 }
