@@ -32,8 +32,10 @@ public class CharacterMoveAndLook : Singleton<CharacterMoveAndLook>
             pitch = Mathf.Clamp(pitch - InputAxisWrapper.MouseY * LookSpeed * Time.deltaTime, -80f, 80f);
         }
 
+        // A level script may reach this before the player's camera is in the scene.
+        Camera view = Camera.main;
         float shake = shaking ? Random.Range(-ShakeAmplitude, ShakeAmplitude) : 0f;
-        Camera.main.transform.localRotation = Quaternion.Euler(pitch + shake, shake, 0);
+        if (view != null) view.transform.localRotation = Quaternion.Euler(pitch + shake, shake, 0);
     }
 
     public void LookAt(Vector3 position, bool slow, bool back)

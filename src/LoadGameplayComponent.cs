@@ -1,7 +1,7 @@
 /*
  * Tells level scripts and interaction targets when gameplay is ready: once the player root
- * (tagged Player) is in the scene and its Agent_Human has initialised, PlayerGO holds the root and
- * isLoaded turns true.
+ * (tagged Player) is in the scene, PlayerGO holds it and isLoaded turns true. The player's own
+ * Start has run by the frame after.
  */
 using UnityEngine;
 
@@ -14,6 +14,6 @@ public class LoadGameplayComponent : Singleton<LoadGameplayComponent>
     {
         if (isLoaded) return;
         PlayerGO = GameObject.FindGameObjectWithTag("Player");
-        isLoaded = PlayerGO != null && PlayerGO.GetComponentInChildren<Agent_Human>().isInited;
+        isLoaded = PlayerGO != null;
     }
 }

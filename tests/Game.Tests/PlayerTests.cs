@@ -18,6 +18,7 @@ public class PlayerTests : GameTest
     public override void Dispose()
     {
         Application.logMessageReceived -= Log;
+        InputAxisWrapper.DisableKeyboardInput = Application.isMobilePlatform;
         base.Dispose();
     }
 
@@ -322,5 +323,32 @@ public class PlayerTests : GameTest
         Input.PressKey(KeyCode.F);
         Frames(1);
         Assert.Equal(15f, Camera.main.fieldOfView);
+    }
+
+    [Fact]
+    public void AutoFireShootsOnlyWhileAnEnemyIsInView()
+    {
+        PlayerBinaryDataManager.SettingsData.AutoFire = true;
+        var player = Player();
+        var zombie = Zombie(5);
+        Frames(10);
+        Assert.Equal(100, zombie.Health);
+        zombie.gameObject.layer = 11;
+        Frames(1);
+        Assert.True(zombie.Health < 100);
+        zombie.gameObject.layer = 0;
+        Frames(1);
+        Assert.False(player.CurrentWeapon.isFiring);
+    }
+
+    [Fact]
+    public void AfterAnAbortTheEndScreenShowsAndDamageIsIgnored()
+    {
+        var player = Player();
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.G_PlayerAbortGame);
+        Assert.True(player.EndGameUI.activeSelf);
+        Assert.False(InputAxisWrapper.EnableInput);
+        player.TakeDamage(150);
+        Assert.Equal(100, player.Health);
     }
 }
