@@ -1,6 +1,7 @@
 /*
  * Weapon's firing: shots along the main camera's view, automatic fire at FireRate (rounds per
- * minute) while the trigger is held, the clip and spare ammo, reloading and collecting ammo.
+ * minute) while the trigger is held, the clip and spare ammo, reloading (a held trigger on an
+ * empty clip reloads first, then fires) and collecting ammo.
  * A weapon whose CollectableClipID is AmmoType.None never spends its spare ammo.
  */
 using System;
@@ -50,6 +51,12 @@ public partial class Weapon
         if (isFiring && FireRate > 0 && Time.time >= nextShot) Shot();
     }
 
+    void OnDisable()
+    {
+        // A weapon put away stops its reload with it.
+        Reloading = false;
+    }
+
     public void StartFire()
     {
         isFiring = true;
@@ -83,6 +90,8 @@ public partial class Weapon
         Reloading = false;
         int count = CollectableClipID == AmmoType.None ? ClipSize - Clip : Mathf.Min(ClipSize - Clip, Ammo);
         LoadAmmoIntoClip(count, CollectableClipID == AmmoType.None ? 0 : count);
+        // A trigger still held fires as soon as the clip is in.
+        if (isFiring) Shot();
     }
 
     public void AnimatorRewind()

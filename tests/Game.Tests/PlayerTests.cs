@@ -264,14 +264,19 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void AThrownGrenadeSpendsOneGrenade()
+    public void EachThrownGrenadeHitsAndSpendsOneGrenade()
     {
         PlayerBinaryDataManager.WeaponsData.Grenades = 3;
         var player = Player();
+        var zombie = Zombie(5);
         Input.PressKey(KeyCode.Space);
         Engine.Run(3, 1f / 30f);
+        Assert.True(zombie.Health < 100);
         Assert.Equal(2, player.Grenade.Ammo);
         Assert.False(player.Grenade.gameObject.activeSelf);
+        Input.PressKey(KeyCode.Space);
+        Engine.Run(3, 1f / 30f);
+        Assert.Equal(1, player.Grenade.Ammo);
         Assert.Empty(errors);
     }
 
