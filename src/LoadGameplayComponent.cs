@@ -1,7 +1,19 @@
+/*
+ * Tells level scripts and interaction targets when gameplay is ready: once the player root
+ * (tagged Player) is in the scene, PlayerGO holds it and isLoaded turns true. The player's own
+ * Start has run by the frame after.
+ */
 using UnityEngine;
 
 public class LoadGameplayComponent : Singleton<LoadGameplayComponent>
 {
     public bool isLoaded;
     public GameObject PlayerGO;
+
+    void Update()
+    {
+        if (isLoaded) return;
+        PlayerGO = GameObject.FindGameObjectWithTag("Player");
+        isLoaded = PlayerGO != null;
+    }
 }
