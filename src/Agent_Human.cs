@@ -239,6 +239,7 @@ public class Agent_Human : AI_Agent
 
         OnAmmoPickup += Grenade._CollectAmmo;
         OnAmmoPickup += Medkit._CollectAmmo;
+        OnAmmoPickup += CheckAllAmmo;
 
         Singleton<StatisticsManager>.GetInstance().OnFrag += KillsByWeapon;
 
@@ -828,8 +829,8 @@ public class Agent_Human : AI_Agent
     private System.Action<int> OnAmmoPickup;
 
     /// <summary>
-    /// Every handler subscribed in Init receives the id: both slot weapons, flashlight, grenade and
-    /// medkit.
+    /// Every handler subscribed in Init receives the id: both slot weapons, flashlight, grenade,
+    /// medkit and the full-ammo check.
     /// </summary>
     public void CollectAmmo(int id)
     {

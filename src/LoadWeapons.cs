@@ -12,9 +12,8 @@ public class LoadWeapons : Singleton<LoadWeapons>
     {
         Weapon medkit = Make<Weapon_Medkit>("medkit", Holder());
         medkit.CollectableClipID = -1;
-        Weapon grenade = Make<Weapon>("grenade", Holder());
+        Weapon grenade = Make<Weapon_Grenade>("grenade", Holder());
         grenade.CollectableClipID = 9;
-        grenade.Ammo = PlayerBinaryDataManager.WeaponsData.Grenades;
         return new[]
         {
             LoadWeponForce(PlayerBinaryDataManager.WeaponsData.LightWeapon),

@@ -78,12 +78,13 @@ public class BootTests : GameTest
         {
             var logger = new GameObject("NetworkLogger").AddComponent<NetworkLogger>();
             logger.DebugPort = ((IPEndPoint)listener.LocalEndpoint).Port;
-            Singleton<NetworkLogger>.GetInstance().WriteLog("queued ", 1);
+            logger.WriteLog("queued ", 1);
+            Singleton<NetworkLogger>.GetInstance();
             using (TcpClient server = listener.AcceptTcpClient())
             {
                 NetworkStream stream = server.GetStream();
                 // Lines written before the client sees its connection are queued behind "queued 1".
-                for (int i = 0; i < 100 && !stream.DataAvailable; i++)
+                for (int i = 0; i == 0 || i < 100 && !stream.DataAvailable; i++)
                 {
                     logger.WriteLog("live");
                     System.Threading.Thread.Sleep(50);
