@@ -264,7 +264,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void EachThrownGrenadeHitsAndSpendsOneGrenade()
+    public void EachThrownGrenadeHitsAndSpendsOneSavedGrenade()
     {
         PlayerBinaryDataManager.WeaponsData.Grenades = 3;
         var player = Player();
@@ -277,6 +277,10 @@ public class PlayerTests : GameTest
         Input.PressKey(KeyCode.Space);
         Engine.Run(3, 1f / 30f);
         Assert.Equal(1, player.Grenade.Ammo);
+        player.RewardGrenades();
+        Assert.Equal(4, player.Grenade.Ammo);
+        PlayerBinaryDataManager.Reload();
+        Assert.Equal(4, PlayerBinaryDataManager.WeaponsData.Grenades);
         Assert.Empty(errors);
     }
 
