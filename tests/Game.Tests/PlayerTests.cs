@@ -280,7 +280,7 @@ public class PlayerTests : GameTest
         player.RewardGrenades();
         Assert.Equal(4, player.Grenade.Ammo);
         PlayerBinaryDataManager.Reload();
-        Assert.Equal(4, PlayerBinaryDataManager.WeaponsData.Grenades);
+        Assert.Equal(1, PlayerBinaryDataManager.WeaponsData.Grenades);
         Assert.Empty(errors);
     }
 
