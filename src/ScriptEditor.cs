@@ -1037,7 +1037,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 
 	private void SpawnCivillianZombie(string ObjectName)
 	{
-		Singleton<Dispather>.GetInstance().Respawner.Spawn(GameObject.Find(ObjectName).GetComponent<SpawnPoint>(),"Civiliian");
+		Singleton<Dispather>.GetInstance().Respawner.Spawn(GameObject.Find(ObjectName).GetComponent<SpawnPoint>(),"Civillian");
 		NextStep();
 	}
 
