@@ -12,6 +12,7 @@
  *   quit                        ends the program
  */
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -24,8 +25,10 @@ public static class Program
     public static void Main()
     {
         Singleton<Dispather>.GetInstance();
-        // The menu scene holds the manager of the screens built at run time.
+        // The menu scene holds the manager of the screens built at run time and the online
+        // services' object, which the login window switches on.
         Singleton<RuntimeUIManager>.GetInstance();
+        new GameObject("GameSparks").AddComponent<GameSparksUnity>().enabled = false;
         Engine.Step(Frame);
 
         string line;
@@ -89,15 +92,42 @@ public static class Program
     }
 
     /// <summary>
-    /// The active control whose object name or label is the given text.
+    /// The active control whose object name or label is the given text; "name#2" is the second
+    /// of several, in the order screen prints them.
     /// </summary>
     static T Find<T>(string label) where T : Component
     {
-        T found = UnityEngine.Object.FindObjectsOfType<T>()
-            .FirstOrDefault(c => c.gameObject.name == label || Label(c) == label);
+        int hash = label.LastIndexOf('#'), nth = 1;
+        if (hash > 0 && int.TryParse(label.Substring(hash + 1), out nth))
+            label = label.Substring(0, hash);
+        else
+            nth = 1;
+        T found = Shown().SelectMany(go => go.GetComponents<T>())
+            .Where(c => c.gameObject.name == label || Label(c) == label).Skip(nth - 1).FirstOrDefault();
         if (found == null)
             throw new ArgumentException("no " + typeof(T).Name + " called " + label);
         return found;
+    }
+
+    /// <summary>
+    /// The active objects under the root canvases, in the order screen prints them.
+    /// </summary>
+    static IEnumerable<GameObject> Shown()
+    {
+        return UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null)
+            .SelectMany(c => Below(c.transform));
+    }
+
+    static IEnumerable<GameObject> Below(Transform node)
+    {
+        foreach (Transform child in node)
+        {
+            if (!child.gameObject.activeSelf)
+                continue;
+            yield return child.gameObject;
+            foreach (GameObject below in Below(child))
+                yield return below;
+        }
     }
 
     static string Label(Component control)
@@ -108,24 +138,28 @@ public static class Program
 
     static void PrintScreen()
     {
+        var seen = new Dictionary<string, int>();
         foreach (Canvas canvas in UnityEngine.Object.FindObjectsOfType<Canvas>().Where(c => c.transform.parent == null))
         {
             Console.WriteLine("[" + canvas.name + "]");
-            Print(canvas.transform, 1);
+            foreach (GameObject go in Below(canvas.transform))
+            {
+                string shown = Describe(go);
+                if (shown == null)
+                    continue;
+                // Controls sharing a name are told apart as name#2, name#3...
+                int count;
+                seen[go.name] = count = seen.TryGetValue(go.name, out count) ? count + 1 : 1;
+                if (!shown.StartsWith("\"") && count > 1)
+                    shown = shown.Replace(" " + go.name, " " + go.name + "#" + count);
+                Console.WriteLine(new string(' ', Depth(go.transform) * 2) + shown);
+            }
         }
     }
 
-    static void Print(Transform node, int depth)
+    static int Depth(Transform node)
     {
-        foreach (Transform child in node)
-        {
-            if (!child.gameObject.activeSelf)
-                continue;
-            string shown = Describe(child.gameObject);
-            if (shown != null)
-                Console.WriteLine(new string(' ', depth * 2) + shown);
-            Print(child, depth + 1);
-        }
+        return node.parent == null ? 0 : 1 + Depth(node.parent);
     }
 
     static string Describe(GameObject go)
@@ -135,7 +169,7 @@ public static class Program
             return "button " + go.name + (button.interactable ? "" : " (disabled)");
         Toggle toggle = go.GetComponent<Toggle>();
         if (toggle != null)
-            return "toggle " + go.name + (toggle.isOn ? " [x]" : " [ ]");
+            return "toggle " + go.name + (toggle.isOn ? " [x]" : " [ ]") + (toggle.interactable ? "" : " (disabled)");
         Dropdown dropdown = go.GetComponent<Dropdown>();
         if (dropdown != null)
             return "dropdown " + go.name + ": " + string.Join(" | ", dropdown.options.Select((o, i) => (i == dropdown.value ? "*" : "") + o.text));
