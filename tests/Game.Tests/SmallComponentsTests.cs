@@ -100,4 +100,60 @@ public class SmallComponentsTests : GameTest
         limb.gameObject.SendMessage("TakeDamage", 20);
         Assert.Equal(30, agent.Health);
     }
+
+    static Transform WithChildren(string name, int count, bool active = true)
+    {
+        var parent = new GameObject(name);
+        parent.SetActive(active);
+        for (int i = 0; i < count; i++)
+            new GameObject(name + i).transform.SetParent(parent.transform);
+        return parent.transform;
+    }
+
+    static int ActiveChildren(Transform parent)
+    {
+        int count = 0;
+        foreach (Transform child in parent)
+            if (child.gameObject.activeSelf) count++;
+        return count;
+    }
+
+    [Fact]
+    public void RandomChildrenShowsExactlyOneChild()
+    {
+        Transform parent = WithChildren("Props", 4, false);
+        parent.gameObject.AddComponent<RandomChildren>();
+        parent.gameObject.SetActive(true);
+        Assert.Equal(1, ActiveChildren(parent));
+    }
+
+    [Fact]
+    public void RandomHairsNeverPicksTheHatUnlessItIsHalloween()
+    {
+        Transform hairs = WithChildren("Hairs", 3, false);
+        hairs.gameObject.AddComponent<RandomHairs>();
+        for (int i = 0; i < 10; i++)
+        {
+            hairs.gameObject.SetActive(true);
+            Assert.False(hairs.GetChild(0).gameObject.activeSelf);
+            Assert.Equal(1, ActiveChildren(hairs));
+            hairs.gameObject.SetActive(false);
+        }
+        PlayerBinaryDataManager.SettingsData.Haloween = true;
+        hairs.gameObject.SetActive(true);
+        Assert.True(hairs.GetChild(0).gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ShowRndChildrenNeverRepeatsTheLastSoundtrack()
+    {
+        PlayerBinaryDataManager.PlayerData.LastSoundtrack = 1;
+        Transform tracks = WithChildren("Soundtracks", 2);
+        foreach (Transform track in tracks) track.gameObject.SetActive(false);
+        tracks.gameObject.AddComponent<ShowRndChildren>();
+        Frames(1);
+        Assert.True(tracks.GetChild(0).gameObject.activeSelf);
+        Assert.False(tracks.GetChild(1).gameObject.activeSelf);
+        Assert.Equal(0, PlayerBinaryDataManager.PlayerData.LastSoundtrack);
+    }
 }
