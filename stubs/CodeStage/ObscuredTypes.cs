@@ -22,26 +22,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
             return value.value;
         }
 
-        public static ObscuredInt operator ++(ObscuredInt input)
-        {
-            return new ObscuredInt(input.value + 1);
-        }
-
-        public static ObscuredInt operator --(ObscuredInt input)
-        {
-            return new ObscuredInt(input.value - 1);
-        }
-
-        public static bool operator ==(ObscuredInt a, ObscuredInt b)
-        {
-            return a.value == b.value;
-        }
-
-        public static bool operator !=(ObscuredInt a, ObscuredInt b)
-        {
-            return a.value != b.value;
-        }
-
         public bool Equals(ObscuredInt other)
         {
             return value == other.value;

@@ -27,24 +27,6 @@ namespace GameSparks.Core
             InProcessServer.Current = null;
         }
 
-        public static void Disconnect()
-        {
-            connected = false;
-            if (GameSparksAvailable != null)
-            {
-                GameSparksAvailable(false);
-            }
-        }
-
-        public static void Reconnect()
-        {
-            connected = true;
-            if (GameSparksAvailable != null)
-            {
-                GameSparksAvailable(true);
-            }
-        }
-
         // Stand-in only: empties the in-memory server (accounts, events, leaderboards, achievement
         // definitions) and signs out, for tests.
         public static void ResetServer()

@@ -88,45 +88,4 @@ namespace GameSparks.Core
             return list;
         }
     }
-
-    public class GSRequestData : GSData
-    {
-        public GSRequestData()
-        {
-        }
-
-        public GSRequestData(IDictionary<string, object> values) : base(values)
-        {
-        }
-
-        public GSRequestData AddString(string name, string value)
-        {
-            data[name] = value;
-            return this;
-        }
-
-        public GSRequestData AddNumber(string name, long value)
-        {
-            data[name] = value;
-            return this;
-        }
-
-        public GSRequestData AddNumber(string name, double value)
-        {
-            data[name] = value;
-            return this;
-        }
-
-        public GSRequestData AddBoolean(string name, bool value)
-        {
-            data[name] = value;
-            return this;
-        }
-
-        public GSRequestData AddObject(string name, GSData value)
-        {
-            data[name] = value == null ? null : value.BaseData;
-            return this;
-        }
-    }
 }

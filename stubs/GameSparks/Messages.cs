@@ -25,10 +25,5 @@ namespace GameSparks.Api.Messages
         }
 
         public string AchievementName { get { return data.GetString("achievementName"); } }
-        public string AchievementShortCode { get { return data.GetString("achievementShortCode"); } }
-        public string MessageId { get { return data.GetString("messageId"); } }
-        public string Summary { get { return data.GetString("summary"); } }
-        public string Title { get { return data.GetString("title"); } }
-        public string JSONString { get { return data.JSON; } }
     }
 }

@@ -128,18 +128,6 @@ namespace GameSparks.Api.Requests
         {
         }
 
-        public DeviceAuthenticationRequest SetDeviceId(string deviceId)
-        {
-            this.deviceId = deviceId;
-            return this;
-        }
-
-        public DeviceAuthenticationRequest SetDisplayName(string displayName)
-        {
-            this.displayName = displayName;
-            return this;
-        }
-
         internal override Dictionary<string, object> Run()
         {
             Server.Account a = Server.Find(x => x.DeviceId == deviceId);
@@ -167,12 +155,6 @@ namespace GameSparks.Api.Requests
         public GooglePlayConnectRequest SetCode(string code)
         {
             this.code = code;
-            return this;
-        }
-
-        public GooglePlayConnectRequest SetAccessToken(string accessToken)
-        {
-            this.accessToken = accessToken;
             return this;
         }
 
@@ -256,12 +238,6 @@ namespace GameSparks.Api.Requests
             return this;
         }
 
-        public LogEventRequest SetEventAttribute(string name, GSData value)
-        {
-            attributes[name] = value == null ? null : value.BaseData;
-            return this;
-        }
-
         internal override Dictionary<string, object> Run()
         {
             if (Server.Current == null)
@@ -301,63 +277,6 @@ namespace GameSparks.Api.Requests
         }
     }
 
-    public class LeaderboardDataRequest : GSTypedRequest<LeaderboardDataRequest, LeaderboardDataResponse>
-    {
-        string shortCode;
-        long entryCount = 50;
-        long offset;
-        bool social;
-        List<string> friendIds;
-
-        public LeaderboardDataRequest() : base(d => new LeaderboardDataResponse(d))
-        {
-        }
-
-        public LeaderboardDataRequest SetLeaderboardShortCode(string shortCode)
-        {
-            this.shortCode = shortCode;
-            return this;
-        }
-
-        public LeaderboardDataRequest SetEntryCount(long entryCount)
-        {
-            this.entryCount = entryCount;
-            return this;
-        }
-
-        public LeaderboardDataRequest SetOffset(long offset)
-        {
-            this.offset = offset;
-            return this;
-        }
-
-        public LeaderboardDataRequest SetSocial(bool social)
-        {
-            this.social = social;
-            return this;
-        }
-
-        public LeaderboardDataRequest SetFriendIds(List<string> friendIds)
-        {
-            this.friendIds = friendIds;
-            return this;
-        }
-
-        internal override Dictionary<string, object> Run()
-        {
-            if (Server.Current == null)
-            {
-                return Server.NotAuthorized();
-            }
-            List<Dictionary<string, object>> rows = Server.Board(shortCode, social, friendIds);
-            return new Dictionary<string, object>
-            {
-                { "data", rows.Skip((int)offset).Take((int)entryCount).ToList() },
-                { "leaderboardShortCode", shortCode }
-            };
-        }
-    }
-
     public class AroundMeLeaderboardRequest : GSTypedRequest<AroundMeLeaderboardRequest, AroundMeLeaderboardResponse>
     {
         string shortCode;
@@ -378,18 +297,6 @@ namespace GameSparks.Api.Requests
         public AroundMeLeaderboardRequest SetEntryCount(long entryCount)
         {
             this.entryCount = entryCount;
-            return this;
-        }
-
-        public AroundMeLeaderboardRequest SetSocial(bool social)
-        {
-            this.social = social;
-            return this;
-        }
-
-        public AroundMeLeaderboardRequest SetFriendIds(List<string> friendIds)
-        {
-            this.friendIds = friendIds;
             return this;
         }
 

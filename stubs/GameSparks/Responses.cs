@@ -13,16 +13,6 @@ namespace GameSparks.Api.Responses
             response = data;
         }
 
-        public GSData BaseData
-        {
-            get { return response; }
-        }
-
-        public IDictionary<string, object> JSONData
-        {
-            get { return response.BaseData; }
-        }
-
         public string JSONString
         {
             get { return response.JSON; }
@@ -59,9 +49,7 @@ namespace GameSparks.Api.Responses
         {
         }
 
-        public string AuthToken { get { return response.GetString("authToken"); } }
         public string DisplayName { get { return response.GetString("displayName"); } }
-        public bool? NewPlayer { get { return response.GetBoolean("newPlayer"); } }
         public string UserId { get { return response.GetString("userId"); } }
     }
 
@@ -71,9 +59,7 @@ namespace GameSparks.Api.Responses
         {
         }
 
-        public string AuthToken { get { return response.GetString("authToken"); } }
         public string DisplayName { get { return response.GetString("displayName"); } }
-        public bool? NewPlayer { get { return response.GetBoolean("newPlayer"); } }
         public string UserId { get { return response.GetString("userId"); } }
     }
 
@@ -97,11 +83,8 @@ namespace GameSparks.Api.Responses
         {
         }
 
-        public IList<string> Achievements { get { return response.GetStringList("achievements"); } }
-        public GSData Currencies { get { return response.GetGSData("currencies"); } }
         public string DisplayName { get { return response.GetString("displayName"); } }
         public string UserId { get { return response.GetString("userId"); } }
-        public GSData VirtualGoods { get { return response.GetGSData("virtualGoods"); } }
     }
 
     public class LeaderboardData : GSData
@@ -110,23 +93,10 @@ namespace GameSparks.Api.Responses
         {
         }
 
-        public string City { get { return GetString("city"); } }
-        public string Country { get { return GetString("country"); } }
         public IDictionary<string, object> JSONData { get { return BaseData; } }
         public long? Rank { get { return GetLong("rank"); } }
         public string UserId { get { return GetString("userId"); } }
         public string UserName { get { return GetString("userName"); } }
-        public string When { get { return GetString("when"); } }
-
-        public long? GetNumberValue(string name)
-        {
-            return GetLong(name);
-        }
-
-        public string GetStringValue(string name)
-        {
-            return GetString(name);
-        }
     }
 
     public class LeaderboardDataResponse : GSTypedResponse
@@ -136,7 +106,6 @@ namespace GameSparks.Api.Responses
         }
 
         public IList<LeaderboardData> Data { get { return Rows("data", r => new LeaderboardData(r)); } }
-        public string LeaderboardShortCode { get { return response.GetString("leaderboardShortCode"); } }
     }
 
     public class AroundMeLeaderboardResponse : LeaderboardDataResponse

@@ -7,16 +7,6 @@ namespace GoogleMobileAds.Api
     {
         public class Builder
         {
-            public Builder AddTestDevice(string deviceId)
-            {
-                return this;
-            }
-
-            public Builder AddKeyword(string keyword)
-            {
-                return this;
-            }
-
             public AdRequest Build()
             {
                 return new AdRequest();
@@ -26,7 +16,6 @@ namespace GoogleMobileAds.Api
 
     public class AdFailedToLoadEventArgs : EventArgs
     {
-        public string Message { get; set; }
     }
 
     public class InterstitialAd
@@ -34,10 +23,8 @@ namespace GoogleMobileAds.Api
         bool loaded;
 
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
         public InterstitialAd(string adUnitId)
         {
@@ -73,11 +60,6 @@ namespace GoogleMobileAds.Api
             {
                 OnAdClosed(this, EventArgs.Empty);
             }
-        }
-
-        public void Destroy()
-        {
-            loaded = false;
         }
     }
 }

@@ -22,24 +22,6 @@ namespace GooglePlayGames.BasicApi
             bool idToken;
             bool email;
 
-            public Builder RequestServerAuthCode(bool forceRefresh)
-            {
-                authCode = true;
-                return this;
-            }
-
-            public Builder RequestIdToken()
-            {
-                idToken = true;
-                return this;
-            }
-
-            public Builder RequestEmail()
-            {
-                email = true;
-                return this;
-            }
-
             public PlayGamesClientConfiguration Build()
             {
                 return new PlayGamesClientConfiguration { IsRequestingAuthCode = authCode, IsRequestingIdToken = idToken, IsRequestingEmail = email };

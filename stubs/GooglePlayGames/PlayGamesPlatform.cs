@@ -72,11 +72,6 @@ namespace GooglePlayGames
             return authenticated ? "g" + Digest("player:" + Environment.UserName).Substring(0, 20) : "0";
         }
 
-        public string GetIdToken()
-        {
-            return authenticated && configuration.IsRequestingIdToken ? "id-" + Digest("id:" + GetUserId()) : null;
-        }
-
         public void GetServerAuthCode(Action<CommonStatusCodes, string> callback)
         {
             if (authenticated)

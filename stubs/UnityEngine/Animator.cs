@@ -49,12 +49,6 @@ namespace UnityEngine
         public int shortNameHash { get; }
         public float normalizedTime { get; }
         public float length { get; }
-
-        public bool IsName(string name)
-        {
-            int hash = Animator.StringToHash(name);
-            return hash == fullPathHash || hash == shortNameHash;
-        }
     }
 
     public class Animator : Behaviour
@@ -68,7 +62,6 @@ namespace UnityEngine
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
-        public bool applyRootMotion { get; set; }
         public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
 
         // FNV-1a over the UTF-16 text; the name is remembered so a state played by hash keeps its name.
@@ -90,39 +83,17 @@ namespace UnityEngine
             }
         }
 
-        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(StringToHash(stateName), layer, normalizedTime);
-
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             m_StateHash = stateNameHash;
             m_StateStart = Time.time - (float.IsInfinity(normalizedTime) ? 0f : normalizedTime * StateLength() / Mathf.Max(speed, 1e-6f));
         }
 
-        public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(StringToHash(stateName), layer, normalizedTime);
-
         public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity) => Play(stateNameHash, layer, normalizedTime);
 
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
-        {
-            float length = StateLength();
-            return new AnimatorStateInfo(StateName(), m_StateHash, (Time.time - m_StateStart) * speed / length, length);
-        }
-
         public void SetTrigger(string name) => m_Parameters[StringToHash(name)] = true;
-        public void SetTrigger(int id) => m_Parameters[id] = true;
-        public void ResetTrigger(string name) => m_Parameters[StringToHash(name)] = false;
-        public void ResetTrigger(int id) => m_Parameters[id] = false;
-        public void SetBool(string name, bool value) => m_Parameters[StringToHash(name)] = value;
-        public void SetBool(int id, bool value) => m_Parameters[id] = value;
-        public bool GetBool(string name) => GetBool(StringToHash(name));
         public bool GetBool(int id) => m_Parameters.TryGetValue(id, out object v) && v is bool b && b;
-        public void SetFloat(string name, float value) => m_Parameters[StringToHash(name)] = value;
-        public void SetFloat(int id, float value) => m_Parameters[id] = value;
-        public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => m_Parameters.TryGetValue(id, out object v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => m_Parameters[StringToHash(name)] = value;
-        public void SetInteger(int id, int value) => m_Parameters[id] = value;
-        public int GetInteger(string name) => GetInteger(StringToHash(name));
         public int GetInteger(int id) => m_Parameters.TryGetValue(id, out object v) && v is int i ? i : 0;
 
         public void Rebind()

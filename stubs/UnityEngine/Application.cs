@@ -12,20 +12,12 @@ namespace UnityEngine
         public static event LogCallback logMessageReceived;
 
         public static string version => "1.0";
-        public static string productName => "UnityGame";
-        public static string companyName => "DefaultCompany";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isMobilePlatform => true;
-        public static bool isEditor => false;
-        public static bool isPlaying => true;
         public static int targetFrameRate { get; set; } = -1;
 
         // Settable by the host and tests (stand-in only); the real ones come from the device.
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-
-        // Stand-in only: set once Quit was called.
-        public static bool quitRequested { get; private set; }
 
         public static string persistentDataPath
         {
@@ -41,29 +33,8 @@ namespace UnityEngine
             }
         }
 
-        public static string loadedLevelName => SceneManager.GetActiveScene().name;
-        public static int loadedLevel => SceneManager.GetActiveScene().buildIndex;
-
         public static void LoadLevel(string name) => SceneManager.LoadScene(name);
         public static void LoadLevel(int index) => SceneManager.LoadScene(index);
-
-        public static void Quit()
-        {
-            if (quitRequested)
-            {
-                return;
-            }
-            quitRequested = true;
-            foreach (Component c in Engine.components.ToArray())
-            {
-                if (!c.destroyed && c.go.activeInHierarchy)
-                {
-                    Messages.Run(c, Messages.Of(c).OnApplicationQuit);
-                }
-            }
-        }
-
-        public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
@@ -81,7 +52,6 @@ namespace UnityEngine
         {
             systemLanguage = SystemLanguage.English;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            quitRequested = false;
             targetFrameRate = -1;
         }
     }

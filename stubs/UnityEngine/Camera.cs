@@ -9,14 +9,8 @@ namespace UnityEngine
         float? aspectOverride;
 
         public float fieldOfView { get; set; } = 60f;
-        public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public int cullingMask { get; set; } = -1;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public float depth { get; set; }
         public OpaqueSortMode opaqueSortMode { get; set; }
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
@@ -71,9 +65,6 @@ namespace UnityEngine
             return new Ray(t.position, t.rotation * local);
         }
 
-        public Ray ScreenPointToRay(Vector3 position) =>
-            ViewportPointToRay(new Vector3(position.x / pixelWidth, position.y / pixelHeight, position.z));
-
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             Transform t = transform;
@@ -84,12 +75,6 @@ namespace UnityEngine
             }
             float z = local.z != 0f ? local.z : 1e-6f;
             return new Vector3(local.x / (z * TanHalfFov * aspect) * 0.5f + 0.5f, local.y / (z * TanHalfFov) * 0.5f + 0.5f, local.z);
-        }
-
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            Vector3 v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         }
     }
 }

@@ -4,14 +4,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
         public PhysicMaterial sharedMaterial { get; set; }
-
-        public PhysicMaterial material
-        {
-            get => sharedMaterial;
-            set => sharedMaterial = value;
-        }
 
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
@@ -69,10 +62,6 @@ namespace UnityEngine
         public float height { get; set; } = 2f;
         public int direction { get; set; } = 1;
         internal override Bounds WorldBounds() => WorldBox(center, CapsuleSize(radius, height, direction));
-    }
-
-    public class MeshCollider : Collider
-    {
     }
 
     public class CharacterController : Collider

@@ -38,19 +38,6 @@ namespace UnityEngine
         HideAndDontSave = 61,
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-        WebGLPlayer = 17,
-    }
-
     public enum NetworkReachability
     {
         NotReachable = 0,

@@ -38,7 +38,6 @@ namespace UnityEngine
         internal override void SetName(string value) => goName = value;
 
         public Transform transform => tf;
-        public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool isStatic { get; set; }

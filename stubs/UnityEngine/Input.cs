@@ -46,33 +46,11 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get; set; } = new Touch[0];
 
-        public static int touchCount => touches.Length;
-
-        public static Touch GetTouch(int index) => touches[index];
-
         // Stand-in only: the key is down (and held) during the next Step and up during the one after.
         public static void PressKey(KeyCode key) => keys.Press(key);
 
-        // Stand-in only: the same for a named virtual button.
-        public static void PressButton(string buttonName) => buttons.Press(buttonName);
-
-        // Stand-in only: the value GetAxis and GetAxisRaw return for that axis.
-        public static void SetAxis(string axisName, float value) => axes[axisName] = value;
-
-        public static bool GetKey(KeyCode key) => keys.Held(key);
         public static bool GetKeyDown(KeyCode key) => keys.Down(key);
-        public static bool GetKeyUp(KeyCode key) => keys.Up(key);
-        public static bool GetKey(string name) => keys.Held(KeyFromName(name));
-        public static bool GetKeyDown(string name) => keys.Down(KeyFromName(name));
-        public static bool GetKeyUp(string name) => keys.Up(KeyFromName(name));
-        public static bool GetButton(string buttonName) => buttons.Held(buttonName);
-        public static bool GetButtonDown(string buttonName) => buttons.Down(buttonName);
-        public static bool GetButtonUp(string buttonName) => buttons.Up(buttonName);
-        public static bool GetMouseButton(int button) => keys.Held(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonDown(int button) => keys.Down(KeyCode.Mouse0 + button);
-        public static bool GetMouseButtonUp(int button) => keys.Up(KeyCode.Mouse0 + button);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
-        public static float GetAxisRaw(string axisName) => GetAxis(axisName);
 
         internal static void NextFrame()
         {
@@ -136,12 +114,6 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public enum KeyCode

@@ -6,13 +6,11 @@ namespace UnityEngine
     public sealed class LightmapData
     {
         public Texture2D lightmapFar { get; set; }
-        public Texture2D lightmapNear { get; set; }
     }
 
     public sealed class LightProbes : Object
     {
         public SphericalHarmonicsL2[] bakedProbes { get; set; } = new SphericalHarmonicsL2[0];
-        public int count => bakedProbes.Length;
     }
 
     public static class LightmapSettings

@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly Dictionary<Type, Messages> byType = new Dictionary<Type, Messages>();
         static readonly HashSet<MethodInfo> lifecycle = new HashSet<MethodInfo>();
 
-        public MethodInfo Awake, OnEnable, OnDisable, Start, Update, LateUpdate, OnDestroy, OnApplicationQuit;
+        public MethodInfo Awake, OnEnable, OnDisable, Start, Update, LateUpdate, OnDestroy;
 
         public static Messages Of(Component c)
         {
@@ -33,10 +33,9 @@ namespace UnityEngine
                     Update = Find(t, "Update", 0),
                     LateUpdate = Find(t, "LateUpdate", 0),
                     OnDestroy = Find(t, "OnDestroy", 0),
-                    OnApplicationQuit = Find(t, "OnApplicationQuit", 0),
                 };
                 byType[t] = m;
-                foreach (MethodInfo mi in new[] { m.Awake, m.OnEnable, m.OnDisable, m.Start, m.Update, m.LateUpdate, m.OnDestroy, m.OnApplicationQuit })
+                foreach (MethodInfo mi in new[] { m.Awake, m.OnEnable, m.OnDisable, m.Start, m.Update, m.LateUpdate, m.OnDestroy })
                 {
                     if (mi != null)
                     {

@@ -10,13 +10,9 @@ namespace UnityEngine
     {
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
@@ -87,9 +83,5 @@ namespace UnityEngine
         public void CancelInvoke() => Engine.CancelInvokes(i => i.owner == (object)this);
 
         public void CancelInvoke(string methodName) => Engine.CancelInvokes(i => i.owner == (object)this && i.method.Name == methodName);
-
-        public bool IsInvoking() => Engine.invokes.Exists(i => i.owner == (object)this);
-
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == (object)this && i.method.Name == methodName);
     }
 }

@@ -24,19 +24,6 @@ namespace UnityEngine
         public Vector3[] corners => (Vector3[])m_Corners.Clone();
         public NavMeshPathStatus status { get; private set; } = NavMeshPathStatus.PathInvalid;
 
-        public void ClearCorners()
-        {
-            m_Corners = new Vector3[0];
-            status = NavMeshPathStatus.PathInvalid;
-        }
-
-        public int GetCornersNonAlloc(Vector3[] results)
-        {
-            int count = Mathf.Min(results.Length, m_Corners.Length);
-            System.Array.Copy(m_Corners, results, count);
-            return count;
-        }
-
         internal void SetStraight(Vector3 start, Vector3 end)
         {
             m_Corners = new[] { start, end };
@@ -76,7 +63,6 @@ namespace UnityEngine
         public bool updateRotation { get; set; } = true;
         [field: System.NonSerialized]
         public bool hasPath { get; private set; }
-        public bool pathPending => false;
         [field: System.NonSerialized]
         public Vector3 velocity { get; private set; }
         public bool isOnNavMesh => isActiveAndEnabled;
@@ -125,23 +111,6 @@ namespace UnityEngine
             {
                 m_Stopped = false;
             }
-        }
-
-        public void ResetPath()
-        {
-            if (Placed("ResetPath"))
-            {
-                hasPath = false;
-                velocity = Vector3.zero;
-            }
-        }
-
-        public bool Warp(Vector3 newPosition)
-        {
-            transform.position = newPosition;
-            hasPath = false;
-            velocity = Vector3.zero;
-            return true;
         }
 
         private bool Placed(string call)

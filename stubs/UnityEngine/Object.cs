@@ -26,12 +26,8 @@ namespace UnityEngine
             set => SetName(value);
         }
 
-        public HideFlags hideFlags { get; set; }
-
         internal virtual string GetName() => objectName;
         internal virtual void SetName(string value) => objectName = value;
-
-        public int GetInstanceID() => id;
 
         public override string ToString() => name + " (" + GetType().FullName + ")";
 
@@ -65,10 +61,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) => Destroy(obj, 0f);
 
         public static void Destroy(Object obj, float t) => Engine.ScheduleDestroy(obj, t);
-
-        public static void DestroyImmediate(Object obj) => Lifecycle.DestroyNow(obj);
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Lifecycle.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

@@ -22,12 +22,6 @@ namespace UnityEngine
             s3 = s2 * 1812433253u + 1u;
         }
 
-        public static int seed
-        {
-            get => currentSeed;
-            set => InitState(value);
-        }
-
         private static uint NextUInt()
         {
             uint t = s0 ^ (s0 << 11);
@@ -64,31 +58,6 @@ namespace UnityEngine
                 float phi = Range(0f, 2f * Mathf.PI);
                 float r = MathF.Sqrt(MathF.Max(0f, 1f - z * z));
                 return new Vector3(r * MathF.Cos(phi), r * MathF.Sin(phi), z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * MathF.Cbrt(value);
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float phi = Range(0f, 2f * Mathf.PI);
-                float r = MathF.Sqrt(value);
-                return new Vector2(r * MathF.Cos(phi), r * MathF.Sin(phi));
-            }
-        }
-
-        public static Quaternion rotation
-        {
-            get
-            {
-                float u1 = value;
-                float u2 = Range(0f, 2f * Mathf.PI);
-                float u3 = Range(0f, 2f * Mathf.PI);
-                float a = MathF.Sqrt(1f - u1);
-                float b = MathF.Sqrt(u1);
-                return new Quaternion(a * MathF.Sin(u2), a * MathF.Cos(u2), b * MathF.Sin(u3), b * MathF.Cos(u3));
             }
         }
     }

@@ -106,45 +106,6 @@ namespace UnityEngine
             lp.z = value.z;
         }
 
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Vector2 ps = ParentSize;
-            Vector2 sd = sizeDelta;
-            if (axis == Axis.Horizontal)
-            {
-                sd.x = size - ps.x * (anchorMax.x - anchorMin.x);
-            }
-            else
-            {
-                sd.y = size - ps.y * (anchorMax.y - anchorMin.y);
-            }
-            sizeDelta = sd;
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            bool vertical = edge == Edge.Top || edge == Edge.Bottom;
-            bool far = edge == Edge.Top || edge == Edge.Right;
-            float anchor = far ? 1f : 0f;
-            Vector2 min = anchorMin, max = anchorMax, sd = sizeDelta, ap = anchoredPos;
-            if (vertical)
-            {
-                min.y = max.y = anchor;
-                sd.y = size;
-                ap.y = far ? -inset - size * (1f - pivot.y) : inset + size * pivot.y;
-            }
-            else
-            {
-                min.x = max.x = anchor;
-                sd.x = size;
-                ap.x = far ? -inset - size * (1f - pivot.x) : inset + size * pivot.x;
-            }
-            anchorMin = min;
-            anchorMax = max;
-            sizeDelta = sd;
-            anchoredPos = ap;
-        }
-
         internal void TakeOver(Transform old)
         {
             parentT = old.parentT;

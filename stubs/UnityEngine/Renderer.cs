@@ -63,9 +63,5 @@ namespace UnityEngine
         public float startSize { get; set; } = 1f;
         [field: System.NonSerialized]
         public bool isPlaying { get; private set; }
-
-        public void Play() => isPlaying = true;
-
-        public void Stop() => isPlaying = false;
     }
 }

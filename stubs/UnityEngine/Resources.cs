@@ -22,8 +22,6 @@ namespace UnityEngine
 
         internal static bool IsRegistered(Object obj) => registeredObjects.Contains(obj);
 
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
 
         public static Object Load(string path, Type systemTypeInstance)
@@ -42,8 +40,6 @@ namespace UnityEngine
         }
 
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
-
-        public static T[] LoadAll<T>(string path) where T : Object => Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
 
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
@@ -90,8 +86,6 @@ namespace UnityEngine
 
         public static Object[] FindObjectsOfTypeAll(Type type) => Engine.FindObjects(type, true, false);
 
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
-
         static Object Match(Object o, Type type)
         {
             if (type.IsInstanceOfType(o))
@@ -137,7 +131,5 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone => true;
-        public float progress => 1f;
     }
 }

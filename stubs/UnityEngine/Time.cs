@@ -7,10 +7,8 @@ namespace UnityEngine
 
         public static float time => (float)scaled;
         public static float deltaTime { get; private set; }
-        public static float unscaledTime => (float)unscaled;
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => (float)unscaled;
-        public static float timeSinceLevelLoad => (float)(scaled - levelStart);
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;

@@ -19,16 +19,6 @@ namespace UnityEngine.Advertisements
     {
         public static bool isInitialized { get; private set; }
 
-        public static bool isSupported
-        {
-            get { return true; }
-        }
-
-        public static void Initialize(string appId, bool testMode = false)
-        {
-            isInitialized = true;
-        }
-
         public static bool IsReady()
         {
             return true;
@@ -42,11 +32,6 @@ namespace UnityEngine.Advertisements
         public static void Show()
         {
             Show(null, null);
-        }
-
-        public static void Show(string placementId)
-        {
-            Show(placementId, null);
         }
 
         public static void Show(string placementId, ShowOptions options)

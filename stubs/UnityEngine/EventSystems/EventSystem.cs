@@ -34,24 +34,9 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        public GameObject currentSelectedGameObject
-        {
-            get { return m_Selected; }
-        }
-
         public void SetSelectedGameObject(GameObject selected)
         {
             m_Selected = selected;
-        }
-
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return false;
         }
 
         protected virtual void OnEnable()

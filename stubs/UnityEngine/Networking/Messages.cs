@@ -9,7 +9,6 @@ namespace UnityEngine.Networking
         public const short Connect = 32;
         public const short Disconnect = 33;
         public const short Error = 34;
-        public const short Highest = 47;
     }
 
     public abstract class MessageBase
@@ -29,13 +28,6 @@ namespace UnityEngine.Networking
     {
         public short msgType;
         public NetworkReader reader;
-
-        public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
-        {
-            TMsg msg = new TMsg();
-            msg.Deserialize(reader);
-            return msg;
-        }
     }
 
     // Strings are a ushort byte count followed by their UTF-8 bytes (null is written as "").
@@ -71,27 +63,12 @@ namespace UnityEngine.Networking
             writer.Write(value);
         }
 
-        public void Write(float value)
-        {
-            writer.Write(value);
-        }
-
-        public void Write(bool value)
-        {
-            writer.Write(value);
-        }
-
         public void Write(byte[] buffer, int count)
         {
             writer.Write(buffer, 0, count);
         }
 
         public byte[] ToArray()
-        {
-            return stream.ToArray();
-        }
-
-        public byte[] AsArray()
         {
             return stream.ToArray();
         }
@@ -110,36 +87,6 @@ namespace UnityEngine.Networking
         {
             ushort count = reader.ReadUInt16();
             return Encoding.UTF8.GetString(reader.ReadBytes(count));
-        }
-
-        public int ReadInt32()
-        {
-            return reader.ReadInt32();
-        }
-
-        public short ReadInt16()
-        {
-            return reader.ReadInt16();
-        }
-
-        public ushort ReadUInt16()
-        {
-            return reader.ReadUInt16();
-        }
-
-        public float ReadSingle()
-        {
-            return reader.ReadSingle();
-        }
-
-        public bool ReadBoolean()
-        {
-            return reader.ReadBoolean();
-        }
-
-        public byte[] ReadBytes(int count)
-        {
-            return reader.ReadBytes(count);
         }
     }
 }

@@ -32,12 +32,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void RegisterHandler(short msgType, NetworkMessageDelegate handler)
-        {
-            Dispatch();
-            handlers[msgType] = handler;
-        }
-
         public void Connect(string serverIp, int serverPort)
         {
             Dispatch();
@@ -137,18 +131,6 @@ namespace UnityEngine.Networking
                 Lost(generation);
                 return false;
             }
-        }
-
-        public void Disconnect()
-        {
-            Dispatch();
-            Close();
-        }
-
-        public void Shutdown()
-        {
-            Close();
-            handlers.Clear();
         }
 
         void Close()

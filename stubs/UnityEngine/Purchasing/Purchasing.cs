@@ -47,15 +47,11 @@ namespace UnityEngine.Purchasing
 
     public interface IExtensionProvider
     {
-        T GetExtension<T>() where T : IStoreExtension;
     }
 
     public interface IStoreController
     {
-        ProductCollection products { get; }
-        void InitiatePurchase(Product product);
         void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IStoreListener
@@ -107,7 +103,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get; private set; }
-        public bool hasReceipt { get { return receipt != null; } }
         public string receipt { get; internal set; }
         public string transactionID { get; internal set; }
     }
@@ -119,11 +114,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(Product[] products)
         {
             this.products = products;
-        }
-
-        public Product[] all
-        {
-            get { return products; }
         }
 
         public Product WithID(string id)

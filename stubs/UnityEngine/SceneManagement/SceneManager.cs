@@ -13,7 +13,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name => sceneName ?? "";
-        public int buildIndex => index;
         public static bool operator ==(Scene a, Scene b) => a.sceneName == b.sceneName && a.index == b.index;
         public static bool operator !=(Scene a, Scene b) => !(a == b);
         public override bool Equals(object other) => other is Scene s && s == this;

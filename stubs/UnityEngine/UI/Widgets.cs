@@ -50,20 +50,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get { return m_WholeNumbers; }
-            set
-            {
-                if (m_WholeNumbers != value)
-                {
-                    m_WholeNumbers = value;
-                    Set(m_Value);
-                    UpdateVisuals();
-                }
-            }
-        }
-
         public float value
         {
             get { return m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; }
@@ -175,12 +161,6 @@ namespace UnityEngine.UI
                 }
             }
         }
-
-        public float size
-        {
-            get { return m_Size; }
-            set { m_Size = value < 0f ? 0f : value > 1f ? 1f : value; }
-        }
     }
 
     public class Dropdown : Selectable
@@ -266,37 +246,6 @@ namespace UnityEngine.UI
             int i = m_Value < 0 ? 0 : m_Value > m_Options.Count - 1 ? m_Options.Count - 1 : m_Value;
             captionText.text = m_Options[i].text ?? string.Empty;
         }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (string text in options)
-            {
-                m_Options.Add(new OptionData(text));
-            }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (Sprite image in options)
-            {
-                m_Options.Add(new OptionData(image));
-            }
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            m_Options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
-        }
     }
 
     public class InputField : Selectable
@@ -325,40 +274,6 @@ namespace UnityEngine.UI
         public int characterLimit { get; set; }
         public bool isFocused { get; private set; }
 
-        public ContentType contentType
-        {
-            get { return m_ContentType; }
-            set
-            {
-                m_ContentType = value;
-                if (value != ContentType.Custom)
-                {
-                    inputType = value == ContentType.Password || value == ContentType.Pin ? InputType.Password : InputType.Standard;
-                }
-                UpdateLabel();
-            }
-        }
-
-        public Text textComponent
-        {
-            get { return m_TextComponent; }
-            set
-            {
-                m_TextComponent = value;
-                UpdateLabel();
-            }
-        }
-
-        public Graphic placeholder
-        {
-            get { return m_Placeholder; }
-            set
-            {
-                m_Placeholder = value;
-                UpdateLabel();
-            }
-        }
-
         public string text
         {
             get { return m_Text; }
@@ -376,24 +291,6 @@ namespace UnityEngine.UI
                 m_Text = v;
                 UpdateLabel();
                 onValueChanged.Invoke(m_Text);
-            }
-        }
-
-        public void ActivateInputField()
-        {
-            if (IsActive() && IsInteractable())
-            {
-                isFocused = true;
-            }
-        }
-
-        // Ending the edit reports the text to onEndEdit, as leaving the field does.
-        public void DeactivateInputField()
-        {
-            if (isFocused)
-            {
-                isFocused = false;
-                onEndEdit.Invoke(m_Text);
             }
         }
 
@@ -428,7 +325,6 @@ namespace UnityEngine.UI
         public bool horizontal { get; set; } = true;
         public bool vertical { get; set; } = true;
         public MovementType movementType { get; set; } = MovementType.Elastic;
-        public float elasticity { get; set; } = 0.1f;
         public bool inertia { get; set; } = true;
         public float decelerationRate { get; set; } = 0.135f;
         public float scrollSensitivity { get; set; } = 1f;
@@ -452,18 +348,6 @@ namespace UnityEngine.UI
                 m_NormalizedPosition = value;
                 onValueChanged.Invoke(value);
             }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, m_NormalizedPosition.y); }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { return m_NormalizedPosition.y; }
-            set { normalizedPosition = new Vector2(m_NormalizedPosition.x, value); }
         }
     }
 }
