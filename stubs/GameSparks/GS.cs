@@ -6,14 +6,12 @@ namespace GameSparks.Core
 {
     public static class GS
     {
-        static bool connected = true;
-
         public static Action<bool> GameSparksAvailable;
         public static Action<string> GameSparksAuthenticated;
 
         public static bool Available
         {
-            get { return connected; }
+            get { return true; }
         }
 
         public static bool Authenticated
@@ -32,7 +30,6 @@ namespace GameSparks.Core
         public static void ResetServer()
         {
             InProcessServer.Clear();
-            connected = true;
         }
 
         // Stand-in only: what the server's configuration would hold; see InProcessServer for the rule.

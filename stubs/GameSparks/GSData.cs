@@ -72,20 +72,5 @@ namespace GameSparks.Core
             object v;
             return data.TryGetValue(name, out v) && v is IDictionary<string, object> ? new GSData((IDictionary<string, object>)v) : null;
         }
-
-        public IList<string> GetStringList(string name)
-        {
-            object v;
-            if (!data.TryGetValue(name, out v) || !(v is IEnumerable<object>))
-            {
-                return null;
-            }
-            List<string> list = new List<string>();
-            foreach (object o in (IEnumerable<object>)v)
-            {
-                list.Add(o == null ? null : o.ToString());
-            }
-            return list;
-        }
     }
 }

@@ -7,8 +7,8 @@ using GameSparks.Api.Messages;
 namespace GameSparks.Core
 {
     // Rules of this stand-in server:
-    // - Accounts are found by user name and password, device id, or Google identity (the code or
-    //   access token sent by GooglePlayConnectRequest). The last successful authentication is the
+    // - Accounts are found by user name and password, device id, or Google identity (the code
+    //   sent by GooglePlayConnectRequest). The last successful authentication is the
     //   current player; every other request needs one, else it answers {"authentication":"NOTAUTHORIZED"}.
     // - Every logged event is stored. An event carrying a number attribute also posts to the
     //   leaderboard whose short code is the event key: the first number attribute set on the
@@ -157,9 +157,8 @@ namespace GameSparks.Core
             list.Sort((a, b) => a.Value != b.Value ? b.Value.CompareTo(a.Value) : a.Order.CompareTo(b.Order));
         }
 
-        // The board as the current player sees it: everyone, or (social) only the given friends and
-        // himself; ranks count within what is seen.
-        internal static List<Dictionary<string, object>> Board(string shortCode, bool social, IList<string> friendIds)
+        // The board: everyone, ranked.
+        internal static List<Dictionary<string, object>> Board(string shortCode)
         {
             List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
             List<Posting> list;
@@ -169,11 +168,6 @@ namespace GameSparks.Core
             }
             foreach (Posting p in list)
             {
-                bool friend = friendIds != null && friendIds.Contains(p.Player.UserId);
-                if ((social || friendIds != null) && p.Player != Current && !friend)
-                {
-                    continue;
-                }
                 Dictionary<string, object> row = new Dictionary<string, object>(p.Attributes);
                 row["userId"] = p.Player.UserId;
                 row["userName"] = p.Player.DisplayName;

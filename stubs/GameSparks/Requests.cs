@@ -122,7 +122,6 @@ namespace GameSparks.Api.Requests
     {
         // The SDK fills the device id from the platform; here it comes from the machine and OS user.
         string deviceId = "device-" + Environment.MachineName + "-" + Environment.UserName;
-        string displayName;
 
         public DeviceAuthenticationRequest() : base(d => new AuthenticationResponse(d))
         {
@@ -135,7 +134,7 @@ namespace GameSparks.Api.Requests
             {
                 return Server.SignIn(a, false);
             }
-            a = Server.Create(null, null, displayName);
+            a = Server.Create(null, null, null);
             a.DeviceId = deviceId;
             return Server.SignIn(a, true);
         }
@@ -144,7 +143,6 @@ namespace GameSparks.Api.Requests
     public class GooglePlayConnectRequest : GSTypedRequest<GooglePlayConnectRequest, AuthenticationResponse>
     {
         string code;
-        string accessToken;
         string displayName;
         bool doNotLink;
 
@@ -180,12 +178,12 @@ namespace GameSparks.Api.Requests
             return this;
         }
 
-        // The Google identity is the code (or access token) itself: the Google Play Games stand-in
-        // derives it from the player, so the same player always lands on the same account. An
-        // unknown identity is linked to the current player (unless told not to) or gets a new account.
+        // The Google identity is the code itself: the Google Play Games stand-in derives it from the
+        // player, so the same player always lands on the same account. An unknown identity is linked
+        // to the current player (unless told not to) or gets a new account.
         internal override Dictionary<string, object> Run()
         {
-            string google = !string.IsNullOrEmpty(code) ? code : accessToken;
+            string google = code;
             if (string.IsNullOrEmpty(google))
             {
                 return Server.Error("code", "REQUIRED");
@@ -281,8 +279,6 @@ namespace GameSparks.Api.Requests
     {
         string shortCode;
         long entryCount = 50;
-        bool social;
-        List<string> friendIds;
 
         public AroundMeLeaderboardRequest() : base(d => new AroundMeLeaderboardResponse(d))
         {
@@ -308,7 +304,7 @@ namespace GameSparks.Api.Requests
             {
                 return Server.NotAuthorized();
             }
-            List<Dictionary<string, object>> rows = Server.Board(shortCode, social, friendIds);
+            List<Dictionary<string, object>> rows = Server.Board(shortCode);
             int me = rows.FindIndex(r => (string)r["userId"] == Server.Current.UserId);
             int start = me < 0 ? 0 : (int)Math.Max(0, Math.Min(me - entryCount / 2, rows.Count - entryCount));
             return new Dictionary<string, object>

@@ -14,10 +14,6 @@ namespace GoogleMobileAds.Api
         }
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-    }
-
     public class InterstitialAd
     {
         bool loaded;

@@ -10,21 +10,11 @@ namespace GooglePlayGames.BasicApi
 
     public struct PlayGamesClientConfiguration
     {
-        public static readonly PlayGamesClientConfiguration DefaultConfiguration = new Builder().Build();
-
-        public bool IsRequestingAuthCode { get; private set; }
-        public bool IsRequestingIdToken { get; private set; }
-        public bool IsRequestingEmail { get; private set; }
-
         public class Builder
         {
-            bool authCode;
-            bool idToken;
-            bool email;
-
             public PlayGamesClientConfiguration Build()
             {
-                return new PlayGamesClientConfiguration { IsRequestingAuthCode = authCode, IsRequestingIdToken = idToken, IsRequestingEmail = email };
+                return new PlayGamesClientConfiguration();
             }
         }
     }

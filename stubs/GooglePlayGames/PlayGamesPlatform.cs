@@ -11,7 +11,6 @@ namespace GooglePlayGames
     public class PlayGamesPlatform
     {
         static PlayGamesPlatform instance;
-        static PlayGamesClientConfiguration configuration = PlayGamesClientConfiguration.DefaultConfiguration;
         bool authenticated;
 
         public static bool DebugLogEnabled;
@@ -34,7 +33,6 @@ namespace GooglePlayGames
 
         public static void InitializeInstance(PlayGamesClientConfiguration config)
         {
-            configuration = config;
             instance = new PlayGamesPlatform();
         }
 

@@ -56,14 +56,6 @@ namespace UnityEngine
         Sprite()
         {
         }
-
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit };
     }
 
     public sealed class Font : Object
@@ -121,8 +113,6 @@ namespace UnityEngine
         public void SetColor(string name, Color value) => properties[name] = value;
         public Color GetColor(string name) => properties.TryGetValue(name, out object v) && v is Color c ? c : default;
         public void SetFloat(string name, float value) => properties[name] = value;
-        public void SetTexture(string name, Texture value) => properties[name] = value;
-        public Texture GetTexture(string name) => properties.TryGetValue(name, out object v) ? v as Texture : null;
         public void SetInt(string name, int value) => properties[name] = (float)value;
         public void SetVector(string name, Vector4 value) => properties[name] = value;
         public Vector4 GetVector(string name) => properties.TryGetValue(name, out object v) && v is Vector4 c ? c : default;

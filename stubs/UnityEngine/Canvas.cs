@@ -5,12 +5,6 @@ namespace UnityEngine
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    public enum HorizontalWrapMode { Wrap, Overflow }
-
-    public enum VerticalWrapMode { Truncate, Overflow }
-
     public sealed class Canvas : Behaviour
     {
         public RenderMode renderMode { get; set; }
@@ -26,19 +20,9 @@ namespace UnityEngine
     {
         Color m_Color = Color.white;
 
-        public void SetColor(Color color)
-        {
-            m_Color = color;
-        }
-
         public void SetAlpha(float alpha)
         {
             m_Color.a = alpha;
-        }
-
-        public float GetAlpha()
-        {
-            return m_Color.a;
         }
     }
 }

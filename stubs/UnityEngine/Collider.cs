@@ -4,9 +4,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public PhysicMaterial sharedMaterial { get; set; }
-
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>();
 
         public Bounds bounds => WorldBounds();
 

@@ -281,22 +281,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) =>
             Messages.Send(new List<GameObject> { this }, methodName, value, options);
 
-        public void SendMessageUpwards(string methodName) => SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessageUpwards(string methodName, object value) => SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) => SendMessageUpwards(methodName, null, options);
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            List<GameObject> targets = new List<GameObject>();
-            for (Transform t = tf; t != null; t = t.parentT)
-            {
-                targets.Add(t.go);
-            }
-            Messages.Send(targets, methodName, value, options);
-        }
-
         public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
 
         public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);

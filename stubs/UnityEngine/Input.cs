@@ -1,119 +1,36 @@
-// Stand-in for UnityEngine (Unity engine): Input; keys, buttons, axes, mouse and touches are set by the host or a test.
-using System;
+// Stand-in for UnityEngine (Unity engine): Input; keys are pressed by the host or a test.
 using System.Collections.Generic;
-using System.Text;
 
 namespace UnityEngine
 {
     public static class Input
     {
-        sealed class Presses<T>
-        {
-            readonly HashSet<T> held = new HashSet<T>(), down = new HashSet<T>(), up = new HashSet<T>();
-            readonly List<T> queued = new List<T>(), releasing = new List<T>();
+        static readonly List<KeyCode> queued = new List<KeyCode>();
+        static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
 
-            public void Press(T key) => queued.Add(key);
-            public bool Held(T key) => held.Contains(key);
-            public bool Down(T key) => down.Contains(key);
-            public bool Up(T key) => up.Contains(key);
+        // Stand-in only: the key is down during the next Step.
+        public static void PressKey(KeyCode key) => queued.Add(key);
 
-            public void NextFrame()
-            {
-                down.Clear();
-                up.Clear();
-                foreach (T key in releasing)
-                {
-                    held.Remove(key);
-                    up.Add(key);
-                }
-                releasing.Clear();
-                foreach (T key in queued)
-                {
-                    down.Add(key);
-                    held.Add(key);
-                    releasing.Add(key);
-                }
-                queued.Clear();
-            }
-        }
+        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 
-        static Presses<KeyCode> keys = new Presses<KeyCode>();
-        static Presses<string> buttons = new Presses<string>();
-        static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        static Dictionary<string, KeyCode> keyNames;
-
-        // Settable by the host and tests (stand-in only).
-        public static Vector3 mousePosition { get; set; }
-        public static Touch[] touches { get; set; } = new Touch[0];
-
-        // Stand-in only: the key is down (and held) during the next Step and up during the one after.
-        public static void PressKey(KeyCode key) => keys.Press(key);
-
-        public static bool GetKeyDown(KeyCode key) => keys.Down(key);
-        public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out float v) ? v : 0f;
+        // No axis is ever moved (the host presses keys only).
+        public static float GetAxis(string axisName) => 0f;
 
         internal static void NextFrame()
         {
-            keys.NextFrame();
-            buttons.NextFrame();
+            down.Clear();
+            foreach (KeyCode key in queued)
+            {
+                down.Add(key);
+            }
+            queued.Clear();
         }
 
         internal static void Reset()
         {
-            keys = new Presses<KeyCode>();
-            buttons = new Presses<string>();
-            axes.Clear();
-            mousePosition = Vector3.zero;
-            touches = new Touch[0];
+            queued.Clear();
+            down.Clear();
         }
-
-        // Unity's key names: "a", "1", "space", "left shift", "up", "mouse 0", "[1]" ...
-        static KeyCode KeyFromName(string name)
-        {
-            if (keyNames == null)
-            {
-                keyNames = new Dictionary<string, KeyCode>();
-                foreach (KeyCode k in Enum.GetValues(typeof(KeyCode)))
-                {
-                    string n = k.ToString();
-                    if (n.StartsWith("Alpha"))
-                    {
-                        n = n.Substring(5);
-                    }
-                    else if (n.StartsWith("Keypad") && n.Length == 7)
-                    {
-                        n = "[" + n.Substring(6) + "]";
-                    }
-                    else if (n.EndsWith("Arrow"))
-                    {
-                        n = n.Substring(0, n.Length - 5);
-                    }
-                    else if (n.StartsWith("Mouse"))
-                    {
-                        n = "Mouse " + n.Substring(5);
-                    }
-                    StringBuilder sb = new StringBuilder();
-                    for (int i = 0; i < n.Length; i++)
-                    {
-                        if (i > 0 && char.IsUpper(n[i]) && char.IsLower(n[i - 1]))
-                        {
-                            sb.Append(' ');
-                        }
-                        sb.Append(char.ToLowerInvariant(n[i]));
-                    }
-                    keyNames[sb.ToString().Replace("control", "ctrl")] = k;
-                }
-            }
-            if (!keyNames.TryGetValue(name, out KeyCode key))
-            {
-                throw new ArgumentException("Input Key named: " + name + " is unknown");
-            }
-            return key;
-        }
-    }
-
-    public struct Touch
-    {
     }
 
     public enum KeyCode

@@ -6,7 +6,6 @@ namespace UnityEngine
     public static class Random
     {
         private static uint s0, s1, s2, s3;
-        private static int currentSeed;
 
         static Random()
         {
@@ -15,7 +14,6 @@ namespace UnityEngine
 
         public static void InitState(int seed)
         {
-            currentSeed = seed;
             s0 = (uint)seed;
             s1 = s0 * 1812433253u + 1u;
             s2 = s1 * 1812433253u + 1u;
@@ -48,17 +46,6 @@ namespace UnityEngine
                 return (int)(min - (long)(NextUInt() % (uint)((long)min - max)));
             }
             return min;
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                float z = Range(-1f, 1f);
-                float phi = Range(0f, 2f * Mathf.PI);
-                float r = MathF.Sqrt(MathF.Max(0f, 1f - z * z));
-                return new Vector3(r * MathF.Cos(phi), r * MathF.Sin(phi), z);
-            }
         }
     }
 }

@@ -61,7 +61,5 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float startSize { get; set; } = 1f;
-        [field: System.NonSerialized]
-        public bool isPlaying { get; private set; }
     }
 }

@@ -128,8 +128,4 @@ namespace UnityEngine
             files.Clear();
         }
     }
-
-    public class AsyncOperation : YieldInstruction
-    {
-    }
 }

@@ -33,15 +33,10 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         public static int antiAliasing { get; set; }
-        static int level = 3;
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Math.Clamp(index, 0, names.Length - 1);
 
         internal static void Reset()
         {
-            level = 3;
             antiAliasing = 0;
         }
     }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static double scaled, unscaled, levelStart;
+        static double scaled, unscaled;
 
         public static float time => (float)scaled;
         public static float deltaTime { get; private set; }
@@ -22,11 +22,9 @@ namespace UnityEngine
             scaled += deltaTime;
         }
 
-        internal static void LevelLoaded() => levelStart = scaled;
-
         internal static void Reset()
         {
-            scaled = unscaled = levelStart = 0;
+            scaled = unscaled = 0;
             deltaTime = unscaledDeltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;

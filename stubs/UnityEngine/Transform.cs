@@ -217,8 +217,6 @@ namespace UnityEngine
             return Divide(Quaternion.Inverse(lr) * (v - localPosition), ls);
         }
 
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
 
         public void Rotate(Vector3 eulers, Space relativeTo)
@@ -235,22 +233,6 @@ namespace UnityEngine
         }
 
         public void Rotate(float xAngle, float yAngle, float zAngle) => Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self);
-
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self)
-            {
-                lr = lr * q;
-            }
-            else
-            {
-                rotation = q * rotation;
-            }
-        }
-
-        public void Translate(Vector3 translation, Space relativeTo) =>
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 

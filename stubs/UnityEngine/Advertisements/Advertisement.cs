@@ -17,8 +17,6 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool isInitialized { get; private set; }
-
         public static bool IsReady()
         {
             return true;

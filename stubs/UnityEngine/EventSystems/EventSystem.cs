@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         static readonly List<EventSystem> s_Systems = new List<EventSystem>();
-        GameObject m_Selected;
 
         // The first enabled event system that still exists.
         public static EventSystem current
@@ -32,11 +31,6 @@ namespace UnityEngine.EventSystems
                     s_Systems.Insert(0, value);
                 }
             }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            m_Selected = selected;
         }
 
         protected virtual void OnEnable()

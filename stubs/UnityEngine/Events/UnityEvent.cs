@@ -17,11 +17,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        protected void RemoveCall(Delegate call)
-        {
-            m_Calls.RemoveAll(c => c.Equals(call));
-        }
-
         // A copy, so a listener may add or remove listeners while the event runs.
         protected Delegate[] GetCalls()
         {

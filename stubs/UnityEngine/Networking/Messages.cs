@@ -4,13 +4,6 @@ using System.Text;
 
 namespace UnityEngine.Networking
 {
-    public class MsgType
-    {
-        public const short Connect = 32;
-        public const short Disconnect = 33;
-        public const short Error = 34;
-    }
-
     public abstract class MessageBase
     {
         public virtual void Deserialize(NetworkReader reader)
@@ -20,14 +13,6 @@ namespace UnityEngine.Networking
         public virtual void Serialize(NetworkWriter writer)
         {
         }
-    }
-
-    public delegate void NetworkMessageDelegate(NetworkMessage netMsg);
-
-    public class NetworkMessage
-    {
-        public short msgType;
-        public NetworkReader reader;
     }
 
     // Strings are a ushort byte count followed by their UTF-8 bytes (null is written as "").
@@ -46,11 +31,6 @@ namespace UnityEngine.Networking
             byte[] bytes = Encoding.UTF8.GetBytes(value ?? string.Empty);
             writer.Write((ushort)bytes.Length);
             writer.Write(bytes);
-        }
-
-        public void Write(int value)
-        {
-            writer.Write(value);
         }
 
         public void Write(short value)

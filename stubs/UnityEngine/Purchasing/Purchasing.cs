@@ -41,10 +41,6 @@ namespace UnityEngine.Purchasing
     {
     }
 
-    public interface IStoreExtension
-    {
-    }
-
     public interface IExtensionProvider
     {
     }
@@ -197,10 +193,6 @@ namespace UnityEngine.Purchasing
 
         sealed class ExtensionProvider : IExtensionProvider
         {
-            public T GetExtension<T>() where T : IStoreExtension
-            {
-                return default(T);
-            }
         }
 
         sealed class StoreController : IStoreController
@@ -237,10 +229,6 @@ namespace UnityEngine.Purchasing
                 product.transactionID = "T" + transactions.ToString(CultureInfo.InvariantCulture);
                 product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.definition.id + "\"}";
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
-            }
-
-            public void ConfirmPendingPurchase(Product product)
-            {
             }
         }
     }

@@ -56,7 +56,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             active = scene;
-            Time.LevelLoaded();
         }
 
         internal static void Reset()

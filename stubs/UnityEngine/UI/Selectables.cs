@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.UI (Unity UI): Selectable, ColorBlock, Button, Toggle and ToggleGroup.
+// Stand-in for UnityEngine.UI (Unity UI): Selectable, ColorBlock, Button and Toggle.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -69,7 +68,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -86,11 +85,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Press();
-        }
-
         void Press()
         {
             if (IsActive() && IsInteractable())
@@ -100,7 +94,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -108,7 +102,6 @@ namespace UnityEngine.UI
         }
 
         bool m_IsOn;
-        ToggleGroup m_Group;
 
         public Graphic graphic;
         public ToggleEvent onValueChanged = new ToggleEvent();
@@ -121,20 +114,11 @@ namespace UnityEngine.UI
 
         void Set(bool value)
         {
-            // In a group that may not be switched off, the last toggle on stays on.
-            if (!value && m_IsOn && m_Group != null && !m_Group.allowSwitchOff && !m_Group.AnyOtherOn(this))
-            {
-                return;
-            }
             if (m_IsOn == value)
             {
                 return;
             }
             m_IsOn = value;
-            if (m_IsOn && m_Group != null)
-            {
-                m_Group.NotifyToggleOn(this);
-            }
             if (graphic != null)
             {
                 graphic.CrossFadeAlpha(m_IsOn ? 1f : 0f, 0f, true);
@@ -150,54 +134,12 @@ namespace UnityEngine.UI
             }
         }
 
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            InternalToggle();
-        }
-
         void InternalToggle()
         {
             if (IsActive() && IsInteractable())
             {
                 isOn = !isOn;
             }
-        }
-    }
-
-    public class ToggleGroup : UIBehaviour
-    {
-        readonly List<Toggle> m_Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get; set; }
-
-        public void RegisterToggle(Toggle toggle)
-        {
-            if (!m_Toggles.Contains(toggle))
-            {
-                m_Toggles.Add(toggle);
-            }
-        }
-
-        public void UnregisterToggle(Toggle toggle)
-        {
-            m_Toggles.Remove(toggle);
-        }
-
-        // Turns every other toggle of the group off.
-        public void NotifyToggleOn(Toggle toggle)
-        {
-            foreach (Toggle other in m_Toggles.ToArray())
-            {
-                if (other != toggle)
-                {
-                    other.isOn = false;
-                }
-            }
-        }
-
-        internal bool AnyOtherOn(Toggle toggle)
-        {
-            return m_Toggles.Exists(t => t != toggle && t.isOn);
         }
     }
 }

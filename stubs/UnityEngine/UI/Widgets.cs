@@ -15,7 +15,6 @@ namespace UnityEngine.UI
 
         float m_MinValue;
         float m_MaxValue = 1f;
-        bool m_WholeNumbers;
         float m_Value;
         RectTransform m_FillRect;
         RectTransform m_HandleRect;
@@ -52,7 +51,7 @@ namespace UnityEngine.UI
 
         public float value
         {
-            get { return m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value); }
         }
 
@@ -97,10 +96,6 @@ namespace UnityEngine.UI
         void Set(float input)
         {
             float v = Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers)
-            {
-                v = (float)Math.Round(v);
-            }
             if (m_Value == v)
             {
                 return;
@@ -137,7 +132,6 @@ namespace UnityEngine.UI
         }
 
         float m_Value;
-        float m_Size = 0.2f;
 
         public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
         public RectTransform handleRect { get; set; }
@@ -175,11 +169,6 @@ namespace UnityEngine.UI
             public OptionData(string text)
             {
                 this.text = text;
-            }
-
-            public OptionData(Sprite image)
-            {
-                this.image = image;
             }
 
             public OptionData(string text, Sprite image)
@@ -250,7 +239,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
         public enum InputType { Standard, AutoCorrect, Password }
 
         [Serializable]
@@ -258,21 +246,11 @@ namespace UnityEngine.UI
         {
         }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         string m_Text = string.Empty;
-        Text m_TextComponent;
-        Graphic m_Placeholder;
-        ContentType m_ContentType;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
         public InputType inputType { get; set; }
         public int characterLimit { get; set; }
-        public bool isFocused { get; private set; }
 
         public string text
         {
@@ -289,21 +267,7 @@ namespace UnityEngine.UI
                     return;
                 }
                 m_Text = v;
-                UpdateLabel();
                 onValueChanged.Invoke(m_Text);
-            }
-        }
-
-        // The shown text hides a password; the placeholder shows only while the field is empty.
-        void UpdateLabel()
-        {
-            if (m_TextComponent != null)
-            {
-                m_TextComponent.text = inputType == InputType.Password ? new string('*', m_Text.Length) : m_Text;
-            }
-            if (m_Placeholder != null)
-            {
-                m_Placeholder.enabled = m_Text.Length == 0;
             }
         }
     }
@@ -312,13 +276,6 @@ namespace UnityEngine.UI
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
         public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
-
-        [Serializable]
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
-        Vector2 m_NormalizedPosition = new Vector2(0f, 1f);
 
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
@@ -334,20 +291,5 @@ namespace UnityEngine.UI
         public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
         public float horizontalScrollbarSpacing { get; set; }
         public float verticalScrollbarSpacing { get; set; }
-        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-
-        public Vector2 normalizedPosition
-        {
-            get { return m_NormalizedPosition; }
-            set
-            {
-                if (m_NormalizedPosition.x == value.x && m_NormalizedPosition.y == value.y)
-                {
-                    return;
-                }
-                m_NormalizedPosition = value;
-                onValueChanged.Invoke(value);
-            }
-        }
     }
 }
