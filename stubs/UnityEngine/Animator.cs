@@ -33,7 +33,6 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public float speed { get; set; } = 1f;
         public bool isInitialized => runtimeAnimatorController != null && isActiveAndEnabled;
 
         // FNV-1a over the UTF-16 text.

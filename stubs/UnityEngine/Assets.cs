@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): asset types (TextAsset, Texture, Texture2D, Sprite, Font, Material, Shader, Mesh).
+// Stand-in for UnityEngine (Unity engine): asset types (TextAsset, Texture, Texture2D, Sprite, Font, Material, Shader).
 using System.Collections.Generic;
 using System.Text;
 

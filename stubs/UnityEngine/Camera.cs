@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): Camera (main camera lookup and screen/world projections from the field of view).
+// Stand-in for UnityEngine (Unity engine): Camera (main camera lookup).
 using System.Collections.Generic;
 using UnityEngine.Rendering;
 

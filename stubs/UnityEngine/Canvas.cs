@@ -18,11 +18,8 @@ namespace UnityEngine
 
     public sealed class CanvasRenderer : Component
     {
-        Color m_Color = Color.white;
-
         public void SetAlpha(float alpha)
         {
-            m_Color.a = alpha;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine maths): Color and Color32.
+// Stand-in for UnityEngine (Unity engine maths): Color.
 using System;
 using System.Globalization;
 

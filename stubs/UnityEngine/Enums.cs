@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine (Unity engine): engine enums.
-using System;
-
 namespace UnityEngine
 {
     public enum LogType

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (Unity engine): ray queries against the colliders' world bounds, RaycastHit, LayerMask.
+// Stand-in for UnityEngine (Unity engine): ray queries against the colliders' world bounds, RaycastHit.
 using System.Collections.Generic;
 
 namespace UnityEngine

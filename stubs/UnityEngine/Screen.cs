@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine (Unity engine): Screen and QualitySettings (stored values).
-using System;
-
 namespace UnityEngine
 {
     public static class Screen

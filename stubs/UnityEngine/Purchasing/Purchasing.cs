@@ -99,8 +99,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get; private set; }
-        public string receipt { get; internal set; }
-        public string transactionID { get; internal set; }
     }
 
     public class ProductCollection
@@ -198,7 +196,6 @@ namespace UnityEngine.Purchasing
         sealed class StoreController : IStoreController
         {
             readonly IStoreListener listener;
-            int transactions;
 
             public StoreController(IStoreListener listener, ProductCollection products)
             {
@@ -225,9 +222,6 @@ namespace UnityEngine.Purchasing
                     listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
                     return;
                 }
-                transactions++;
-                product.transactionID = "T" + transactions.ToString(CultureInfo.InvariantCulture);
-                product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\",\"Payload\":\"" + product.definition.id + "\"}";
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.UI (Unity UI): graphics (Graphic, MaskableGraphic, Image, RawImage, Text).
-using System;
+// Stand-in for UnityEngine.UI (Unity UI): graphics (Graphic, MaskableGraphic, Image, Text).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI

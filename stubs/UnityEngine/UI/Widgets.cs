@@ -239,8 +239,6 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum InputType { Standard, AutoCorrect, Password }
-
         [Serializable]
         public class OnChangeEvent : UnityEvent<string>
         {
@@ -249,7 +247,6 @@ namespace UnityEngine.UI
         string m_Text = string.Empty;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public InputType inputType { get; set; }
         public int characterLimit { get; set; }
 
         public string text
