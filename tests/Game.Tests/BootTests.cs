@@ -42,6 +42,7 @@ public class BootTests : GameTest
             Assert.Contains(logs, l => l.StartsWith(line));
         Assert.Contains(UnityAnalyticsApi.Sent, e => e.Name == "Main Menu");
         Assert.IsType<UnityGSShop>(dispather.Shop);
+        Assert.True(dispather.Shop.Loaded);
         Assert.Same(dispather.Signal, dispather.Signal);
     }
 

@@ -21,6 +21,8 @@ namespace UnityEngine.Analytics
         public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData)
         {
             Sent.Add((customEventName, new Dictionary<string, object>(eventData ?? new Dictionary<string, object>())));
+            // What a dashboard would receive, shown on the console.
+            System.Console.WriteLine("[Analytics] " + customEventName);
             return AnalyticsResult.Ok;
         }
     }

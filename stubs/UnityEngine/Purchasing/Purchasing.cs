@@ -186,6 +186,7 @@ namespace UnityEngine.Purchasing
                 return;
             }
             Product[] products = builder.definitions.ConvertAll(d => new Product(d, true)).ToArray();
+            System.Console.WriteLine("[Purchasing] store ready with " + products.Length + " products");
             listener.OnInitialized(new StoreController(listener, new ProductCollection(products)), new ExtensionProvider());
         }
 
