@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
     public virtual void Dispose()
     {
         Engine.Reset();
+        Directory.Delete(DataPath, true);
     }
 
     /// <summary>
