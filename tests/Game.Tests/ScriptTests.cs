@@ -308,7 +308,7 @@ public class ScriptTests : GameTest
         {
             "Release the stick to stop.", "Drag on the right side of the screen to aim.",
             "Aim at a zombie and your weapon fires by itself.", "Follow the arrow to your objective.",
-            "Change controls and sound in the settings.", "Hold your aim on an object to use it.",
+            "Change controls and sound in the settings.", "Tap the use button to open doors and build barricades.",
         }, shown);
     }
 
@@ -324,7 +324,7 @@ public class ScriptTests : GameTest
         PlayerBinaryDataManager.SettingsData.Tutorial = true;
         box.ShowInteractTip();
         Frames(2);
-        Assert.Equal("Hold your aim on an object to use it.", box.UI.text);
+        Assert.Equal("Tap the use button to open doors and build barricades.", box.UI.text);
     }
 
     [Fact]
