@@ -50,6 +50,8 @@ public static class Program
             }
             Engine.Step(Frame);
         }
+        // As Unity at quit, every object is destroyed, so the services close their files.
+        Engine.Reset();
     }
 
     static bool Run(string command, string arg)

@@ -1,7 +1,7 @@
 /*
  * Tells level scripts and interaction targets when gameplay is ready: once the player root
  * (tagged Player) is in the scene, PlayerGO holds it and isLoaded turns true. The player's own
- * Start has run by the frame after.
+ * Start has run by the frame after. It lives for the whole run and follows each scene's player.
  */
 using UnityEngine;
 
@@ -12,7 +12,8 @@ public class LoadGameplayComponent : Singleton<LoadGameplayComponent>
 
     void Update()
     {
-        if (isLoaded) return;
+        // Looks again once the player of an earlier scene is gone.
+        if (PlayerGO != null) return;
         PlayerGO = GameObject.FindGameObjectWithTag("Player");
         isLoaded = PlayerGO != null;
     }

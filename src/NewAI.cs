@@ -162,6 +162,8 @@ public class NewAI : Singleton<NewAI>
             AIUnits.Add(null);
         }
         AIUnits[0] = new AIUnit(unit);
+        // Targets of an earlier scene are gone, since NewAI lives for the whole run.
+        AITargets.RemoveAll(query => query.go == null);
         AITargets.Add(AIUnits[0]);
         return 0;
     }

@@ -24,6 +24,9 @@ public class RespawnManagerMain : Singleton<RespawnManagerMain>, IRespawner
     void Update()
     {
         mobTimer -= Time.deltaTime;
+        // Points of an earlier scene are gone: the respawner lives for the whole run.
+        points.RemoveAll(point => point == null);
+        mobQueue.RemoveAll(point => point == null);
         if (Mob && IsSpawn && mobQueue.Count > 0 && mobTimer <= 0f)
         {
             mobTimer = MobInterval;

@@ -35,6 +35,12 @@ public class Signals : Singleton<Signals>, ISignals
         if (!listeners.TryGetValue(signal, out list))
             return;
         foreach (Action listener in list.ToArray())
-            listener();
+        {
+            // The bus lives for the whole run: listeners of objects gone with their scene are dropped.
+            if (listener.Target is UnityEngine.Object owner && owner == null)
+                list.Remove(listener);
+            else
+                listener();
+        }
     }
 }

@@ -153,6 +153,24 @@ public class EnemyTests : GameTest
         Assert.Same(zombie.gameObject, Pools.Enemies.EnemyPools[0].Borrow());
     }
 
+    // Pooled zombies and NewAI outlive the level, so playing it again spawns them after the new player.
+    [Fact]
+    public void LevelPlayedAgainSpawnsZombiesThatChaseTheNewPlayer()
+    {
+        Player(new Vector3(0, 1.5f, 10));
+        AI_Agent_Enemy first = Spawn(Point(Vector3.zero));
+        Frames(2);
+        Singleton<Dispather>.GetInstance().Respawner.Despawn(first);
+        UnityEngine.Object.DontDestroyOnLoad(prefab);
+        Singleton<Levels_Manager>.GetInstance().LoadLevel("Level_1");
+        Agent_Human player = Player(new Vector3(2, 1.5f, 10));
+        AI_Agent_Enemy zombie = Spawn(Point(Vector3.zero));
+        Frames(2);
+        Assert.Same(first, zombie);
+        Assert.Equal(NewAI.AIUnitState.Chase, State(zombie));
+        Assert.Same(player.gameObject, zombie.CurrentTarget);
+    }
+
     [Fact]
     public void ShotOffLegMakesTheZombieCrawlAfterThePlayer()
     {

@@ -314,6 +314,20 @@ public class OnlineTests : GameTest
         Assert.Equal(("Kill", Services.GetPlayerID(), 3L, "scar"), (e.EventKey, e.UserId, e.Attributes.GetLong("Count").Value, e.Attributes.GetString("Weapon")));
     }
 
+    // The services made at boot live for the whole run: a level's load keeps the session and the log.
+    [Fact]
+    public void SignedInPlayerStaysSignedInAndTheLogKeepsItsRowsAfterALevelLoads()
+    {
+        Singleton<Dispather>.GetInstance();
+        SignUp("ann", "Ann");
+        Debug.Log("menu row");
+        Singleton<Levels_Manager>.GetInstance().LoadLevel("Level_2");
+        Frames(1);
+        Assert.True(Services.ConnectedNow);
+        Engine.Reset();
+        Assert.Contains("menu row", System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, "Log.csv")));
+    }
+
     [Fact]
     public void TransferPurchasesLinksGoogleSoAGoogleSignInReachesTheSameAccount()
     {
