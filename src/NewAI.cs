@@ -596,6 +596,8 @@ public class NewAI : Singleton<NewAI>
 
         void AttackExit()
         {
+            // Each finished attack clip takes 10 health from the target fixed in AttackEnter.
+            AttackTargetAgent.TakeDamage(10);
             AIDecision = SetAttack;
         }
 
@@ -1582,10 +1584,6 @@ public class NewAI : Singleton<NewAI>
                 }
                 if (WanderArrived)
                 {
-                    if (aiAgent.Patrol)
-                    {
-                        WanderIterator++;
-                    }
                     // WanderT grows by deltaTime each frame, so the turn takes about one second of
                     // frames before the unit idles.
                     if (WanderT < 1f)
@@ -1599,6 +1597,10 @@ public class NewAI : Singleton<NewAI>
                     if (aiAgent.Waypoints.Count == 1)
                     {
                         aiAgent.Waypoints.Clear();
+                    }
+                    if (aiAgent.Patrol)
+                    {
+                        WanderIterator++;
                     }
                     WanderT = 0f;
                     WanderArrived = false;

@@ -140,6 +140,9 @@ public class EnemyTests : GameTest
         Assert.True(zombie.transform.position.z > 0f);
         FramesUntil(() => State(zombie) == NewAI.AIUnitState.Attack);
         Assert.InRange(zombie.transform.position.z, 8.5f, 9.7f);
+        Engine.Run(1.5f, 1f / 30f);
+        Assert.Equal(90, player.Health);
+        Assert.Equal(1, Singleton<StatisticsManager>.GetInstance().Bites);
         zombie.TakeDamage(5);
         Frames(1);
         Assert.Equal(NewAI.AIUnitState.Damage, State(zombie));
@@ -318,6 +321,20 @@ public class EnemyTests : GameTest
         neutral.TakeDamage(1);
         Assert.Equal(0, neutral.Health);
         Assert.False(go.GetComponent<NavMeshAgent>().enabled);
+    }
+
+    [Fact]
+    public void PatrollingNeutralWalksToItsSecondWaypointAndBack()
+    {
+        GameObject go = Character("Neutral");
+        AI_Agent_Neutral walker = go.AddComponent<AI_Agent_Neutral>();
+        walker.Patrol = true;
+        foreach (float x in new[] { 2f, -2f })
+            walker.Waypoints.Add(Child(new GameObject("Route"), "Waypoint", new Vector3(x, 0, 0)).transform);
+        go.SetActive(true);
+        FramesUntil(() => go.transform.position.x > 1.9f);
+        FramesUntil(() => go.transform.position.x < -1.9f);
+        FramesUntil(() => go.transform.position.x > 1.9f);
     }
 
     [Fact]
