@@ -1,7 +1,7 @@
 /*
  * Reads and posts scores through GameSparks. LoadLeaderboards fetches the entries around the
- * player on the PlayersTop board into four parallel lists. The rank, score and top-list getters
- * read only those cached lists, whatever leaderboard id they are given. Every call first checks
+ * player on every board into five parallel lists, one request per board. The rank, score and
+ * top-list getters read the cached rows of the board they are given. Every call first checks
  * that player services report a live connection, and otherwise does nothing or returns -1 or null;
  * a player without an entry also gets -1.
  */
@@ -15,12 +15,13 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
 {
     /// <summary>
     /// Parallel lists filled together in LoadLeaderboards: index i in each describes the same row,
-    /// so they must keep the same length and order.
+    /// so they must keep the same length and order. LeaderboardIDs holds the row's board.
     /// </summary>
     List<string> LeaderboardNames = new List<string>();
     List<long> LeaderboadrRanks = new List<long>();
     List<long> LeaderboardValues = new List<long>();
     List<string> LeaderboardUserIDs = new List<string>();
+    List<LeaderboardID> LeaderboardIDs = new List<LeaderboardID>();
 	bool leaderboardsloaded = false;
 
 	/// <summary>
@@ -32,8 +33,11 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
     {
        if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return;
 
+        Array ids = Enum.GetValues(typeof(LeaderboardID));
+        int answers = 0;
+        foreach (LeaderboardID id in ids)
         new AroundMeLeaderboardRequest()
-        .SetLeaderboardShortCode(LeaderboardID.PlayersTop.ToString())
+        .SetLeaderboardShortCode(id.ToString())
         .SetEntryCount(10)
             .Send((response) =>
             {
@@ -44,11 +48,16 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
                     return;
                 }
 
-                // Clearing all four lists together before refilling keeps their indices aligned.
-                LeaderboardNames.Clear();
-                LeaderboadrRanks.Clear();
-                LeaderboardValues.Clear();
-                LeaderboardUserIDs.Clear();
+                // Removing this board's rows from all five lists together keeps their indices aligned.
+                for (int i = LeaderboardIDs.Count - 1; i >= 0; i--)
+                {
+                    if (LeaderboardIDs[i] != id) continue;
+                    LeaderboardNames.RemoveAt(i);
+                    LeaderboadrRanks.RemoveAt(i);
+                    LeaderboardValues.RemoveAt(i);
+                    LeaderboardUserIDs.RemoveAt(i);
+                    LeaderboardIDs.RemoveAt(i);
+                }
 
                 foreach (var leaderboardEntry in response.Data)
                 {
@@ -58,9 +67,10 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
                     // long.
                     LeaderboardValues.Add(Convert.ToInt64(leaderboardEntry.JSONData[ScoreAttribute].ToString()));
                     LeaderboardUserIDs.Add(leaderboardEntry.UserId);
+                    LeaderboardIDs.Add(id);
                 }
 				leaderboardsloaded = true;
-                if (onLoad != null)
+                if (++answers == ids.Length && onLoad != null)
                     onLoad();
 
             });
@@ -71,7 +81,7 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
         if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return -1;
         if (!leaderboardsloaded) return -1;
         // Finds the player's row by comparing each stored user id with the locally saved PlayerID.
-        int i = LeaderboardUserIDs.FindIndex(query => query == PlayerBinaryDataManager.PlayerData.PlayerID);
+        int i = FindRow(leaderboardId, row => LeaderboardUserIDs[row] == PlayerBinaryDataManager.PlayerData.PlayerID);
         return i < 0 ? -1 : LeaderboardValues[i];
     }
 
@@ -79,8 +89,15 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
     {
         if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return -1;
         if (!leaderboardsloaded) return -1;
-        int i = LeaderboardUserIDs.FindIndex(query => query == PlayerBinaryDataManager.PlayerData.PlayerID);
+        int i = FindRow(leaderboardId, row => LeaderboardUserIDs[row] == PlayerBinaryDataManager.PlayerData.PlayerID);
         return i < 0 ? -1 : LeaderboadrRanks[i];
+    }
+
+    int FindRow(LeaderboardID leaderboardId, Predicate<int> match)
+    {
+        for (int i = 0; i < LeaderboardIDs.Count; i++)
+            if (LeaderboardIDs[i] == leaderboardId && match(i)) return i;
+        return -1;
     }
 
     public void PostScore(long score, LeaderboardID leaderboardId, Action onPost)
@@ -114,9 +131,10 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
         List<LeaderboardEntry> list = new List<LeaderboardEntry>();
         for (int i = 0; i < LeaderboardUserIDs.Count; i++)
         {
-            // Orders rows by rank and expects ranks 1 to N. For ranks [3,1,2] the output takes
-            // rows 1, 2, 0. count, timeSpan and group are not used.
-            int index = LeaderboadrRanks.FindIndex(query => query == (i + 1));
+            // Orders the board's rows by rank from 1 and stops at the first rank not loaded. For
+            // ranks [3,1,2] the output takes rows 1, 2, 0. count, timeSpan and group are not used.
+            int index = FindRow(leaderboardId, row => LeaderboadrRanks[row] == (i + 1));
+            if (index < 0) break;
             LeaderboardEntry entry = new LeaderboardEntry();
             entry.Name = LeaderboardNames[index];
             entry.Score = LeaderboardValues[index];

@@ -25,18 +25,11 @@ namespace GameSparks.Core
             InProcessServer.Current = null;
         }
 
-        // Stand-in only: empties the in-memory server (accounts, events, leaderboards, achievement
-        // definitions) and signs out, for tests.
+        // Stand-in only: empties the in-memory server (accounts, events, leaderboards) and signs
+        // out, for tests.
         public static void ResetServer()
         {
             InProcessServer.Clear();
-        }
-
-        // Stand-in only: what the server's configuration would hold; see InProcessServer for the rule.
-        public static void DefineAchievement(string shortCode, string name, string description)
-        {
-            InProcessServer.Achievements.RemoveAll(d => d.ShortCode == shortCode);
-            InProcessServer.Achievements.Add(new InProcessServer.AchievementDefinition { ShortCode = shortCode, Name = name, Description = description });
         }
 
         // Stand-in only: every event the server has stored, in order (player id, key, attributes).

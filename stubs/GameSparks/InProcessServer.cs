@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Linq;
 using GameSparks.Api.Messages;
 
 namespace GameSparks.Core
@@ -14,7 +16,8 @@ namespace GameSparks.Core
     //   leaderboard whose short code is the event key: the first number attribute set on the
     //   request is the ranking value, each player keeps his highest posting (descending order,
     //   earlier posting first on a tie), and the entry carries all attributes of that posting.
-    // - Achievements are defined with GS.DefineAchievement; logging an event whose key is an
+    // - Achievements are the server's configuration, shipped beside this stand-in in
+    //   GameSparks/Achievements.csv (short code, name); logging an event whose key is an
     //   achievement's short code earns it (once), and an AchievementEarnedMessage is raised after
     //   the request's callback has run.
     internal static class InProcessServer
@@ -43,13 +46,13 @@ namespace GameSparks.Core
         {
             public string ShortCode;
             public string Name;
-            public string Description;
         }
 
         internal static readonly List<Account> Accounts = new List<Account>();
         internal static readonly Dictionary<string, List<Posting>> Boards = new Dictionary<string, List<Posting>>();
         internal static readonly List<(string UserId, string EventKey, GSData Attributes)> Events = new List<(string, string, GSData)>();
-        internal static readonly List<AchievementDefinition> Achievements = new List<AchievementDefinition>();
+        internal static readonly List<AchievementDefinition> Achievements = File.ReadLines(Path.Combine(AppContext.BaseDirectory, "GameSparks", "Achievements.csv"))
+            .Skip(1).Select(line => line.Split(',')).Select(f => new AchievementDefinition { ShortCode = f[0], Name = f[1] }).ToList();
         internal static readonly Queue<Action> PendingMessages = new Queue<Action>();
         internal static Account Current;
         static long players;
@@ -60,7 +63,6 @@ namespace GameSparks.Core
             Accounts.Clear();
             Boards.Clear();
             Events.Clear();
-            Achievements.Clear();
             PendingMessages.Clear();
             Current = null;
             players = 0;
@@ -131,7 +133,6 @@ namespace GameSparks.Core
                     { "achievementShortCode", def.ShortCode },
                     { "messageId", Guid.NewGuid().ToString() },
                     { "playerId", Current.UserId },
-                    { "summary", def.Description },
                     { "title", def.Name }
                 });
                 PendingMessages.Enqueue(() => AchievementEarnedMessage.Raise(message));

@@ -332,7 +332,6 @@ namespace GameSparks.Api.Requests
             {
                 list.Add(new Dictionary<string, object>
                 {
-                    { "description", d.Description },
                     { "earned", Server.Current.Achievements.Contains(d.ShortCode) },
                     { "name", d.Name },
                     { "shortCode", d.ShortCode }

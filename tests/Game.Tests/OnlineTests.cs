@@ -210,28 +210,33 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void MenuTakesHigherOnlineXpOnTheFirstLoad()
+    public void MenuTakesHigherOnlineScoresOnTheFirstLoad()
     {
         SignUp("ann", "Ann");
         Boards.PostScore(9000, LeaderboardID.PlayersTop);
+        Boards.PostScore(20, LeaderboardID.ArenaTop);
         Services.Logout();
         PlayerBinaryDataManager.PlayerData.XP = 100;
+        PlayerBinaryDataManager.PlayerData.Arena = 5;
         Panel();
         Services.Login();
         Assert.Equal(9000, PlayerBinaryDataManager.PlayerData.XP);
+        Assert.Equal(20, PlayerBinaryDataManager.PlayerData.Arena);
     }
 
-    // J18: posted scores fill the leaderboard rows in order, with rank pips for XP.
+    // J18: posted scores fill the leaderboard rows in order, with rank pips for XP; each board
+    // shows its own scores.
     [Fact]
     public void LeaderboardScreenShowsPostedScoresWithRankPips()
     {
-        SignUp("ann", "Ann");
-        Boards.PostScore(3000, LeaderboardID.PlayersTop);
-        Services.Logout();
-        SignUp("bob", "Bob");
-        Boards.PostScore(12000, LeaderboardID.PlayersTop);
+        foreach (var (name, xp, arena) in new[] { ("Gus", 800, 70), ("Ann", 3000, 40), ("Bob", 12000, 10) })
+        {
+            SignUp(name, name);
+            Boards.PostScore(xp, LeaderboardID.PlayersTop);
+            Boards.PostScore(arena, LeaderboardID.ArenaTop);
+        }
         List<GPGRow> rows;
-        var board = Board(3, out rows);
+        var board = Board(4, out rows);
 
         board.UpdatePlayersLeaderboard();
 
@@ -239,8 +244,25 @@ public class OnlineTests : GameTest
         Assert.Equal(3, Shown(rows[0].Rank));
         Assert.Equal(new[] { "2", "Ann", "3000" }, new[] { rows[1].Position.text, rows[1].Name.text, rows[1].Score.text });
         Assert.Equal(4, Shown(rows[1].Rank));
-        Assert.Equal(string.Empty, rows[2].Score.text);
-        Assert.Equal(0, Shown(rows[2].Rank));
+        Assert.Equal(string.Empty, rows[3].Score.text);
+        Assert.Equal(0, Shown(rows[3].Rank));
+
+        board.UpdateArenaLeaderboard();
+        Assert.Equal(new[] { "Gus 70", "Ann 40", "Bob 10", " " }, rows.Select(r => r.Name.text + " " + r.Score.text));
+    }
+
+    [Fact]
+    public void LeaderboardScreenOpensForTheNinthOfTwelvePlayers()
+    {
+        for (int i = 0; i < 12; i++)
+        {
+            SignUp("p" + i, "P" + i);
+            Boards.PostScore(i < 11 ? (i + 1) * 100 : 350, LeaderboardID.PlayersTop);
+        }
+        List<GPGRow> rows;
+        Board(10, out rows).UpdatePlayersLeaderboard();
+        Assert.Equal(9, Boards.GetCurrentPlayerRank(LeaderboardID.PlayersTop));
+        Assert.Equal(string.Empty, rows[0].Name.text);
     }
 
     [Fact]
@@ -348,12 +370,10 @@ public class OnlineTests : GameTest
     }
 
     // J19 + J23: an unlock is a server event; the earned message raises AchievementUnlocked and
-    // the achievements screen shows it earned, the others locked.
+    // the achievements screen shows every shipped achievement, the earned ones unlocked.
     [Fact]
     public void UnlockedAchievementIsAnnouncedAndShowsEarnedOnTheScreen()
     {
-        GS.DefineAchievement("achievement_eat_this", "Eat this", "Barricade");
-        GS.DefineAchievement("achievement_now_lets_play", "Now let's play", "Start");
         SignUp("ann", "Ann");
         var achievements = Singleton<Dispather>.GetInstance().Achievements;
         var unlocked = new List<string>();
@@ -382,16 +402,15 @@ public class OnlineTests : GameTest
         screen.SetActive(true);
         Frames(1);
 
-        Assert.Equal(new[] { "Eat this" }, unlocked);
+        Assert.Equal(new[] { "Eat this", "I believe I can fly" }, unlocked);
         Assert.Equal(2, GS.ServerEvents.Single(e => e.EventKey == "achievement_i_believe_i_can_fly").Attributes.GetInt("Value"));
-        var shown = content.GetComponentsInChildren<AchievementTemplate>().ToDictionary(t => t.Name.text, t => t.Lock.activeSelf);
-        Assert.Equal(new Dictionary<string, bool> { { "Now let's play", true }, { "Eat this", false } }, shown);
+        var shown = content.GetComponentsInChildren<AchievementTemplate>().Select(t => t.Name.text + (t.Lock.activeSelf ? "" : " +"));
+        Assert.Equal(new[] { "I do not know when I die", "Now let's play", "I believe I can fly +", "It does not change anything", "Eat this +", "I gave birth to you I'll kill you" }, shown);
     }
 
     [Fact]
     public void AchievementsAreSkippedWhileSignedOut()
     {
-        GS.DefineAchievement("achievement_eat_this", "Eat this", "Barricade");
         Singleton<Dispather>.GetInstance().Achievements.UnlockAchievement(AchievementListZD1.achievement_eat_this);
         Assert.Empty(GS.ServerEvents);
     }
