@@ -16,6 +16,7 @@ public class Level : MonoBehaviour
 
     void OnEnable()
     {
+        SetLevelData();
     }
 
     void Start()

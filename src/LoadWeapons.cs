@@ -55,6 +55,7 @@ public class LoadWeapons : Singleton<LoadWeapons>
         if (Enum.TryParse(sku, out id))
             weapon.GoogleIAPKey = id;
         weapon.LoadCSVData(sku);
+        weapon.WeaponShopIcon = weapon.WeaponShopIcon ?? Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
         weapon.LoadExtra();
         weapon.CalculateWeaponParameters();
         weapon.SetSlot();

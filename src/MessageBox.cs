@@ -53,6 +53,7 @@ public class MessageBox : Singleton<MessageBox>, IDestroyable
                  isGrenadeTipShowed, isSilenceTipShowed, isFlashlightTipShowed, isArrowTipShowed;
 
     private List<Message> Messages = new List<Message>();
+    private float QueueEnd;
 
     private static Dictionary<string, int> atk;
 
@@ -129,14 +130,10 @@ public class MessageBox : Singleton<MessageBox>, IDestroyable
 
     public void ShowMessage(string message, MessageType mtype = MessageType.TextOnly, float timer = DefaultShowTime, float delayafter = DefaultDelayTime)
     {
-        float k = 0;
-        for (int i = 0; i < Messages.Count; i++)
-        {
-            // Each queued message costs its show time plus its delay, and the one on screen counts
-            // in full. With two queued messages of 2 + 0.3 seconds, a new message appears 4.6
-            // seconds from now.
-            k += Messages[i].MessageShowTime + Messages[i].MessageDelayAfter; //сумма времени отображений сообщений в очереди
-        }
+        // The new message waits until the queue ahead of it has ended, the last one's show time
+        // and delay included.
+        float k = Mathf.Max(QueueEnd - Time.time, 0);
+        QueueEnd = Time.time + k + timer + delayafter;
 
         Messages.Add(new Message(message, timer, delayafter, mtype));
         // Show always reads the head of the list, so each scheduled Show must fire only after the

@@ -532,7 +532,7 @@ public class ShopGoodsInfo : MonoBehaviour
     public void GoToSight()
     {
         foreach (var LoopSight in CurrentItem.Sights)
-            if (!Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_" + LoopSight.Type.ToString()))
+            if (LoopSight.Type != Weapon.SightType.none && LoopSight.Type != Weapon.SightType.normal && !Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_" + LoopSight.Type.ToString()))
             {
                 LastItem = CurrentItem;
                 LoadInfo("scope_" + LoopSight.Type.ToString());

@@ -56,6 +56,8 @@ namespace UnityEngine
         Sprite()
         {
         }
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public sealed class Font : Object

@@ -123,6 +123,7 @@ public class ScreensTests : GameTest
         Open(Signal.S_Exit);
         PlayerBinaryDataManager.SetLevelData("Level_2", new LevelData { Stars = 2 });
         var go = new GameObject("Level_2");
+        go.SetActive(false);
         var level = go.AddComponent<Level>();
         level.id = "Level_2";
         level.Lock = new GameObject("Lock");
@@ -131,7 +132,7 @@ public class ScreensTests : GameTest
         level.text = new GameObject("Name").AddComponent<Text>();
         level.button = go.AddComponent<Button>();
         level.Stars = new[] { new GameObject("S1"), new GameObject("S2"), new GameObject("S3") };
-        level.SetLevelData();
+        go.SetActive(true);
         Assert.Equal(new[] { true, true, false }, level.Stars.Select(s => s.activeSelf));
         Assert.True(level.Lock.activeSelf);
         Assert.NotEqual("<Level_2>", level.text.text);

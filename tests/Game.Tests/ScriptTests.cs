@@ -299,6 +299,9 @@ public class ScriptTests : GameTest
                 box.ShowInteractTip();
                 box.ShowInteractTip();
             }
+            // Queued when the tips ahead have left the list but the interact tip still waits.
+            if (frame == 372)
+                box.ShowMedkitTip();
             bool wasShown = box.Handler.activeSelf;
             Frames(1);
             if (box.Handler.activeSelf && !wasShown)
@@ -309,6 +312,7 @@ public class ScriptTests : GameTest
             "Release the stick to stop.", "Drag on the right side of the screen to aim.",
             "Aim at a zombie and your weapon fires by itself.", "Follow the arrow to your objective.",
             "Change controls and sound in the settings.", "Tap the use button to open doors and build barricades.",
+            "Press the medkit button to heal.",
         }, shown);
     }
 

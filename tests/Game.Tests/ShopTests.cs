@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using GameSparks.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Purchasing;
@@ -13,6 +14,7 @@ public class ShopTests : GameTest
     public override void Dispose()
     {
         StandardPurchasingModule.SimulatePaid = false;
+        GS.ResetServer();
         base.Dispose();
     }
 
@@ -88,8 +90,10 @@ public class ShopTests : GameTest
         return component;
     }
 
-    [Fact]
-    public void ShopPanelShowsGoodsAndBuysAndEquipsWithConfirmation()
+    /// <summary>
+    /// The menu's shop panel, entered; it shows the equipped heavy weapon.
+    /// </summary>
+    static ShopGoodsInfo Panel()
     {
         Open(Signal.S_Exit);
         new GameObject("Goods").AddComponent<AllGoodsLoader>();
@@ -98,11 +102,23 @@ public class ShopTests : GameTest
         Frames(2);
         shop.EnterShop();
         Frames(1);
+        return info;
+    }
+
+    [Fact]
+    public void ShopPanelShowsGoodsAndBuysAndEquipsWithConfirmation()
+    {
+        ShopGoodsInfo info = Panel();
+        ShopUI shop = UnityEngine.Object.FindObjectOfType<ShopUI>();
         Assert.True(shop.OfflineTitle.activeSelf);
         Assert.False(shop.OfflineMode.activeSelf);
         Assert.Equal("Carbine", info.Title.text);
         Assert.True(info.AlreadyHave.activeSelf);
 
+        // Signed in, the confirmation reads the price label to check the balance.
+        PlayerBinaryDataManager.PlayerData.UserName = PlayerBinaryDataManager.PlayerData.PlayerPass = "shopper";
+        Singleton<GameSparksServices>.GetInstance().Register();
+        Assert.True(Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow);
         PlayerBinaryDataManager.Data.Coins = 2000;
         Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_Next);
         Assert.Equal("SCAR-H", info.Title.text);
@@ -114,6 +130,24 @@ public class ShopTests : GameTest
         Assert.Equal(500, Shop.GetBalance());
         Assert.False(info.BuyButton.activeSelf);
         Assert.Equal("weapon_ar_scarh", PlayerBinaryDataManager.WeaponsData.HeavyWeapon);
+    }
+
+    [Fact]
+    public void ShopPanelBuyScopeOpensTheFirstScopeForSale()
+    {
+        ShopGoodsInfo info = Panel();
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_BuyScope);
+        Assert.Equal("CP70301", info.Title.text);
+        Assert.True(info.BackButton.activeSelf);
+    }
+
+    [Fact]
+    public void ShopPanelListsABoughtScopeWithItsIcon()
+    {
+        PlayerBinaryDataManager.Data.Goods.Add("scope_acog");
+        Dropdown.OptionData acog = Panel().SightsDropdown.options.Last();
+        Assert.Equal("acog", acog.text);
+        Assert.NotNull(acog.image);
     }
 
     [Fact]
