@@ -132,12 +132,4 @@ public static class PlayerBinaryDataManager
     {
         File.WriteAllBytes(FilePath, MessagePackSerializer.Serialize(Data, Options));
     }
-
-    /// <summary>
-    /// Drops the data held in memory, so the next read loads the file again.
-    /// </summary>
-    public static void Reload()
-    {
-        data = null;
-    }
 }

@@ -42,10 +42,7 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
     static Transform AddButton(Transform t, string text, UIStyle style = null, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(text, style, onClick); }
     static Transform AddButton(Transform t, Sprite image, UIStyle style = null, UnityEngine.Events.UnityAction onClick = null, Image.Type type = Image.Type.Simple) { return t.AddButton(image, style, onClick, type); }
     static Transform AddButton(Transform t, UIStyle style = null, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(style, onClick); }
-    static Transform AddButton(Transform t, SVGAsset image, UIStyle style = null, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(image, style, onClick); }
     static Transform AddButton(Transform t, UnityEngine.Events.UnityAction onClick) { return t.AddButton(onClick); }
-    static Transform AddButton(Transform t, bool isInteractable, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(isInteractable, onClick); }
-    static Transform AddButton(Transform t, bool isInteractable, ColorBlock colors, UnityEngine.Events.UnityAction onClick = null) { return t.AddButton(isInteractable, colors, onClick); }
     static Transform AddLayoutElement(Transform t, float minw = -1, float minh = -1, float prew = -1, float preh = -1, float flexw = -1, float flexh = -1) { return t.AddLayoutElement(minw, minh, prew, preh, flexw, flexh); }
     static Transform AddHLayout(Transform t, int space, int offset, bool expandw = true, bool expandh = true, TextAnchor alignement = TextAnchor.MiddleCenter) { return t.AddHLayout(space, offset, expandw, expandh, alignement); }
     static Transform AddHLayout(Transform t, int space, RectOffset offset, bool expandw = true, bool expandh = true, TextAnchor alignement = TextAnchor.MiddleCenter) { return t.AddHLayout(space, offset, expandw, expandh, alignement); }
@@ -1216,7 +1213,8 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
 
     /// <summary>
     /// Subscribes the login, coin, equipment and shop windows to their signals, so dispatching
-    /// GPG_LoginLogout, S_BuyCoins, RTUI_OpenEquip or RTUI_OpenShopFromEquip builds those windows. Listeners are added on every call.
+    /// GPG_LoginLogout, S_BuyCoins, RTUI_OpenEquip or RTUI_OpenShopFromEquip builds those
+    /// windows. Listeners are added on every call.
     /// </summary>
     void InitOnAwake() {
         Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.GPG_LoginLogout, LoginWindow);

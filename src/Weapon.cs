@@ -92,7 +92,7 @@ public partial class Weapon : MonoBehaviour
         return data.TryGetValue(sku, out found) ? found : null;
     }
 
-    private static float F(string value)
+    private static float ParseFloat(string value)
     {
         return value.Length == 0 ? 0f : float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
     }
@@ -112,16 +112,16 @@ public partial class Weapon : MonoBehaviour
             return;
         WeaponName = row[1];
         WeaponClass = (WeaponClassType)Enum.Parse(typeof(WeaponClassType), row[2]);
-        Caliber = F(row[3]);
-        MaxRange = F(row[4]);
-        BaseDamage = (int)F(row[5]);
-        FireRate = F(row[6]);
-        ClipSize = (int)F(row[7]);
-        MaxClips = (int)F(row[8]);
-        ReloadTime = F(row[9]);
-        baseWeight = F(row[10]);
-        baseSpread = F(row[11]);
-        baseLoudness = F(row[12]);
+        Caliber = ParseFloat(row[3]);
+        MaxRange = ParseFloat(row[4]);
+        BaseDamage = (int)ParseFloat(row[5]);
+        FireRate = ParseFloat(row[6]);
+        ClipSize = (int)ParseFloat(row[7]);
+        MaxClips = (int)ParseFloat(row[8]);
+        ReloadTime = ParseFloat(row[9]);
+        baseWeight = ParseFloat(row[10]);
+        baseSpread = ParseFloat(row[11]);
+        baseLoudness = ParseFloat(row[12]);
         if (Sights.Count == 0)
             foreach (string type in row[13].Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries))
                 Sights.Add(new Sight { Type = (SightType)Enum.Parse(typeof(SightType), type) });

@@ -43,7 +43,6 @@ public class BootTests : GameTest
         Assert.Contains(UnityAnalyticsApi.Sent, e => e.Name == "Main Menu");
         Assert.IsType<UnityGSShop>(dispather.Shop);
         Assert.True(dispather.Shop.Loaded);
-        Assert.Same(dispather.Signal, dispather.Signal);
     }
 
     [Fact]

@@ -16,7 +16,7 @@ public class DataTests : GameTest
         PlayerBinaryDataManager.GetLevelData("Level_1").isCompleted = true;
         PlayerBinaryDataManager.SaveBinaryPrefs();
 
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
 
         Assert.Equal(420, PlayerBinaryDataManager.PlayerData.XP);
         Assert.False(PlayerBinaryDataManager.SettingsData.AutoFire);
@@ -85,7 +85,7 @@ public class DataTests : GameTest
         Assert.Equal("Level_2", levels.currentLevel.ID);
 
         levels.CompleteLevel();
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
         LevelData data = PlayerBinaryDataManager.GetLevelData("Level_2");
         Assert.True(data.isCompleted);
         Assert.Equal(3, data.Stars);
@@ -96,7 +96,7 @@ public class DataTests : GameTest
     {
         PlayerBinaryDataManager.GetLevelData("Level_1").Checkpoints[0].CheckpointID = 2;
         Singleton<Levels_Manager>.GetInstance().ClearCheckpoint("Level_1");
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
         Assert.Equal(-1, PlayerBinaryDataManager.GetLevelData("Level_1").Checkpoints.Single().CheckpointID);
     }
 

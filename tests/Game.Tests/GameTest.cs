@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,13 +21,21 @@ public abstract class GameTest : IDisposable
         Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
         Engine.Reset();
         PlayerPrefs.Reload();
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
     }
 
     public virtual void Dispose()
     {
         Engine.Reset();
         Directory.Delete(DataPath, true);
+    }
+
+    /// <summary>
+    /// Drops the saved data the game holds in memory, so the next read loads the file, as a new start does.
+    /// </summary>
+    protected static void ReloadSavedData()
+    {
+        typeof(PlayerBinaryDataManager).GetField("data", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
     }
 
     /// <summary>

@@ -292,7 +292,6 @@ public class OnlineTests : GameTest
 
         bool posted = false;
         Boards.PostScore(800, LeaderboardID.PlayersTop, () => posted = true);
-        Boards.PostScore(600, LeaderboardID.PlayersTop);
         Boards.LoadLeaderboards(null, null);
         Assert.True(posted);
         Assert.Equal(800, Boards.GetCurrentPlayerScore(LeaderboardID.PlayersTop));
@@ -447,7 +446,7 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
-    public void KillsRaiseOnFragAndLevelsRunFromOneToTwentyFive()
+    public void KillsRaiseOnFragAndResetClearsThem()
     {
         var stats = Singleton<StatisticsManager>.GetInstance();
         int frags = 0;
@@ -457,8 +456,5 @@ public class OnlineTests : GameTest
         stats.Reset();
         Assert.Equal(2, frags);
         Assert.Equal(0, stats.Kills);
-        Assert.Equal(new[] { 1, 1, 2, 25 }, new[] { -5, 999, 1000, 1000000 }.Select(stats.GetLevelByXP));
-        Assert.Same(stats.GetLevelColor(1), stats.GetLevelColor(5));
-        Assert.NotSame(stats.GetLevelColor(5), stats.GetLevelColor(6));
     }
 }

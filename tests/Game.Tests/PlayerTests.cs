@@ -258,7 +258,7 @@ public class PlayerTests : GameTest
         Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.G_PlayerUseMedkit);
         Engine.Run(2.5f, 1f / 30f);
         Assert.Equal(100, player.Health);
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
         Assert.Equal(1, PlayerBinaryDataManager.WeaponsData.Medkits);
         Assert.Empty(errors);
     }
@@ -279,7 +279,7 @@ public class PlayerTests : GameTest
         Assert.Equal(1, player.Grenade.Ammo);
         player.RewardGrenades();
         Assert.Equal(4, player.Grenade.Ammo);
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
         Assert.Equal(1, PlayerBinaryDataManager.WeaponsData.Grenades);
         Assert.Empty(errors);
     }

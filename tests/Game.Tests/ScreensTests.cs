@@ -46,7 +46,7 @@ public class ScreensTests : GameTest
         Find<Toggle>("Silencer").OnPointerClick(new PointerEventData(EventSystem.current));
         Dropdown sights = UnityEngine.Object.FindObjectsOfType<Dropdown>().First(d => d.options.Count == 2);
         sights.value = 1;
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
         Assert.True(PlayerBinaryDataManager.WeaponsData.GetSilencer("defaultLightWeapon") || PlayerBinaryDataManager.WeaponsData.GetSilencer("defaultHeavyWeapon"));
         Assert.Equal((int)Weapon.SightType.acog, PlayerBinaryDataManager.WeaponsData.GetSight("defaultHeavyWeapon"));
     }
@@ -73,16 +73,24 @@ public class ScreensTests : GameTest
         Open(Signal.RTUI_OpenEquip);
         GameObject.Find("GrenadesButton").GetComponentInChildren<Button>().OnPointerClick(new PointerEventData(EventSystem.current));
         Frames(1);
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
         Assert.Equal(6, PlayerBinaryDataManager.WeaponsData.Grenades);
         Assert.Equal("6", GameObject.Find("GrenadesButtonText").GetComponent<Text>().text);
     }
 
     [Fact]
-    public void LoginSignalOpensTheLoginWindow()
+    public void LoginWindowSignsInThroughGoogleAndSavesThePlayer()
     {
+        new GameObject("GameSparks").AddComponent<GameSparksUnity>().enabled = false;
+        bool done = false;
         Open(Signal.GPG_LoginLogout);
-        Assert.NotNull(Canvas("LoginWindow"));
+        Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.GS_AuthentificationDone, () => done = true);
+        Click("GPG");
+        Engine.Run(10f, 1f / 30f);
+        Assert.True(done);
+        ReloadSavedData();
+        Assert.False(string.IsNullOrEmpty(PlayerBinaryDataManager.PlayerData.PlayerID));
+        GameSparks.Core.GS.ResetServer();
     }
 
     [Fact]

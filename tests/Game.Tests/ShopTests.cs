@@ -59,7 +59,7 @@ public class ShopTests : GameTest
         Click("SCAR-H");
         Click("BuyButton");
         Click("BuyButton");
-        PlayerBinaryDataManager.Reload();
+        ReloadSavedData();
         Assert.Equal(500, Shop.GetBalance());
         Assert.Equal("weapon_ar_scarh", PlayerBinaryDataManager.WeaponsData.HeavyWeapon);
         Assert.True(Shop.LoadShopItems().Single(i => i.SKU == "weapon_ar_scarh").isEquiped);
