@@ -1,6 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK (ad service): interstitials always load, and showing one opens and closes it at once.
-using System;
-
+// Stand-in for the Google Mobile Ads SDK (ad service): interstitials always load, and showing one uses it up.
 namespace GoogleMobileAds.Api
 {
     public class AdRequest
@@ -18,10 +16,6 @@ namespace GoogleMobileAds.Api
     {
         bool loaded;
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<EventArgs> OnAdOpening;
-        public event EventHandler<EventArgs> OnAdClosed;
-
         public InterstitialAd(string adUnitId)
         {
         }
@@ -29,10 +23,6 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request)
         {
             loaded = true;
-            if (OnAdLoaded != null)
-            {
-                OnAdLoaded(this, EventArgs.Empty);
-            }
         }
 
         public bool IsLoaded()
@@ -48,14 +38,6 @@ namespace GoogleMobileAds.Api
                 return;
             }
             loaded = false;
-            if (OnAdOpening != null)
-            {
-                OnAdOpening(this, EventArgs.Empty);
-            }
-            if (OnAdClosed != null)
-            {
-                OnAdClosed(this, EventArgs.Empty);
-            }
         }
     }
 }

@@ -1,7 +1,6 @@
-// Stand-in for UnityEngine (Unity engine): Application (settings, log event, level loading).
+// Stand-in for UnityEngine (Unity engine): Application (settings, log event).
 using System;
 using System.IO;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -32,9 +31,6 @@ namespace UnityEngine
                 return path;
             }
         }
-
-        public static void LoadLevel(string name) => SceneManager.LoadScene(name);
-        public static void LoadLevel(int index) => SceneManager.LoadScene(index);
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {

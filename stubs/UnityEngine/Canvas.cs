@@ -11,11 +11,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
     }
 
-    public sealed class CanvasGroup : Behaviour
-    {
-        public bool interactable { get; set; } = true;
-    }
-
     public sealed class CanvasRenderer : Component
     {
         public void SetAlpha(float alpha)

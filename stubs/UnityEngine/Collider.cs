@@ -40,18 +40,6 @@ namespace UnityEngine
         internal override Bounds WorldBounds() => WorldBox(center, size);
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; } = Vector3.zero;
-        public float radius { get; set; } = 0.5f;
-        internal override Bounds WorldBounds()
-        {
-            Vector3 scale = transform.lossyScale;
-            float s = Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
-            return new Bounds(transform.position + transform.rotation * Vector3.Scale(center, scale), Vector3.one * (radius * 2f * s));
-        }
-    }
-
     public class CapsuleCollider : Collider
     {
         public Vector3 center { get; set; } = Vector3.zero;

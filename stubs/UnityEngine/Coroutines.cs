@@ -12,45 +12,28 @@ namespace UnityEngine
     {
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator routine;
-        internal readonly string method;
         internal bool done;
         internal int waitFrame;
-        internal int endOfFrame = -1;
         internal float waitUntil = -1f;
         internal Coroutine waitFor, parent, nested;
-        internal CustomYieldInstruction custom;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string method)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             this.owner = owner;
             this.routine = routine;
-            this.method = method;
         }
 
         internal bool Due
         {
             get
             {
-                if (done || waitFor != null || endOfFrame >= 0 || Time.frameCount < waitFrame)
+                if (done || waitFor != null || Time.frameCount < waitFrame)
                 {
                     return false;
                 }
                 if (waitUntil >= 0f && Time.time < waitUntil)
                 {
                     return false;
-                }
-                if (custom != null)
-                {
-                    try
-                    {
-                        return !custom.keepWaiting;
-                    }
-                    catch (Exception e)
-                    {
-                        Debug.LogException(e, owner);
-                        Stop();
-                        return false;
-                    }
                 }
                 return true;
             }
@@ -59,9 +42,7 @@ namespace UnityEngine
         internal void Resume()
         {
             waitFor = null;
-            custom = null;
             waitUntil = -1f;
-            endOfFrame = -1;
             while (!done)
             {
                 if (!Object.Alive(owner) || !owner.go.activeInHierarchy)
@@ -91,9 +72,6 @@ namespace UnityEngine
                     case WaitForSeconds w:
                         waitUntil = Time.time + w.seconds;
                         return;
-                    case WaitForEndOfFrame _:
-                        endOfFrame = Engine.phase != Engine.Phase.Idle && Engine.phase < Engine.Phase.EndOfFrame ? Time.frameCount : Time.frameCount + 1;
-                        return;
                     case Coroutine c:
                         if (c.done)
                         {
@@ -102,15 +80,8 @@ namespace UnityEngine
                         c.parent = this;
                         waitFor = c;
                         return;
-                    case CustomYieldInstruction y:
-                        if (!y.keepWaiting)
-                        {
-                            continue;
-                        }
-                        custom = y;
-                        return;
                     case IEnumerator e:
-                        nested = new Coroutine(owner, e, null);
+                        nested = new Coroutine(owner, e);
                         owner.coroutines.Add(nested);
                         Engine.coroutines.Add(nested);
                         nested.Resume();
@@ -156,49 +127,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds)
         {
             this.seconds = seconds;
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset()
-        {
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until = -1f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (until < 0f)
-                {
-                    until = Time.realtimeSinceStartup + waitTime;
-                }
-                if (Time.realtimeSinceStartup < until)
-                {
-                    return true;
-                }
-                until = -1f;
-                return false;
-            }
         }
     }
 }

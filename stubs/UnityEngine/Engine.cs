@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        internal enum Phase { Idle, Start, Update, Coroutines, LateUpdate, EndOfFrame, Destroy }
+        internal enum Phase { Idle, Start, Update, Coroutines, LateUpdate, Destroy }
 
         internal sealed class Invocation
         {
@@ -29,7 +29,7 @@ namespace UnityEngine
         static readonly List<WeakReference<Object>> assets = new List<WeakReference<Object>>();
         static int assetsAtLastSweep;
 
-        // Runs one frame: time, input, Start, Update, coroutines and invokes, LateUpdate, end-of-frame coroutines, destroys.
+        // Runs one frame: time, input, Start, Update, coroutines and invokes, LateUpdate, destroys.
         public static void Step(float deltaTime = 1f / 60f)
         {
             Time.Advance(deltaTime);
@@ -59,16 +59,6 @@ namespace UnityEngine
             RunInvokes();
             phase = Phase.LateUpdate;
             CallAll(true);
-            phase = Phase.EndOfFrame;
-            n = coroutines.Count;
-            for (int i = 0; i < n; i++)
-            {
-                Coroutine co = coroutines[i];
-                if (!co.done && co.endOfFrame >= 0 && co.endOfFrame <= Time.frameCount)
-                {
-                    co.Resume();
-                }
-            }
             phase = Phase.Destroy;
             for (int pass = 0; pass < 10; pass++)
             {

@@ -144,28 +144,7 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in components)
-            {
-                for (Type t = c.GetType(); t != null && !c.destroyed; t = t.BaseType)
-                {
-                    if (t.Name == type || t.FullName == type)
-                    {
-                        return c;
-                    }
-                }
-            }
-            return null;
-        }
-
         public T[] GetComponents<T>() => Cast<T>(GetComponents(typeof(T)));
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
 
         public Component[] GetComponents(Type type) => Collect(type, false, true, false).ToArray();
 
@@ -184,14 +163,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Cast<T>(GetComponentsInChildren(typeof(T), includeInactive));
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
 
         public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
 
@@ -281,17 +252,11 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value, SendMessageOptions options) =>
             Messages.Send(new List<GameObject> { this }, methodName, value, options);
 
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+        public void BroadcastMessage(string methodName, SendMessageOptions options)
         {
             List<GameObject> targets = new List<GameObject>();
             AddTree(tf, targets);
-            Messages.Send(targets, methodName, parameter, options);
+            Messages.Send(targets, methodName, null, options);
         }
 
         static void AddTree(Transform t, List<GameObject> targets)
@@ -326,8 +291,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
         public static GameObject FindGameObjectWithTag(string tag)
         {
             foreach (GameObject go in Engine.LiveObjects())
@@ -339,8 +302,5 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.LiveObjects().FindAll(go => go.tag == tag && go.activeInHierarchy).ToArray();
     }
 }

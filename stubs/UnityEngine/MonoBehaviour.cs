@@ -12,21 +12,7 @@ namespace UnityEngine
 
         public static void print(object message) => Debug.Log(message);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutine(routine, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Messages.Find(GetType(), methodName, value != null ? 1 : 0);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            IEnumerator routine = (IEnumerator)Messages.Call(this, m, value);
-            return routine == null ? null : StartCoroutine(routine, methodName);
-        }
-
-        internal Coroutine StartCoroutine(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null)
             {
@@ -37,7 +23,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
                 return null;
             }
-            Coroutine co = new Coroutine(this, routine, methodName);
+            Coroutine co = new Coroutine(this, routine);
             coroutines.Add(co);
             Engine.coroutines.Add(co);
             co.Resume();
@@ -45,19 +31,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
-        public void StopCoroutine(IEnumerator routine) => coroutines.Find(c => c.routine == routine)?.Stop();
-
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in coroutines.ToArray())
-            {
-                if (c.method == methodName)
-                {
-                    c.Stop();
-                }
-            }
-        }
 
         public void StopAllCoroutines()
         {
@@ -79,9 +52,5 @@ namespace UnityEngine
             }
             Engine.invokes.Add(new Engine.Invocation { owner = this, method = m, due = Time.time + time, rate = repeatRate });
         }
-
-        public void CancelInvoke() => Engine.CancelInvokes(i => i.owner == (object)this);
-
-        public void CancelInvoke(string methodName) => Engine.CancelInvokes(i => i.owner == (object)this && i.method.Name == methodName);
     }
 }

@@ -57,10 +57,8 @@ namespace UnityEngine
 
         public float speed { get; set; } = 3.5f;
         public float angularSpeed { get; set; } = 120f;
-        public float stoppingDistance { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public bool updateRotation { get; set; } = true;
         [field: System.NonSerialized]
         public bool hasPath { get; private set; }
         [field: System.NonSerialized]
@@ -122,8 +120,7 @@ namespace UnityEngine
             return isOnNavMesh;
         }
 
-        // Walks straight at the destination; arriving (or ending up within stoppingDistance) ends the move,
-        // and reaching the point itself clears the path.
+        // Walks straight at the destination; reaching it clears the path.
         private void Update()
         {
             velocity = Vector3.zero;
@@ -139,7 +136,7 @@ namespace UnityEngine
                 hasPath = false;
                 return;
             }
-            float step = Mathf.Min(speed * Time.deltaTime, distance - stoppingDistance);
+            float step = Mathf.Min(speed * Time.deltaTime, distance);
             if (step <= 0f)
             {
                 return;
@@ -151,7 +148,7 @@ namespace UnityEngine
                 velocity = moved / Time.deltaTime;
             }
             Vector3 flat = new Vector3(toTarget.x, 0f, toTarget.z);
-            if (updateRotation && flat.sqrMagnitude > 0f)
+            if (flat.sqrMagnitude > 0f)
             {
                 transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * Time.deltaTime);
             }

@@ -4,16 +4,15 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic { get; set; }
-        public float mass { get; set; } = 1f;
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
 
-        // A force acts for one fixed step: the velocity changes by force / mass * fixedDeltaTime.
+        // A force acts for one fixed step: the velocity changes by force * fixedDeltaTime (a mass of 1).
         public void AddForce(Vector3 force)
         {
             if (!isKinematic)
             {
-                velocity += force / mass * Time.fixedDeltaTime;
+                velocity += force * Time.fixedDeltaTime;
             }
         }
 
@@ -21,7 +20,7 @@ namespace UnityEngine
         {
             if (!isKinematic)
             {
-                angularVelocity += torque / mass * Time.fixedDeltaTime;
+                angularVelocity += torque * Time.fixedDeltaTime;
             }
         }
 

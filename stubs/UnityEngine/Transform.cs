@@ -58,23 +58,11 @@ namespace UnityEngine
 
         public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 
-        public Vector3 forward
-        {
-            get => rotation * Vector3.forward;
-            set => rotation = Quaternion.LookRotation(value);
-        }
+        public Vector3 forward => rotation * Vector3.forward;
 
-        public Vector3 up
-        {
-            get => rotation * Vector3.up;
-            set => rotation = Quaternion.FromToRotation(Vector3.up, value);
-        }
+        public Vector3 up => rotation * Vector3.up;
 
-        public Vector3 right
-        {
-            get => rotation * Vector3.right;
-            set => rotation = Quaternion.FromToRotation(Vector3.right, value);
-        }
+        public Vector3 right => rotation * Vector3.right;
 
         public Transform parent
         {
@@ -154,32 +142,6 @@ namespace UnityEngine
             }
             return false;
         }
-
-        List<Transform> Siblings => parentT?.children;
-
-        public int GetSiblingIndex()
-        {
-            if (parentT != null)
-            {
-                return parentT.children.IndexOf(this);
-            }
-            return Engine.LiveObjects().FindAll(g => g.tf.parentT == null).IndexOf(go);
-        }
-
-        public void SetSiblingIndex(int index)
-        {
-            List<Transform> list = Siblings;
-            if (list == null)
-            {
-                return;
-            }
-            list.Remove(this);
-            list.Insert(Math.Clamp(index, 0, list.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string n) => FindPath(this, n.Split('/', StringSplitOptions.RemoveEmptyEntries), 0, false);
 

@@ -1,7 +1,6 @@
 // Stand-in for Unity IAP (billing): products come from the builder; every purchase is declined unless a test switches payment on.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 
 namespace UnityEngine.Purchasing
 {
@@ -70,34 +69,15 @@ namespace UnityEngine.Purchasing
         public ProductType type { get; private set; }
     }
 
-    public class ProductMetadata
-    {
-        public string localizedPriceString { get; internal set; }
-        public string localizedTitle { get; internal set; }
-        public string localizedDescription { get; internal set; }
-        public string isoCurrencyCode { get; internal set; }
-        public decimal localizedPrice { get; internal set; }
-    }
-
     public class Product
     {
         internal Product(ProductDefinition definition, bool available)
         {
             this.definition = definition;
             availableToPurchase = available;
-            decimal price = StandardPurchasingModule.PriceOf(definition.id);
-            metadata = new ProductMetadata
-            {
-                localizedPrice = price,
-                localizedPriceString = "$" + price.ToString("0.00", CultureInfo.InvariantCulture),
-                localizedTitle = definition.id,
-                localizedDescription = string.Empty,
-                isoCurrencyCode = "USD"
-            };
         }
 
         public ProductDefinition definition { get; private set; }
-        public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get; private set; }
     }
 
@@ -128,34 +108,15 @@ namespace UnityEngine.Purchasing
 
     public class StandardPurchasingModule : IPurchasingModule
     {
-        static readonly decimal[] tiers = { 0.99m, 1.99m, 2.99m, 4.99m, 9.99m, 19.99m };
         static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
 
         // Stand-in only: false (the default) declines every payment; only tests may set it to true,
         // so that purchases are paid and reach IStoreListener.ProcessPurchase.
         public static bool SimulatePaid;
 
-        // Stand-in only: a product's price; without one a price tier is derived from the product id.
-        public static readonly Dictionary<string, decimal> Prices = new Dictionary<string, decimal>();
-
         public static StandardPurchasingModule Instance()
         {
             return instance;
-        }
-
-        internal static decimal PriceOf(string id)
-        {
-            decimal price;
-            if (Prices.TryGetValue(id, out price))
-            {
-                return price;
-            }
-            int sum = 0;
-            foreach (char c in id)
-            {
-                sum = (sum * 31 + c) & 0xFFFF;
-            }
-            return tiers[sum % tiers.Length];
         }
     }
 

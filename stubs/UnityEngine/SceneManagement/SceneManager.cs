@@ -28,8 +28,6 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName) => Load(new Scene(sceneName, -1));
 
-        public static void LoadScene(int sceneBuildIndex) => Load(new Scene("", sceneBuildIndex));
-
         // The switch happens at the end of the current frame, or at once outside a frame.
         static void Load(Scene scene)
         {

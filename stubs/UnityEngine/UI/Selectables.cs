@@ -48,24 +48,6 @@ namespace UnityEngine.UI
                 targetGraphic = GetComponent<Graphic>();
             }
         }
-
-        // Interactable unless this or a parent CanvasGroup says otherwise.
-        public virtual bool IsInteractable()
-        {
-            if (!interactable)
-            {
-                return false;
-            }
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                CanvasGroup group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled && !group.interactable)
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
     }
 
     public class Button : Selectable
@@ -87,7 +69,7 @@ namespace UnityEngine.UI
 
         void Press()
         {
-            if (IsActive() && IsInteractable())
+            if (IsActive() && interactable)
             {
                 onClick.Invoke();
             }
@@ -136,7 +118,7 @@ namespace UnityEngine.UI
 
         void InternalToggle()
         {
-            if (IsActive() && IsInteractable())
+            if (IsActive() && interactable)
             {
                 isOn = !isOn;
             }

@@ -136,7 +136,6 @@ namespace UnityEngine.UI
         public ScrollEvent onValueChanged { get; set; } = new ScrollEvent();
         public RectTransform handleRect { get; set; }
         public Direction direction { get; set; }
-        public int numberOfSteps { get; set; }
 
         public float value
         {
@@ -144,10 +143,6 @@ namespace UnityEngine.UI
             set
             {
                 float v = value < 0f ? 0f : value > 1f ? 1f : value;
-                if (numberOfSteps > 1)
-                {
-                    v = (float)Math.Round(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
-                }
                 if (m_Value != v)
                 {
                     m_Value = v;
@@ -247,7 +242,6 @@ namespace UnityEngine.UI
         string m_Text = string.Empty;
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public int characterLimit { get; set; }
 
         public string text
         {
@@ -255,10 +249,6 @@ namespace UnityEngine.UI
             set
             {
                 string v = value ?? string.Empty;
-                if (characterLimit > 0 && v.Length > characterLimit)
-                {
-                    v = v.Substring(0, characterLimit);
-                }
                 if (m_Text == v)
                 {
                     return;
