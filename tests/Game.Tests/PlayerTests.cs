@@ -306,6 +306,20 @@ public class PlayerTests : GameTest
         Assert.Empty(errors);
     }
 
+    // The signals outlive the level: the player of the level played before no longer answers them.
+    [Fact]
+    public void APlayerOfTheLevelPlayedAgainAloneAnswersTheLevelEnd()
+    {
+        Player();
+        Singleton<Levels_Manager>.GetInstance().LoadLevel("Level_1");
+        var player = Player();
+        UnityEngine.Analytics.Analytics.Sent.Clear();
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.G_LevelComplete);
+        Engine.Run(7, 1f / 30f);
+        Assert.True(player.LevelCompleteUI.activeSelf);
+        Assert.Single(UnityEngine.Analytics.Analytics.Sent, e => e.Name == "Complete");
+    }
+
     [Fact]
     public void TheLevelEndCompletesTheLevelAndShowsItsScreen()
     {
