@@ -1,7 +1,7 @@
 /*
  * Base of the game's services. GetInstance returns the live instance: the one already in the scene,
- * or else a new GameObject named after T that holds the component and lives for the whole run. Whenever an instance is taken up
- * it runs the subclass's own InitOnAwake, if it has one.
+ * or else a new GameObject named after T that holds the component and lives for the whole run.
+ * Whenever an instance is taken up it runs the subclass's own InitOnAwake, if it has one.
  */
 using System.Reflection;
 using UnityEngine;
