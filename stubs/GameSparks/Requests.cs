@@ -296,8 +296,8 @@ namespace GameSparks.Api.Requests
             return this;
         }
 
-        // A window of entryCount rows with the player as near its middle as the board allows; the
-        // top rows when the player has no entry.
+        // Up to entryCount rows ahead of the player, the player and up to entryCount behind; the
+        // top entryCount rows when the player has no entry.
         internal override Dictionary<string, object> Run()
         {
             if (Server.Current == null)
@@ -306,10 +306,10 @@ namespace GameSparks.Api.Requests
             }
             List<Dictionary<string, object>> rows = Server.Board(shortCode);
             int me = rows.FindIndex(r => (string)r["userId"] == Server.Current.UserId);
-            int start = me < 0 ? 0 : (int)Math.Max(0, Math.Min(me - entryCount / 2, rows.Count - entryCount));
+            int start = me < 0 ? 0 : (int)Math.Max(0, me - entryCount);
             return new Dictionary<string, object>
             {
-                { "data", rows.Skip(start).Take((int)entryCount).ToList() },
+                { "data", rows.Skip(start).Take((int)(me < 0 ? entryCount : me - start + 1 + entryCount)).ToList() },
                 { "leaderboardShortCode", shortCode }
             };
         }

@@ -260,8 +260,18 @@ public class OnlineTests : GameTest
             Boards.PostScore(i < 11 ? (i + 1) * 100 : 350, LeaderboardID.PlayersTop);
         }
         List<GPGRow> rows;
-        Board(10, out rows).UpdatePlayersLeaderboard();
+        var board = Board(10, out rows);
+        board.UpdatePlayersLeaderboard();
         Assert.Equal(9, Boards.GetCurrentPlayerRank(LeaderboardID.PlayersTop));
+        Assert.Equal("P10", rows[0].Name.text);
+        Assert.Equal("P11", rows[8].Name.text);
+
+        // The twelfth is more than ten places from the top: rank 1 is not loaded.
+        Services.Logout();
+        PlayerBinaryDataManager.PlayerData.UserName = "p0";
+        Services.Login();
+        board.UpdatePlayersLeaderboard();
+        Assert.Equal(12, Boards.GetCurrentPlayerRank(LeaderboardID.PlayersTop));
         Assert.Equal(string.Empty, rows[0].Name.text);
     }
 
