@@ -150,7 +150,7 @@ public class EnemyTests : GameTest
         Frames(1);
         Assert.Equal(NewAI.AIUnitState.Dead, State(zombie));
         Assert.Equal(1, Singleton<StatisticsManager>.GetInstance().Kills);
-        Assert.Empty(zombie.GetComponentsInChildren<Collider>().Where(c => c.enabled));
+        Assert.DoesNotContain(zombie.GetComponentsInChildren<Collider>(), c => c.enabled);
         Engine.Run(2f, 1f / 30f);
         Assert.False(zombie.gameObject.activeSelf);
         Assert.Same(zombie.gameObject, Pools.Enemies.EnemyPools[0].Borrow());
@@ -186,7 +186,7 @@ public class EnemyTests : GameTest
         Assert.Equal(1, zombie.GetUnit().LegsCount);
         Assert.True(leg.transform.localScale.x < 0.001f);
         Assert.Equal(1, Singleton<StatisticsManager>.GetInstance().LegShots);
-        Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.name.StartsWith("Blood")));
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name.StartsWith("Blood"));
         Frames(1);
         Assert.Equal(NewAI.AIUnitState.Crawl, State(zombie));
         Engine.Run(1.2f, 1f / 30f);
