@@ -1564,7 +1564,7 @@ public class NewAI : Singleton<NewAI>
         /// Without waypoints, or when waypoints are off, the unit picks a new random point once it
         /// is within 1 unit of its destination. With waypoints, losing the path marks arrival. The
         /// unit then turns toward the waypoint's forward direction over about one second and queues
-        /// idle.
+        /// idle; a unit sent by WanderTo before it has walked to any waypoint keeps its facing.
         /// </summary>
         void WanderDetector()
         {
@@ -1581,7 +1581,7 @@ public class NewAI : Singleton<NewAI>
                 if (agent.enabled && agent.isOnNavMesh && !agent.hasPath)
                 {
                     WanderBaseRotation = go.transform.rotation;
-                    WanderLookRotation = Quaternion.LookRotation(WanderTarget.forward);
+                    WanderLookRotation = WanderTarget != null ? Quaternion.LookRotation(WanderTarget.forward) : WanderBaseRotation;
                     WanderArrived = true;
                 }
                 if (WanderArrived)

@@ -321,6 +321,19 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
+    public void BeaconWalkOfAZombieWithWaypointsEndsInIdleAtTheBeacon()
+    {
+        Player(new Vector3(0, 1.5f, -100));
+        AI_Agent_Enemy zombie = Spawn(Point(Vector3.zero));
+        zombie.Waypoints.Add(new GameObject("Waypoint").transform);
+        Frames(1);
+        Singleton<NewAI>.GetInstance().AddBeacon(new Vector3(2, 1, 0), 10);
+        Assert.Equal(NewAI.AIUnitState.Walk, State(zombie));
+        FramesUntil(() => State(zombie) == NewAI.AIUnitState.Idle);
+        Assert.InRange(zombie.transform.position.x, 1f, 3f);
+    }
+
+    [Fact]
     public void ZombieTouchingANeutralEatsItAndShotNeutralStops()
     {
         Player(new Vector3(0, 1.5f, -100));
