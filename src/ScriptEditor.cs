@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
+using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
 
@@ -388,18 +389,18 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 				if (!regex.IsMatch(input))
 					LevelScript.Add(new ScriptEntry(method , parameter, skippable));
 				else 
-					LevelScript.Add(new ScriptEntry(method , Convert.ToSingle(input), skippable));
+					LevelScript.Add(new ScriptEntry(method , Convert.ToSingle(input, CultureInfo.InvariantCulture), skippable));
 				break;
 			
 			// "1,2" gives Vector2(1, 2) and "1,2,3" gives a Vector3. A value with more than three
 			// parts adds no step at all.
 			case 2:
-				object vector2 = new Vector2(Convert.ToSingle(input.Split (',')[0]), Convert.ToSingle(input.Split (',')[1]));
+				object vector2 = new Vector2(Convert.ToSingle(input.Split (',')[0], CultureInfo.InvariantCulture), Convert.ToSingle(input.Split (',')[1], CultureInfo.InvariantCulture));
 				LevelScript.Add(new ScriptEntry(method, vector2, skippable));
 				break;
 			
 			case 3:
-				object vector3 = new Vector3( Convert.ToSingle(input.Split (',')[0]), Convert.ToSingle(input.Split (',')[1]), Convert.ToSingle(input.Split (',')[2]));
+				object vector3 = new Vector3( Convert.ToSingle(input.Split (',')[0], CultureInfo.InvariantCulture), Convert.ToSingle(input.Split (',')[1], CultureInfo.InvariantCulture), Convert.ToSingle(input.Split (',')[2], CultureInfo.InvariantCulture));
 				LevelScript.Add(new ScriptEntry(method, vector3, skippable));
 				break;
 		}

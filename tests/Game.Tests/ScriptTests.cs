@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using MessagePack;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -195,6 +196,23 @@ public class ScriptTests : GameTest
         Assert.False(level.Dialogue.Panel.activeSelf);
         Assert.Equal(new Vector3(5, 1, 5), level.Player.transform.position);
         Assert.Equal("2", level.Counter.text);
+    }
+
+    [Fact]
+    public void DecimalScriptValuesReadTheSameUnderACommaDecimalCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var level = BuildLevel("Level_1", Script(Step(ScriptEditor.Methods.WaitForTimer, "1.5"), Step(ScriptEditor.Methods.ShowObject, "Crate")));
+            Engine.Run(2f, 1f / 30f);
+            Assert.True(level.Crate.activeSelf);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     static InteractionTarget_Door BuildDoor(string name, Transform leaf)
