@@ -86,7 +86,7 @@ public class Pools : MonoBehaviour {
             {
                 GameObject prefab = prefabs[i] as GameObject;
                 int poolSize = Convert.ToInt32(prefab.name.Split('_')[1]);
-                float scale = Convert.ToSingle(prefab.name.Split('_')[2]);
+                float scale = Convert.ToSingle(prefab.name.Split('_')[2], System.Globalization.CultureInfo.InvariantCulture);
                 pools.Add(new Pool<GameObject>(
                     new DelegateFunc<GameObject>(() => {
                         return CreateEffect(prefab, scale);

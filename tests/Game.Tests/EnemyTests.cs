@@ -1,5 +1,7 @@
 using System;
+using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using Smooth.Pools;
 using UnityEngine;
 using Xunit;
@@ -331,6 +333,24 @@ public class EnemyTests : GameTest
         Assert.Equal(NewAI.AIUnitState.Walk, State(zombie));
         FramesUntil(() => State(zombie) == NewAI.AIUnitState.Idle);
         Assert.InRange(zombie.transform.position.x, 1f, 3f);
+    }
+
+    [Fact]
+    public void EffectScaleInThePrefabNameReadsTheSameUnderACommaDecimalCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Resources.Register("Effects/Smoke_1_0.5", new GameObject("Smoke_1_0.5"));
+            MethodInfo load = typeof(Pools.Effects).GetMethod("LoadEffects", BindingFlags.NonPublic | BindingFlags.Static);
+            Pool<GameObject>[] pools = (Pool<GameObject>[])load.Invoke(null, new object[] { "Effects" });
+            Assert.Equal(0.5f, pools.Single(p => p.name == "Smoke_1_0.5").Borrow().transform.localScale.x);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
