@@ -27,6 +27,12 @@ public class SpawnArea : MonoBehaviour
     bool _active;
 
     /// <summary>
+    /// Set while ProcessList switches this area's points, so a pass stopped part-way leaves the
+    /// area to the next pass whichever way it goes.
+    /// </summary>
+    bool _switching;
+
+    /// <summary>
     /// The last point FillList picked and queued with Respawner.MobQueueAdd.
     /// </summary>
     SpawnPoint MobPoint;
@@ -198,12 +204,14 @@ public class SpawnArea : MonoBehaviour
 
     IEnumerator ProcessList()
     {
-        // _active is set before the area's points are enabled, so a later pass skips that area.
+        // _active is set before the area's points are enabled, so a later pass skips that area
+        // unless this one was stopped before all of them were.
         for (int i = 0; i < ActivationList.Count; i++)
         {
-            if (!ActivationList[i]._active)
+            if (!ActivationList[i]._active || ActivationList[i]._switching)
             {
                 ActivationList[i]._active = true;
+                ActivationList[i]._switching = true;
 
                 for (int ii = 0; ii < ActivationList[i].Points.Length; ii++)
                 {
@@ -214,6 +222,7 @@ public class SpawnArea : MonoBehaviour
                     // Respawner.Spawn calls over many frames.
                     yield return null;
                 }
+                ActivationList[i]._switching = false;
             }
         }
 
@@ -221,15 +230,17 @@ public class SpawnArea : MonoBehaviour
         {
             // Areas that are also in ActivationList stay active; setting allowed to false
             // unregisters each point and despawns its enemies.
-            if (DeactivationList[i]._active && !ActivationList.Contains(DeactivationList[i]))
+            if ((DeactivationList[i]._active || DeactivationList[i]._switching) && !ActivationList.Contains(DeactivationList[i]))
             {
                 DeactivationList[i]._active = false;
+                DeactivationList[i]._switching = true;
 
                 for (int ii = 0; ii < DeactivationList[i].Points.Length; ii++)
                 {
                     if (DeactivationList != null && DeactivationList.Count > i && DeactivationList[i].Points != null && DeactivationList[i].Points.Length > ii && DeactivationList[i].Points[ii] != null) DeactivationList[i].Points[ii].allowed = false;
                     yield return null;
                 }
+                DeactivationList[i]._switching = false;
             }
         }
     }

@@ -249,6 +249,32 @@ public class EnemyTests : GameTest
         Assert.Equal(0, points[1].spawned);
     }
 
+    // The second area is entered while the first area's pass still switches its points on, one a frame.
+    [Fact]
+    public void AnAreaEnteredWhileItsPointsAreStillSwitchingGetsThemAll()
+    {
+        Player(new Vector3(0, 1.5f, 100));
+        SpawnPoint[] points = { Point(Vector3.zero), Point(new Vector3(18, 0, 0)), Point(new Vector3(22, 0, 0)) };
+        SpawnArea[] areas = new SpawnArea[2];
+        for (int i = 0; i < 2; i++)
+        {
+            GameObject go = new GameObject("Area" + i);
+            go.transform.position = new Vector3(i * 20, 0, 0);
+            go.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
+            areas[i] = go.AddComponent<SpawnArea>();
+        }
+        areas[0].Neighbors.Add(areas[1]);
+        areas[1].Neighbors.Add(areas[0]);
+        Frames(1);
+        CapsuleCollider body = new GameObject("PlayerBody") { tag = "Player" }.AddComponent<CapsuleCollider>();
+        areas[0].SendMessage("OnTriggerEnter", body);
+        Frames(2);
+        Assert.Single(points.Skip(1), p => p.allowed);
+        areas[1].SendMessage("OnTriggerEnter", body);
+        Frames(6);
+        Assert.All(points, p => Assert.True(p.allowed));
+    }
+
     [Fact]
     public void MobQueueSpawnsAHuntingGroupOnlyWhileMobIsOn()
     {
