@@ -118,8 +118,8 @@ public class Agent_Human : AI_Agent
             }
 
             // Each raise above BaseHealth starts its own drain, so repeated overheals drain at the
-            // same time.
-            if (value > BaseHealth && isActiveAndEnabled)
+            // same time. A drop, such as a hit during an overheal, starts none.
+            if (value > BaseHealth && value > _PlayerHealth && isActiveAndEnabled)
             {
                 StartCoroutine(OverHeal());
             }

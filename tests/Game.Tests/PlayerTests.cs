@@ -264,6 +264,18 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
+    public void HitsDuringAnOverhealStartNoFurtherDrain()
+    {
+        var player = Player();
+        player.Health = 120;
+        player.TakeDamage(5);
+        player.TakeDamage(5);
+        Assert.Equal(110, player.Health);
+        Engine.Run(2.5f, 1f / 30f);
+        Assert.Equal(108, player.Health);
+    }
+
+    [Fact]
     public void EachThrownGrenadeHitsAndSpendsOneSavedGrenade()
     {
         PlayerBinaryDataManager.WeaponsData.Grenades = 3;
