@@ -743,12 +743,12 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 			check.ExtraWeaponAmmo		= player.WeaponSlots[player.WeaponSlots.Count-1].SlotWeapon.Ammo;
 		}
 		
-		// One entry per ID, so saving the same checkpoint again replaces the earlier entry.
+		// One entry per ID, so saving the same checkpoint again replaces the earlier entry. It goes
+		// last either way, as loading reads only the last entry.
 		int i = data.Checkpoints.FindIndex(query => (query.CheckpointID == index));
-		if (i == -1)
-			data.Checkpoints.Add(check);
-		else
-			data.Checkpoints[i] = check;
+		if (i != -1)
+			data.Checkpoints.RemoveAt(i);
+		data.Checkpoints.Add(check);
 
 		check.CollectedItems = player.Collected;
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using MessagePack;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -213,6 +214,15 @@ public class ScriptTests : GameTest
         {
             CultureInfo.CurrentCulture = culture;
         }
+    }
+
+    // The end of a level saves the next one's start; saved again, it goes last, where loading looks.
+    [Fact]
+    public void EndingALevelPlayedAgainStartsTheNextOneFromItsBeginning()
+    {
+        PlayerBinaryDataManager.GetLevelData("Level_2").Checkpoints.Add(new LevelData.Checkpoint { CheckpointID = 0 });
+        BuildLevel("Level_1", Script(Step(ScriptEditor.Methods.EndOfLevel)));
+        Assert.Equal(new[] { 0, -1 }, PlayerBinaryDataManager.GetLevelData("Level_2").Checkpoints.Select(c => c.CheckpointID));
     }
 
     static InteractionTarget_Door BuildDoor(string name, Transform leaf)
