@@ -24,13 +24,16 @@ public class InteractionTarget_SendMessage : InteractionTarget
     }
 
     /// <summary>
-    /// Order matters: advance the script, play the sound, and clear the prompt before the optional
-    /// self-destroy.
+    /// Order matters: advance the script when NextScriptStep is set, play the sound, and clear the
+    /// prompt before the optional self-destroy.
     /// </summary>
     public override void Interact(bool byscript = false)
     {
 
-        Singleton<ScriptEditor>.GetInstance().NextStep();
+        if (NextScriptStep)
+        {
+            Singleton<ScriptEditor>.GetInstance().NextStep();
+        }
 
         if (InteractSound != null)
         {

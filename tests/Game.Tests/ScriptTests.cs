@@ -249,6 +249,19 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
+    public void AnInteractionTargetAdvancesTheScriptOnlyWhenSetTo()
+    {
+        var level = BuildLevel("Level_1", Script(Step(ScriptEditor.Methods.WaitForAction), Step(ScriptEditor.Methods.ShowObject, "Crate")), () => BuildPrompt());
+        var target = Go("Button").AddComponent<InteractionTarget_SendMessage>();
+        target.SelfDestruct = false;
+        target.Interact();
+        Assert.False(level.Crate.activeSelf);
+        target.NextScriptStep = true;
+        target.Interact();
+        Assert.True(level.Crate.activeSelf);
+    }
+
+    [Fact]
     public void DoorOpensAndClosesALockedOneRefusesAndABarricadeIsBrokenAndRebuilt()
     {
         SceneManager.LoadScene("Arena");
