@@ -17,7 +17,7 @@ public class InteractionTarget_Door : InteractionTarget
     [SerializeField]
     private _State State = _State.Close;
     public float speed = 1f;
-    private int RotationDirection;
+    private int RotationDirection = 1;
 
     [SerializeField]
     private bool _isLocked;
@@ -161,7 +161,8 @@ public class InteractionTarget_Door : InteractionTarget
             return;
         }
         // With a single rotating part, the swing sign depends on which side of transform.up the
-        // camera lies. Mathf.Sign returns 1 for zero, so the result is always ±1.
+        // camera lies. Mathf.Sign returns 1 for zero, so the result is always ±1. Other doors keep
+        // 1 and swing to their configured open angles.
         if (RotatingObjects.Length == 1)
         {
             GameObject child = RotatingObjects[0].transform.GetChild(0).gameObject;

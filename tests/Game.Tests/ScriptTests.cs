@@ -312,6 +312,21 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
+    public void ATwoWingDoorSwingsToItsOpenAngles()
+    {
+        Singleton<LoadGameplayComponent>.GetInstance().isLoaded = true;
+        var door = BuildDoor("Door", Go("Frame").transform);
+        Transform left = Go("Left").transform, right = Go("Right").transform;
+        door.RotatingObjects = new[] { left, right };
+        door.RotatingObjectsClosed = new[] { Vector3.zero, Vector3.zero };
+        door.RotatingObjectsOpen = new[] { new Vector3(0, 90, 0), new Vector3(0, -90, 0) };
+        Frames(1);
+        door.Interact(true);
+        Engine.Run(2f, 1f / 30f);
+        Assert.True(left.localRotation == Quaternion.Euler(0, 90, 0) && right.localRotation == Quaternion.Euler(0, -90, 0));
+    }
+
+    [Fact]
     public void LeavingAnotherTargetKeepsThePromptOfTheOneThePlayerStandsAt()
     {
         var prompt = BuildPrompt();
