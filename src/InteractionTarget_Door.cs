@@ -171,8 +171,11 @@ public class InteractionTarget_Door : InteractionTarget
             RotationDirection = (int)Mathf.Sign(Vector3.Dot(normalized, transform.up));
         }
         State = _State.Open;
+        // The portal opens as the door starts to move, and IEClose closes it once shut.
+        Portal.open = true;
         PlaySound(MoveSound, true);
-        // If inactive, only State and the sound change, and the poses keep their old values.
+        // If inactive, only State, the portal and the sound change, and the poses keep their old
+        // values.
         if (this.isActiveAndEnabled)
         {
             StartCoroutine(IEOpen());
@@ -254,6 +257,7 @@ public class InteractionTarget_Door : InteractionTarget
             yield return null;
         }
         SetObjectsTransforms();
+        Portal.open = false;
         time = 0f;
         yield return null;
         PlaySound(StopSound, false);

@@ -312,7 +312,7 @@ public class ScriptTests : GameTest
     }
 
     [Fact]
-    public void ATwoWingDoorSwingsToItsOpenAngles()
+    public void ATwoWingDoorSwingsToItsOpenAnglesAndItsPortalOpensWithIt()
     {
         Singleton<LoadGameplayComponent>.GetInstance().isLoaded = true;
         var door = BuildDoor("Door", Go("Frame").transform);
@@ -321,9 +321,15 @@ public class ScriptTests : GameTest
         door.RotatingObjectsClosed = new[] { Vector3.zero, Vector3.zero };
         door.RotatingObjectsOpen = new[] { new Vector3(0, 90, 0), new Vector3(0, -90, 0) };
         Frames(1);
+        var portal = door.GetComponent<OcclusionPortal>();
+        Assert.False(portal.open);
         door.Interact(true);
+        Assert.True(portal.open);
         Engine.Run(2f, 1f / 30f);
         Assert.True(left.localRotation == Quaternion.Euler(0, 90, 0) && right.localRotation == Quaternion.Euler(0, -90, 0));
+        door.Interact(true);
+        Engine.Run(2f, 1f / 30f);
+        Assert.False(portal.open);
     }
 
     [Fact]
