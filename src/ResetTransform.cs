@@ -1,6 +1,6 @@
 /*
- * On each enable, sets the chosen local transform parts to zero: position to the origin, rotation
- * to identity and scale to zero.
+ * On each enable, resets the chosen local transform parts: position to the origin, rotation to
+ * identity and scale to one.
  */
 using UnityEngine;
 
@@ -16,7 +16,7 @@ public class ResetTransform : MonoBehaviour {
 
         if (ResetRotation) transform.localRotation = Quaternion.Euler(Vector3.zero);
 
-        if (ResetScale) transform.localScale = Vector3.zero;
+        if (ResetScale) transform.localScale = Vector3.one;
 
     }
 }

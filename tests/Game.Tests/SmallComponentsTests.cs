@@ -14,7 +14,7 @@ public class SmallComponentsTests : GameTest
     }
 
     [Fact]
-    public void ResetTransformZeroesTheChosenPartsOnEnable()
+    public void ResetTransformResetsTheChosenPartsOnEnable()
     {
         var go = new GameObject("Door");
         go.SetActive(false);
@@ -25,6 +25,10 @@ public class SmallComponentsTests : GameTest
         go.SetActive(true);
         Assert.Equal(Vector3.zero, go.transform.localPosition);
         Assert.Equal(new Vector3(2, 2, 2), go.transform.localScale);
+        reset.ResetScale = true;
+        go.SetActive(false);
+        go.SetActive(true);
+        Assert.Equal(Vector3.one, go.transform.localScale);
     }
 
     [Fact]
