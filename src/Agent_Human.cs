@@ -378,6 +378,7 @@ public class Agent_Human : AI_Agent
             Singleton<NewAI>.GetInstance().RemoveNeutralUnit(gameObject);
         }
         PlayerBinaryDataManager.UpdateData -= EndFire;
+        PlayerBinaryDataManager.UpdateData -= AutoFireToggle;
         CheatingDetectionStop();
     }
 
