@@ -1303,10 +1303,12 @@ public class NewAI : Singleton<NewAI>
 
         /// <summary>
         /// Unlike SetNull, this clears both hooks before the transition, so the outgoing state's
-        /// exit hook does not run. It also empties the detector list.
+        /// exit hook does not run; the chase's target handler, which ChaseExit would drop, is
+        /// dropped here. It also empties the detector list.
         /// </summary>
         public void AIOff()
         {
+            aiAgent.OnTargetChanged -= SetChaseTarget;
             Detectors.Clear();
             OnStateEnter = null;
             OnStateExit = null;
