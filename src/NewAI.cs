@@ -181,8 +181,12 @@ public class NewAI : Singleton<NewAI>
         }
         RaycastHit hit;
         // Projects the requested point onto the ground within 5 units below it, then snaps to the
-        // nearest NavMesh point within 5 units. The result is the start of each path test.
-        Physics.Raycast(position, Vector3.down, out hit, 5f);
+        // nearest NavMesh point within 5 units. The result is the start of each path test. With no
+        // ground there, no enemy is lured.
+        if (!Physics.Raycast(position, Vector3.down, out hit, 5f))
+        {
+            return;
+        }
         Beacon.transform.position = hit.point;
         NavMeshHit hit2;
         NavMesh.SamplePosition(hit.point, out hit2, 5f, NavMesh.AllAreas);
