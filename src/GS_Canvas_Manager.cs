@@ -71,9 +71,14 @@ public class GS_Canvas_Manager : MonoBehaviour {
         PlayerBinaryDataManager.PlayerData.UserName = Login_LoginField.text;
         PlayerBinaryDataManager.PlayerData.PlayerPass = Login_PassField.text;
         PlayerBinaryDataManager.PlayerData.AutoLogin = RememberMe.isOn;
-        PlayerBinaryDataManager.SaveBinaryPrefs();
         Singleton<Dispather>.GetInstance().Logger.WriteLog("Login request");
         Singleton<Dispather>.GetInstance().PlayerServices.Login();
+        // Without remember-me the password goes out with the request only and is not saved.
+        if (!RememberMe.isOn)
+        {
+            PlayerBinaryDataManager.PlayerData.PlayerPass = string.Empty;
+        }
+        PlayerBinaryDataManager.SaveBinaryPrefs();
     }
 
     private void OnLogin()

@@ -158,6 +158,9 @@ public class OnlineTests : GameTest
         Assert.True(panel.transform.Find("UserInfo").gameObject.activeSelf);
         Assert.Equal(Services.GetPlayerID(), PlayerBinaryDataManager.PlayerData.PlayerID);
         Assert.NotEmpty(PlayerBinaryDataManager.PlayerData.PlayerID);
+        // Remember-me was off: the password is not saved.
+        ReloadSavedData();
+        Assert.Empty(PlayerBinaryDataManager.PlayerData.PlayerPass);
     }
 
     [Fact]
