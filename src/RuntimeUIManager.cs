@@ -1123,12 +1123,13 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
             t.GetComponent<GameSparksUnity>().enabled = true;
             // Gives the backend five seconds to connect before its availability is checked.
             WaitFor(5,()=> {
-                // When the backend is still unavailable, the window and loader are removed and an
-                // error dialog is shown.
+                // When the backend is still unavailable, the window and loader are removed, an
+                // error dialog is shown and sign-in stops.
                 if(!Singleton<GameSparksServices>.GetInstance().Available) {
                     Destroy(CanvasGo.gameObject);
                     DestroyLoader(gameObject.name);
                     Error("Internet connection problem or online servises is unavailable in your country");
+                    return;
                 }
 
                 // Google Play Games is initialised before sign-in on each press. Login reports a

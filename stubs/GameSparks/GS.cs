@@ -9,9 +9,12 @@ namespace GameSparks.Core
         public static Action<bool> GameSparksAvailable;
         public static Action<string> GameSparksAuthenticated;
 
+        // Stand-in only: tests take the server out of reach; ResetServer brings it back.
+        public static bool Unreachable;
+
         public static bool Available
         {
-            get { return true; }
+            get { return !Unreachable; }
         }
 
         public static bool Authenticated
@@ -25,11 +28,12 @@ namespace GameSparks.Core
             InProcessServer.Current = null;
         }
 
-        // Stand-in only: empties the in-memory server (accounts, events, leaderboards) and signs
-        // out, for tests.
+        // Stand-in only: empties the in-memory server (accounts, events, leaderboards), signs out
+        // and brings the server back in reach, for tests.
         public static void ResetServer()
         {
             InProcessServer.Clear();
+            Unreachable = false;
         }
 
         // Stand-in only: every event the server has stored, in order (player id, key, attributes).

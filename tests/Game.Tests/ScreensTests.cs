@@ -94,6 +94,19 @@ public class ScreensTests : GameTest
     }
 
     [Fact]
+    public void LoginWindowWithTheServerOutOfReachShowsOneErrorAndStops()
+    {
+        new GameObject("GameSparks").AddComponent<GameSparksUnity>().enabled = false;
+        GameSparks.Core.GS.Unreachable = true;
+        Open(Signal.GPG_LoginLogout);
+        Click("GPG");
+        Engine.Run(10f, 1f / 30f);
+        GameSparks.Core.GS.ResetServer();
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Canvas>(), c => c.name == "Error");
+        Assert.Null(Canvas("LoginWindow"));
+    }
+
+    [Fact]
     public void DialogsRunTheirActionsAndClose()
     {
         Open(Signal.S_Exit);
