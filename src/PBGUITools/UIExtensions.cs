@@ -69,7 +69,7 @@ namespace PBGUITools
 		public static Transform BuildRect(this Transform parent, string name, Vector4 Anchors, Vector4 Offsets = default(Vector4))
 		{
 			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent);
+			go.transform.SetParent(parent, false);
 
 			RectTransform rect = go.AddComponent<RectTransform>();
 			rect.anchorMax = new Vector2(Anchors.y, Anchors.w);
@@ -87,7 +87,7 @@ namespace PBGUITools
 		public static Transform BuildRect(this Transform parent, string name, Vector2 pivot, Vector4 Anchors, Vector4 Offsets)
 		{
 			GameObject go = new GameObject(name);
-			go.transform.SetParent(parent);
+			go.transform.SetParent(parent, false);
 
 			RectTransform rect = go.AddComponent<RectTransform>();
 			rect.pivot = pivot;
@@ -449,7 +449,7 @@ namespace PBGUITools
 			Transform hcontainer = t.BuildRect("HScroll", new Vector4(0,1,0,0), new Vector4(0,0,-17.5f,17.5f));
 			hcontainer.AddImage(style.ForegroundColor, (Sprite)null);
 			Scrollbar hscrollbar = hcontainer.gameObject.AddComponent<Scrollbar>();
-			hscrollbar.direction = Scrollbar.Direction.BottomToTop;
+			hscrollbar.direction = Scrollbar.Direction.LeftToRight;
 			hscrollbar.transition = Selectable.Transition.None;
 
 			//handle for hscroll

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PBGUITools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -104,6 +105,18 @@ public class ScreensTests : GameTest
         GameSparks.Core.GS.ResetServer();
         Assert.Single(UnityEngine.Object.FindObjectsOfType<Canvas>(), c => c.name == "Error");
         Assert.Null(Canvas("LoginWindow"));
+    }
+
+    [Fact]
+    public void WidgetsBuiltUnderAScaledCanvasKeepTheirScaleAndScrollSideways()
+    {
+        Transform canvas = UIExtensions.BuildCanvas();
+        // The canvas scaler's scale on a screen half the reference size.
+        canvas.localScale = new Vector3(0.5f, 0.5f, 1f);
+        Transform rect = canvas.BuildRect("Rect", UIStyleDefault.FillRect);
+        Assert.Equal(Vector3.one, rect.localScale);
+        rect.AddScroll(100);
+        Assert.Equal(Scrollbar.Direction.LeftToRight, rect.Find("HScroll").GetComponent<Scrollbar>().direction);
     }
 
     [Fact]
