@@ -207,7 +207,7 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
         // button.
         bool CHANGE = ( HASCP70301 && !CP70301 ) || ( HASCP2ST && !CP2ST ) || (HASACOG && !AOGC);
 
-        CurrentWeaponSlot.SightsDropdown.SetActive( CurrentWeaponSlot.CurrentItem.ItemObject.Attachments.Count > 1);
+        CurrentWeaponSlot.SightsDropdown.SetActive( CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Count > 1);
 
         List<UnityEngine.UI.Dropdown.OptionData> Options = new List<UnityEngine.UI.Dropdown.OptionData>();
         // The normal sight is always offered, and other sights only when the "scope_" + enum name

@@ -330,8 +330,8 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		// True when the weapon supports at least one sight the player has not bought; it controls
 		// whether the plus-sight button is shown.
 		bool flag = (isCPCanUsed && !isCPPurchased) || (isPDPCanUsed && !isPDPPurchased) || (IsACOGCanUsed && !IsACOGOurchased);
-		// The dropdown's visibility follows the count of entries in Attachments, not Sights.
-		CurrentWeaponSlot.SightsDropdown.SetActive(CurrentWeaponSlot.CurrentItem.ItemObject.Attachments.Count > 1);
+		// The dropdown shows only when the weapon has more than one sight.
+		CurrentWeaponSlot.SightsDropdown.SetActive(CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Count > 1);
 		List<Dropdown.OptionData> list = new List<Dropdown.OptionData>();
 		for (int i = 0; i < CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Count; i++)
 		{

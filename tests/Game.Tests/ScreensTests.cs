@@ -69,6 +69,17 @@ public class ScreensTests : GameTest
     }
 
     [Fact]
+    public void EquipAndShopShowTheSightDropdownOfAWeaponWithSeveralSightsAndOneAttachment()
+    {
+        PlayerBinaryDataManager.Data.Goods.Add("weapon_mg_l86a1");
+        PlayerBinaryDataManager.WeaponsData.HeavyWeapon = "weapon_mg_l86a1";
+        Open(Signal.RTUI_OpenEquip);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Dropdown>().Length);
+        Click("ShopButton");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Dropdown>());
+    }
+
+    [Fact]
     public void TopBarGrenadePlusShowsRewardedAdAndAddsThree()
     {
         Open(Signal.RTUI_OpenEquip);
