@@ -48,6 +48,17 @@ public class LoginManager : MonoBehaviour
         Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.GPG_AchievementsShow, ShowAchievements);
     }
 
+    // Drops what OnEnable subscribed, so enabling again adds them once more and a destroyed panel
+    // is not called. At quit the dispatcher may be gone first: asking for it then would start a new
+    // one, whose logger writes a new log file over the old.
+    private void OnDisable()
+    {
+        if (FindObjectOfType<Dispather>() == null) return;
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.GS_AuthentificationDone, Connected);
+        Singleton<Dispather>.GetInstance().PlayerServices.Disconnected -= Disconnected;
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.GPG_AchievementsShow, ShowAchievements);
+    }
+
 
     private void LoginLogout()
     {

@@ -213,6 +213,25 @@ public class OnlineTests : GameTest
     }
 
     [Fact]
+    public void MenuSwitchedOffAndOnAnswersSignInOnlyWhileOnAndOnce()
+    {
+        SignUp("ann", "Ann");
+        Services.Logout();
+        var panel = Panel();
+        var name = panel.transform.Find("PlayerName").GetComponent<Text>();
+        panel.gameObject.SetActive(false);
+        Services.Login();
+        Assert.Empty(name.text);
+        panel.gameObject.SetActive(true);
+        Assert.Equal("Ann", name.text);
+        Assert.Single(Services.Disconnected.GetInvocationList(), d => d.Target == panel);
+        // At quit the panel goes after the dispatcher and starts no new one over the log.
+        Debug.Log("menu row");
+        Engine.Reset();
+        Assert.Contains("menu row", System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, "Log.csv")));
+    }
+
+    [Fact]
     public void MenuTakesHigherOnlineScoresOnTheFirstLoad()
     {
         SignUp("ann", "Ann");
