@@ -214,6 +214,25 @@ public class ShopGoodsInfo : MonoBehaviour
     }
 
     /// <summary>
+    /// Drops what OnEnable added, so enabling again adds each listener once more. At quit the
+    /// dispatcher may be gone first: asking for it then would start a new one.
+    /// </summary>
+    void OnDisable()
+    {
+        if (FindObjectOfType<Dispather>() == null) return;
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuyThisItem,       OpenConfirmationDialogue);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_PurchaseConfirm,   PurchaseThis);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_PurchaseConfirm,   CloseConfirmationDialogue);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_PurchaseCancel,    CloseConfirmationDialogue);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuySilencer,       GoToSilencer);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuyLaser,          GoToLaser);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuyGrenade,        GoToGrenade);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuyScope,          GoToSight);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_EquipThisItem,     EquipThis);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BackToPrevItem,    BackToLastItem);
+    }
+
+    /// <summary>
     /// Util
     /// </summary>
     public void Reload()

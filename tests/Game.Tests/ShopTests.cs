@@ -133,6 +133,16 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void ShopPanelSwitchedOffAndOnOpensOneConfirmation()
+    {
+        ShopGoodsInfo info = Panel();
+        info.gameObject.SetActive(false);
+        info.gameObject.SetActive(true);
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_BuyThisItem);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Canvas>(), c => c.name == "ShopConfirm");
+    }
+
+    [Fact]
     public void ShopPanelBuyScopeOpensTheFirstScopeForSale()
     {
         ShopGoodsInfo info = Panel();
