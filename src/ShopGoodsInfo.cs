@@ -294,12 +294,12 @@ public class ShopGoodsInfo : MonoBehaviour
         }                                                                           //<-----Disable dropdown if here istn any (more than 1) sights
         else
         {
-            // Shows the saved sight by matching its enum name against the option labels. This
-            // works only for owned scopes, whose labels are the raw enum names.
+            // Shows the saved sight by finding its value among the listed sights, whose option
+            // labels are localised for the built-in ones.
             SightsDropdown.interactable = true;                               //<-----Enable dropdown, stacth scope view index to scope index in loaded object
                                                                               //Unset current scope info
             if(PlayerBinaryDataManager.WeaponsData.GetSight(SKU) >= 0)
-                SightsDropdown.value = SightsDropdown.options.FindIndex(query => query.text == ((Weapon.SightType)PlayerBinaryDataManager.WeaponsData.GetSight(SKU)).ToString());
+                SightsDropdown.value = SightsValues.IndexOf(PlayerBinaryDataManager.WeaponsData.GetSight(SKU));
             //set default info
             else
             {

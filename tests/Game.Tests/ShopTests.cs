@@ -161,6 +161,16 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void ShopPanelShowsASavedBuiltInSight()
+    {
+        Open(Signal.S_Exit);
+        // The carbine as a scene may hold it, with the built-in iron sight after none.
+        Shop.LoadShopItems().Single(i => i.SKU == "defaultHeavyWeapon").ItemObject.Sights.Insert(1, new Weapon.Sight { Type = Weapon.SightType.iron });
+        PlayerBinaryDataManager.WeaponsData.SetSight("defaultHeavyWeapon", (int)Weapon.SightType.iron);
+        Assert.Equal(1, Panel().SightsDropdown.value);
+    }
+
+    [Fact]
     public void LoadWeaponsBuildsTheSavedWeaponsWithOnlyOwnedAttachments()
     {
         PlayerBinaryDataManager.WeaponsData.HeavyWeapon = "weapon_ar_scarh";
