@@ -461,7 +461,7 @@ public class ShopGoodsInfo : MonoBehaviour
             else if (Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_" + LoopSight.Type.ToString()))
             {
                 // Owned scopes use the raw enum name as the label, with the icon taken from the
-                // matching shop item.
+                // matching shop item, or the black default when that is missing or not a sprite.
                 SightsName.Add(LoopSight.Type.ToString());
                 SightsValues.Add((int)LoopSight.Type);
                 var item = AllGoodsLoader.FindObjectOfType<AllGoodsLoader>().Goods.Find(query => query.SKU == ("scope_" + LoopSight.Type.ToString()));
@@ -469,6 +469,8 @@ public class ShopGoodsInfo : MonoBehaviour
                     SightsSprites.Add(DefaultBlack);
                 else if (item.Icon2D is Sprite)
                     SightsSprites.Add(item.Icon2D as Sprite);
+                else
+                    SightsSprites.Add(DefaultBlack);
             }
         }
         //If there is sight which player doesn't have yet, then open a buy sight button

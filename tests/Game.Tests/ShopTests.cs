@@ -161,6 +161,16 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void ShopPanelListsABoughtScopeWhoseIconIsNoSprite()
+    {
+        PlayerBinaryDataManager.Data.Goods.Add("scope_acog");
+        ShopGoodsInfo info = Panel();
+        UnityEngine.Object.FindObjectOfType<AllGoodsLoader>().Goods.Single(g => g.SKU == "scope_acog").Icon2D = ScriptableObject.CreateInstance<SVGImporter.SVGAsset>();
+        info.LoadInfo("defaultHeavyWeapon");
+        Assert.Equal("acog", info.SightsDropdown.options.Last().text);
+    }
+
+    [Fact]
     public void ShopPanelShowsASavedBuiltInSight()
     {
         Open(Signal.S_Exit);
