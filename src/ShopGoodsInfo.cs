@@ -254,13 +254,15 @@ public class ShopGoodsInfo : MonoBehaviour
     /// </summary>
     public void LoadInfo(string SKU)
     {
-        //Cach current sku
-        currentSKU = SKU;
         //Deactivate back button
         BackButton.SetActive(false);
         //Select game object depending of current item
         AllGoodsLoader Loader = AllGoodsLoader.FindObjectOfType<AllGoodsLoader>();
         Loader.Refresh(SKU);
+        // An SKU that is not among the goods leaves the shown item as it is.
+        if (!Loader.Goods.Exists(item => item.SKU == SKU)) return;
+        //Cach current sku
+        currentSKU = SKU;
         // Exactly one 3D model stays active: the one whose SKU matches. All others are hidden.
         foreach (AllGoodsLoader.ShopItem item in Loader.Goods)
         {
@@ -273,9 +275,7 @@ public class ShopGoodsInfo : MonoBehaviour
         }
         //Check is error occured
         if (CurrentItem == null) return;
-        // CurrentItem is not cleared before the loop. The early return above happens only if no
-        // SKU has matched since start; otherwise an unknown SKU leaves the previous weapon
-        // current.
+        // The SKU is among the goods, so the loop above has made its weapon current.
         CurrentItem.LoadCSVData();
         CurrentItem.LoadExtra();
         CurrentItem.CalculateWeaponParameters();

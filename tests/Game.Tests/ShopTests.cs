@@ -171,13 +171,17 @@ public class ShopTests : GameTest
     }
 
     [Fact]
-    public void ShopPanelShowsASavedBuiltInSight()
+    public void ShopPanelShowsASavedBuiltInSightAndBuyScopeKeepsTheWeaponShown()
     {
         Open(Signal.S_Exit);
         // The carbine as a scene may hold it, with the built-in iron sight after none.
-        Shop.LoadShopItems().Single(i => i.SKU == "defaultHeavyWeapon").ItemObject.Sights.Insert(1, new Weapon.Sight { Type = Weapon.SightType.iron });
+        Weapon carbine = Shop.LoadShopItems().Single(i => i.SKU == "defaultHeavyWeapon").ItemObject;
+        carbine.Sights.Insert(1, new Weapon.Sight { Type = Weapon.SightType.iron });
         PlayerBinaryDataManager.WeaponsData.SetSight("defaultHeavyWeapon", (int)Weapon.SightType.iron);
         Assert.Equal(1, Panel().SightsDropdown.value);
+        // The iron sight has no shop page: buy-scope keeps the carbine shown.
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_BuyScope);
+        Assert.True(carbine.transform.parent.gameObject.activeSelf);
     }
 
     [Fact]
