@@ -28,7 +28,7 @@ public class RuntimeFPSCounter : MonoBehaviour
             // The span is measured in real time, so it ignores Time.timeScale; 30 frames over 0.5
             // s gives 60 fps.
             float lastTime = Time.realtimeSinceStartup;
-            yield return new WaitForSeconds(frequency);
+            yield return new WaitForSecondsRealtime(frequency);
             float timeSpan = Time.realtimeSinceStartup - lastTime;
             int frameCount = Time.frameCount - lastFrameCount;
 

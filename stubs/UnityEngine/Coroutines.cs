@@ -129,4 +129,45 @@ namespace UnityEngine
             this.seconds = seconds;
         }
     }
+
+    // As in Unity, a coroutine waits on a custom yield instruction while keepWaiting holds (it is
+    // run as a nested enumerator, one MoveNext a frame).
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset()
+        {
+        }
+    }
+
+    // Waits in unscaled (real) time, so a time scale of 0 does not hold it.
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        readonly float waitTime;
+        float until = -1f;
+
+        public WaitForSecondsRealtime(float time)
+        {
+            waitTime = time;
+        }
+
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (until < 0f)
+                {
+                    until = Time.realtimeSinceStartup + waitTime;
+                }
+                if (Time.realtimeSinceStartup < until)
+                {
+                    return true;
+                }
+                until = -1f;
+                return false;
+            }
+        }
+    }
 }
