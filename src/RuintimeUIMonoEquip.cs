@@ -268,6 +268,12 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
         CurrentWeaponSlot.Laser.interactable = Laser;
 
 
+        // The old handlers go first, so the code's own isOn assignments below save and refresh
+        // nothing.
+        CurrentWeaponSlot.Glauncher.onValueChanged.RemoveAllListeners();
+        CurrentWeaponSlot.Silencer.onValueChanged.RemoveAllListeners();
+        CurrentWeaponSlot.Laser.onValueChanged.RemoveAllListeners();
+
         // A toggle is on only if it is both saved on and owned. A saved true without the purchase
         // shows as off and can't be changed, because interactable is false.
         CurrentWeaponSlot.Glauncher.isOn = PlayerBinaryDataManager.WeaponsData.GetGrenadeLaucher(CurrentWeaponSlot.CurrentItem.SKU) && GLauncher;
@@ -280,7 +286,6 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
         CurrentWeaponSlot.Laser.graphic.rectTransform.gameObject.SetActive(CurrentWeaponSlot.Laser.isOn);
 
 
-        CurrentWeaponSlot.Glauncher.onValueChanged.RemoveAllListeners();
         // Each toggle handler updates its checkmark, saves the flag under the current SKU, and
         // refreshes the screen.
         CurrentWeaponSlot.Glauncher.onValueChanged.AddListener(delegate (bool v) {
@@ -290,7 +295,6 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
             FillData();
         });
 
-        CurrentWeaponSlot.Silencer.onValueChanged.RemoveAllListeners();
         CurrentWeaponSlot.Silencer.onValueChanged.AddListener(delegate (bool v) {
             CurrentWeaponSlot.Silencer.graphic.rectTransform.gameObject.SetActive(v);
             PlayerBinaryDataManager.WeaponsData.SetSilencer(CurrentWeaponSlot.CurrentItem.SKU, v);
@@ -298,7 +302,6 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
             FillData();
         });
 
-        CurrentWeaponSlot.Laser.onValueChanged.RemoveAllListeners();
         CurrentWeaponSlot.Laser.onValueChanged.AddListener(delegate (bool v) {
             CurrentWeaponSlot.Laser.graphic.rectTransform.gameObject.SetActive(v);
             PlayerBinaryDataManager.WeaponsData.SetLaser(CurrentWeaponSlot.CurrentItem.SKU, v);

@@ -392,6 +392,10 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		CurrentWeaponSlot.Glauncher.interactable = flag2;
 		CurrentWeaponSlot.Silencer.interactable = flag3;
 		CurrentWeaponSlot.Laser.interactable = flag4;
+		// The old handlers go first, so the isOn assignments below save and redraw nothing.
+		CurrentWeaponSlot.Glauncher.onValueChanged.RemoveAllListeners();
+		CurrentWeaponSlot.Silencer.onValueChanged.RemoveAllListeners();
+		CurrentWeaponSlot.Laser.onValueChanged.RemoveAllListeners();
 		CurrentWeaponSlot.Glauncher.isOn = PlayerBinaryDataManager.WeaponsData.GetGrenadeLaucher(CurrentWeaponSlot.CurrentItem.SKU) && flag2;
 		CurrentWeaponSlot.Silencer.isOn = PlayerBinaryDataManager.WeaponsData.GetSilencer(CurrentWeaponSlot.CurrentItem.SKU) && flag3;
 		CurrentWeaponSlot.Laser.isOn = PlayerBinaryDataManager.WeaponsData.GetLaser(CurrentWeaponSlot.CurrentItem.SKU) && flag4;
@@ -399,7 +403,6 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		CurrentWeaponSlot.Glauncher.graphic.gameObject.SetActive(CurrentWeaponSlot.Glauncher.isOn);
 		CurrentWeaponSlot.Silencer.graphic.gameObject.SetActive(CurrentWeaponSlot.Silencer.isOn);
 		CurrentWeaponSlot.Laser.graphic.gameObject.SetActive(CurrentWeaponSlot.Laser.isOn);
-		CurrentWeaponSlot.Glauncher.onValueChanged.RemoveAllListeners();
 		// Each toggle change saves the flag under the current SKU, writes the profile and redraws
 		// the screen.
 		CurrentWeaponSlot.Glauncher.onValueChanged.AddListener(delegate(bool v)
@@ -409,7 +412,6 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 			PlayerBinaryDataManager.SaveBinaryPrefs();
 			FillData();
 		});
-		CurrentWeaponSlot.Silencer.onValueChanged.RemoveAllListeners();
 		CurrentWeaponSlot.Silencer.onValueChanged.AddListener(delegate(bool v)
 		{
 			CurrentWeaponSlot.Silencer.graphic.gameObject.SetActive(v);
@@ -417,7 +419,6 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 			PlayerBinaryDataManager.SaveBinaryPrefs();
 			FillData();
 		});
-		CurrentWeaponSlot.Laser.onValueChanged.RemoveAllListeners();
 		CurrentWeaponSlot.Laser.onValueChanged.AddListener(delegate(bool v)
 		{
 			CurrentWeaponSlot.Laser.graphic.gameObject.SetActive(v);
