@@ -66,6 +66,18 @@ public class GS_Canvas_Manager : MonoBehaviour {
         Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.GS_RegistrationDone, CloseGS_Canvas);
     }
 
+    // The services outlive the dialog, so a dialog gone with its scene takes its handlers along.
+    // At quit the services may be gone first, and asking for them then would make new ones.
+    private void OnDestroy()
+    {
+        if (FindObjectOfType<GameSparksServices>() == null)
+        {
+            return;
+        }
+        Singleton<GameSparksServices>.GetInstance().AuthentificationError -= this.ShowError;
+        Singleton<GameSparksServices>.GetInstance().RegisterError -= this.ShowError;
+    }
+
     public void SendLoginRequest()
     {
         PlayerBinaryDataManager.PlayerData.UserName = Login_LoginField.text;

@@ -191,6 +191,20 @@ public class OnlineTests : GameTest
         Assert.Equal("This login is already taken", d.ErrorText.text);
     }
 
+    // The menu scene loaded again: only its new dialog hears a failed login.
+    [Fact]
+    public void DialogGoneWithItsSceneHearsNoLaterError()
+    {
+        var old = Dialog();
+        UnityEngine.Object.Destroy(old.gameObject);
+        var d = Dialog();
+        d.Login_LoginField.text = "ann";
+        d.Login_PassField.text = "wrong";
+        Tap(d.LoginOK);
+        Assert.Empty(old.ErrorText.text);
+        Assert.NotEmpty(d.ErrorText.text);
+    }
+
     // J16: on sign-in the menu reconciles saved and online scores and shows the rank.
     [Fact]
     public void MenuPostsHigherLocalScoresOnSignInAndHidesThePlayerOnLogout()
