@@ -233,6 +233,16 @@ public class ShopGoodsInfo : MonoBehaviour
     }
 
     /// <summary>
+    /// The shop outlives the panel, so a panel gone with its scene takes its purchase handler
+    /// along. At quit the dispatcher may be gone first: asking for it then would start a new one.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (FindObjectOfType<Dispather>() == null) return;
+        Singleton<Dispather>.GetInstance().Shop.Purchased -= Reload;
+    }
+
+    /// <summary>
     /// Util
     /// </summary>
     public void Reload()

@@ -143,6 +143,17 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void ShopPanelGoneWithItsSceneHearsNoLaterPurchase()
+    {
+        ShopGoodsInfo old = Panel();
+        UnityEngine.Object.Destroy(old.gameObject);
+        Frames(1);
+        PlayerBinaryDataManager.Data.Coins = 2000;
+        Shop.Purchase("weapon_ar_scarh", null, null);
+        Assert.Equal("0", old.Balance.text);
+    }
+
+    [Fact]
     public void ShopPanelBuyScopeOpensTheFirstScopeForSale()
     {
         ShopGoodsInfo info = Panel();
