@@ -66,14 +66,31 @@ public class GS_Canvas_Manager : MonoBehaviour {
         Singleton<Dispather>.GetInstance().Signal.AddListener(Signal.GS_RegistrationDone, CloseGS_Canvas);
     }
 
+    // The services outlive the dialog, so a dialog gone with its scene takes its handlers along.
+    // At quit the services may be gone first, and asking for them then would make new ones.
+    private void OnDestroy()
+    {
+        if (FindObjectOfType<GameSparksServices>() == null)
+        {
+            return;
+        }
+        Singleton<GameSparksServices>.GetInstance().AuthentificationError -= this.ShowError;
+        Singleton<GameSparksServices>.GetInstance().RegisterError -= this.ShowError;
+    }
+
     public void SendLoginRequest()
     {
         PlayerBinaryDataManager.PlayerData.UserName = Login_LoginField.text;
         PlayerBinaryDataManager.PlayerData.PlayerPass = Login_PassField.text;
         PlayerBinaryDataManager.PlayerData.AutoLogin = RememberMe.isOn;
-        PlayerBinaryDataManager.SaveBinaryPrefs();
         Singleton<Dispather>.GetInstance().Logger.WriteLog("Login request");
         Singleton<Dispather>.GetInstance().PlayerServices.Login();
+        // Without remember-me the password goes out with the request only and is not saved.
+        if (!RememberMe.isOn)
+        {
+            PlayerBinaryDataManager.PlayerData.PlayerPass = string.Empty;
+        }
+        PlayerBinaryDataManager.SaveBinaryPrefs();
     }
 
     private void OnLogin()

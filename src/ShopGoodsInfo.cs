@@ -214,6 +214,35 @@ public class ShopGoodsInfo : MonoBehaviour
     }
 
     /// <summary>
+    /// Drops what OnEnable added, so enabling again adds each listener once more. At quit the
+    /// dispatcher may be gone first: asking for it then would start a new one.
+    /// </summary>
+    void OnDisable()
+    {
+        if (FindObjectOfType<Dispather>() == null) return;
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuyThisItem,       OpenConfirmationDialogue);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_PurchaseConfirm,   PurchaseThis);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_PurchaseConfirm,   CloseConfirmationDialogue);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_PurchaseCancel,    CloseConfirmationDialogue);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuySilencer,       GoToSilencer);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuyLaser,          GoToLaser);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuyGrenade,        GoToGrenade);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BuyScope,          GoToSight);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_EquipThisItem,     EquipThis);
+        Singleton<Dispather>.GetInstance().Signal.RemoveListener(Signal.S_BackToPrevItem,    BackToLastItem);
+    }
+
+    /// <summary>
+    /// The shop outlives the panel, so a panel gone with its scene takes its purchase handler
+    /// along. At quit the dispatcher may be gone first: asking for it then would start a new one.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (FindObjectOfType<Dispather>() == null) return;
+        Singleton<Dispather>.GetInstance().Shop.Purchased -= Reload;
+    }
+
+    /// <summary>
     /// Util
     /// </summary>
     public void Reload()
@@ -235,13 +264,15 @@ public class ShopGoodsInfo : MonoBehaviour
     /// </summary>
     public void LoadInfo(string SKU)
     {
-        //Cach current sku
-        currentSKU = SKU;
         //Deactivate back button
         BackButton.SetActive(false);
         //Select game object depending of current item
         AllGoodsLoader Loader = AllGoodsLoader.FindObjectOfType<AllGoodsLoader>();
         Loader.Refresh(SKU);
+        // An SKU that is not among the goods leaves the shown item as it is.
+        if (!Loader.Goods.Exists(item => item.SKU == SKU)) return;
+        //Cach current sku
+        currentSKU = SKU;
         // Exactly one 3D model stays active: the one whose SKU matches. All others are hidden.
         foreach (AllGoodsLoader.ShopItem item in Loader.Goods)
         {
@@ -254,9 +285,7 @@ public class ShopGoodsInfo : MonoBehaviour
         }
         //Check is error occured
         if (CurrentItem == null) return;
-        // CurrentItem is not cleared before the loop. The early return above happens only if no
-        // SKU has matched since start; otherwise an unknown SKU leaves the previous weapon
-        // current.
+        // The SKU is among the goods, so the loop above has made its weapon current.
         CurrentItem.LoadCSVData();
         CurrentItem.LoadExtra();
         CurrentItem.CalculateWeaponParameters();
@@ -275,12 +304,12 @@ public class ShopGoodsInfo : MonoBehaviour
         }                                                                           //<-----Disable dropdown if here istn any (more than 1) sights
         else
         {
-            // Shows the saved sight by matching its enum name against the option labels. This
-            // works only for owned scopes, whose labels are the raw enum names.
+            // Shows the saved sight by finding its value among the listed sights, whose option
+            // labels are localised for the built-in ones.
             SightsDropdown.interactable = true;                               //<-----Enable dropdown, stacth scope view index to scope index in loaded object
                                                                               //Unset current scope info
             if(PlayerBinaryDataManager.WeaponsData.GetSight(SKU) >= 0)
-                SightsDropdown.value = SightsDropdown.options.FindIndex(query => query.text == ((Weapon.SightType)PlayerBinaryDataManager.WeaponsData.GetSight(SKU)).ToString());
+                SightsDropdown.value = SightsValues.IndexOf(PlayerBinaryDataManager.WeaponsData.GetSight(SKU));
             //set default info
             else
             {
@@ -442,7 +471,7 @@ public class ShopGoodsInfo : MonoBehaviour
             else if (Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_" + LoopSight.Type.ToString()))
             {
                 // Owned scopes use the raw enum name as the label, with the icon taken from the
-                // matching shop item.
+                // matching shop item, or the black default when that is missing or not a sprite.
                 SightsName.Add(LoopSight.Type.ToString());
                 SightsValues.Add((int)LoopSight.Type);
                 var item = AllGoodsLoader.FindObjectOfType<AllGoodsLoader>().Goods.Find(query => query.SKU == ("scope_" + LoopSight.Type.ToString()));
@@ -450,6 +479,8 @@ public class ShopGoodsInfo : MonoBehaviour
                     SightsSprites.Add(DefaultBlack);
                 else if (item.Icon2D is Sprite)
                     SightsSprites.Add(item.Icon2D as Sprite);
+                else
+                    SightsSprites.Add(DefaultBlack);
             }
         }
         //If there is sight which player doesn't have yet, then open a buy sight button

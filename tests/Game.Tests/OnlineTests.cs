@@ -158,6 +158,9 @@ public class OnlineTests : GameTest
         Assert.True(panel.transform.Find("UserInfo").gameObject.activeSelf);
         Assert.Equal(Services.GetPlayerID(), PlayerBinaryDataManager.PlayerData.PlayerID);
         Assert.NotEmpty(PlayerBinaryDataManager.PlayerData.PlayerID);
+        // Remember-me was off: the password is not saved.
+        ReloadSavedData();
+        Assert.Empty(PlayerBinaryDataManager.PlayerData.PlayerPass);
     }
 
     [Fact]
@@ -188,6 +191,20 @@ public class OnlineTests : GameTest
         Assert.Equal("This login is already taken", d.ErrorText.text);
     }
 
+    // The menu scene loaded again: only its new dialog hears a failed login.
+    [Fact]
+    public void DialogGoneWithItsSceneHearsNoLaterError()
+    {
+        var old = Dialog();
+        UnityEngine.Object.Destroy(old.gameObject);
+        var d = Dialog();
+        d.Login_LoginField.text = "ann";
+        d.Login_PassField.text = "wrong";
+        Tap(d.LoginOK);
+        Assert.Empty(old.ErrorText.text);
+        Assert.NotEmpty(d.ErrorText.text);
+    }
+
     // J16: on sign-in the menu reconciles saved and online scores and shows the rank.
     [Fact]
     public void MenuPostsHigherLocalScoresOnSignInAndHidesThePlayerOnLogout()
@@ -207,6 +224,25 @@ public class OnlineTests : GameTest
         Services.LoginLogout();
         Assert.False(panel.transform.Find("UserInfo").gameObject.activeSelf);
         Assert.True(panel.transform.Find("LoginTip").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void MenuSwitchedOffAndOnAnswersSignInOnlyWhileOnAndOnce()
+    {
+        SignUp("ann", "Ann");
+        Services.Logout();
+        var panel = Panel();
+        var name = panel.transform.Find("PlayerName").GetComponent<Text>();
+        panel.gameObject.SetActive(false);
+        Services.Login();
+        Assert.Empty(name.text);
+        panel.gameObject.SetActive(true);
+        Assert.Equal("Ann", name.text);
+        Assert.Single(Services.Disconnected.GetInvocationList(), d => d.Target == panel);
+        // At quit the panel goes after the dispatcher and starts no new one over the log.
+        Debug.Log("menu row");
+        Engine.Reset();
+        Assert.Contains("menu row", System.IO.File.ReadAllText(System.IO.Path.Combine(DataPath, "Log.csv")));
     }
 
     [Fact]

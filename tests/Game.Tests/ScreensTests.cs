@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using PBGUITools;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -68,6 +69,17 @@ public class ScreensTests : GameTest
     }
 
     [Fact]
+    public void EquipAndShopShowTheSightDropdownOfAWeaponWithSeveralSightsAndOneAttachment()
+    {
+        PlayerBinaryDataManager.Data.Goods.Add("weapon_mg_l86a1");
+        PlayerBinaryDataManager.WeaponsData.HeavyWeapon = "weapon_mg_l86a1";
+        Open(Signal.RTUI_OpenEquip);
+        Assert.Equal(2, UnityEngine.Object.FindObjectsOfType<Dropdown>().Length);
+        Click("ShopButton");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Dropdown>());
+    }
+
+    [Fact]
     public void TopBarGrenadePlusShowsRewardedAdAndAddsThree()
     {
         Open(Signal.RTUI_OpenEquip);
@@ -91,6 +103,31 @@ public class ScreensTests : GameTest
         ReloadSavedData();
         Assert.False(string.IsNullOrEmpty(PlayerBinaryDataManager.PlayerData.PlayerID));
         GameSparks.Core.GS.ResetServer();
+    }
+
+    [Fact]
+    public void LoginWindowWithTheServerOutOfReachShowsOneErrorAndStops()
+    {
+        new GameObject("GameSparks").AddComponent<GameSparksUnity>().enabled = false;
+        GameSparks.Core.GS.Unreachable = true;
+        Open(Signal.GPG_LoginLogout);
+        Click("GPG");
+        Engine.Run(10f, 1f / 30f);
+        GameSparks.Core.GS.ResetServer();
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Canvas>(), c => c.name == "Error");
+        Assert.Null(Canvas("LoginWindow"));
+    }
+
+    [Fact]
+    public void WidgetsBuiltUnderAScaledCanvasKeepTheirScaleAndScrollSideways()
+    {
+        Transform canvas = UIExtensions.BuildCanvas();
+        // The canvas scaler's scale on a screen half the reference size.
+        canvas.localScale = new Vector3(0.5f, 0.5f, 1f);
+        Transform rect = canvas.BuildRect("Rect", UIStyleDefault.FillRect);
+        Assert.Equal(Vector3.one, rect.localScale);
+        rect.AddScroll(100);
+        Assert.Equal(Scrollbar.Direction.LeftToRight, rect.Find("HScroll").GetComponent<Scrollbar>().direction);
     }
 
     [Fact]

@@ -133,6 +133,27 @@ public class ShopTests : GameTest
     }
 
     [Fact]
+    public void ShopPanelSwitchedOffAndOnOpensOneConfirmation()
+    {
+        ShopGoodsInfo info = Panel();
+        info.gameObject.SetActive(false);
+        info.gameObject.SetActive(true);
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_BuyThisItem);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Canvas>(), c => c.name == "ShopConfirm");
+    }
+
+    [Fact]
+    public void ShopPanelGoneWithItsSceneHearsNoLaterPurchase()
+    {
+        ShopGoodsInfo old = Panel();
+        UnityEngine.Object.Destroy(old.gameObject);
+        Frames(1);
+        PlayerBinaryDataManager.Data.Coins = 2000;
+        Shop.Purchase("weapon_ar_scarh", null, null);
+        Assert.Equal("0", old.Balance.text);
+    }
+
+    [Fact]
     public void ShopPanelBuyScopeOpensTheFirstScopeForSale()
     {
         ShopGoodsInfo info = Panel();
@@ -148,6 +169,30 @@ public class ShopTests : GameTest
         Dropdown.OptionData acog = Panel().SightsDropdown.options.Last();
         Assert.Equal("acog", acog.text);
         Assert.NotNull(acog.image);
+    }
+
+    [Fact]
+    public void ShopPanelListsABoughtScopeWhoseIconIsNoSprite()
+    {
+        PlayerBinaryDataManager.Data.Goods.Add("scope_acog");
+        ShopGoodsInfo info = Panel();
+        UnityEngine.Object.FindObjectOfType<AllGoodsLoader>().Goods.Single(g => g.SKU == "scope_acog").Icon2D = ScriptableObject.CreateInstance<SVGImporter.SVGAsset>();
+        info.LoadInfo("defaultHeavyWeapon");
+        Assert.Equal("acog", info.SightsDropdown.options.Last().text);
+    }
+
+    [Fact]
+    public void ShopPanelShowsASavedBuiltInSightAndBuyScopeKeepsTheWeaponShown()
+    {
+        Open(Signal.S_Exit);
+        // The carbine as a scene may hold it, with the built-in iron sight after none.
+        Weapon carbine = Shop.LoadShopItems().Single(i => i.SKU == "defaultHeavyWeapon").ItemObject;
+        carbine.Sights.Insert(1, new Weapon.Sight { Type = Weapon.SightType.iron });
+        PlayerBinaryDataManager.WeaponsData.SetSight("defaultHeavyWeapon", (int)Weapon.SightType.iron);
+        Assert.Equal(1, Panel().SightsDropdown.value);
+        // The iron sight has no shop page: buy-scope keeps the carbine shown.
+        Singleton<Dispather>.GetInstance().Signal.Dispatch(Signal.S_BuyScope);
+        Assert.True(carbine.transform.parent.gameObject.activeSelf);
     }
 
     [Fact]
