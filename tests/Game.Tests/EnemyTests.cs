@@ -221,18 +221,10 @@ public class EnemyTests : GameTest
     public void PlayerEnteringAnAreaSpawnsZombiesAroundItAndLeavingDespawnsThem()
     {
         Player(new Vector3(0, 1.5f, 100));
-        SpawnArea[] areas = new SpawnArea[3];
         SpawnPoint[] points = new SpawnPoint[3];
         for (int i = 0; i < 3; i++)
-        {
             points[i] = Point(new Vector3(i * 20, 0, 0));
-            GameObject go = new GameObject("Area" + i);
-            go.transform.position = new Vector3(i * 20, 0, 0);
-            go.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
-            areas[i] = go.AddComponent<SpawnArea>();
-        }
-        areas[0].Neighbors.Add(areas[1]);
-        areas[1].Neighbors.Add(areas[0]);
+        SpawnArea[] areas = Areas(3);
         Frames(1);
         GameObject body = new GameObject("PlayerBody");
         body.tag = "Player";
@@ -255,16 +247,7 @@ public class EnemyTests : GameTest
     {
         Player(new Vector3(0, 1.5f, 100));
         SpawnPoint[] points = { Point(Vector3.zero), Point(new Vector3(18, 0, 0)), Point(new Vector3(22, 0, 0)) };
-        SpawnArea[] areas = new SpawnArea[2];
-        for (int i = 0; i < 2; i++)
-        {
-            GameObject go = new GameObject("Area" + i);
-            go.transform.position = new Vector3(i * 20, 0, 0);
-            go.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
-            areas[i] = go.AddComponent<SpawnArea>();
-        }
-        areas[0].Neighbors.Add(areas[1]);
-        areas[1].Neighbors.Add(areas[0]);
+        SpawnArea[] areas = Areas(2);
         Frames(1);
         CapsuleCollider body = new GameObject("PlayerBody") { tag = "Player" }.AddComponent<CapsuleCollider>();
         areas[0].SendMessage("OnTriggerEnter", body);
@@ -273,6 +256,22 @@ public class EnemyTests : GameTest
         areas[1].SendMessage("OnTriggerEnter", body);
         Frames(6);
         Assert.All(points, p => Assert.True(p.allowed));
+    }
+
+    // Areas 20 apart along x, the first two neighbours of each other.
+    static SpawnArea[] Areas(int count)
+    {
+        SpawnArea[] areas = new SpawnArea[count];
+        for (int i = 0; i < count; i++)
+        {
+            GameObject go = new GameObject("Area" + i);
+            go.transform.position = new Vector3(i * 20, 0, 0);
+            go.AddComponent<BoxCollider>().size = new Vector3(10, 10, 10);
+            areas[i] = go.AddComponent<SpawnArea>();
+        }
+        areas[0].Neighbors.Add(areas[1]);
+        areas[1].Neighbors.Add(areas[0]);
+        return areas;
     }
 
     [Fact]
