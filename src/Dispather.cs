@@ -289,7 +289,7 @@ public class Dispather : Singleton<Dispather>
                     return SingletonShop<DummyShop>.GetInstance();
                 case ShopEngines.Unity:
 
-                    bool flag = true;
+                    bool flag = false;
                     foreach (SystemLanguage systemLanguage in AllowedCountries)
                         if (Application.systemLanguage == systemLanguage)
                             flag = true;

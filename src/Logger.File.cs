@@ -42,9 +42,9 @@ public class FileLogger : Singleton<FileLogger>, ILogger
         if (type == LogType.Log || type == LogType.Warning)
         {
             stackTrace = String.Empty;
-            // A message containing "color" is split at its first space: the first word becomes the
-            // sender column and the rest becomes the message.
-            if (logString.Contains("color"))
+            // A message containing "color" and a space is split at its first space: the first word
+            // becomes the sender column and the rest becomes the message.
+            if (logString.Contains("color") && logString.Contains(" "))
             {
                 sender = logString.Substring(0, logString.IndexOf(" "));
                 logString = logString.Substring(logString.IndexOf(" ") + 1);

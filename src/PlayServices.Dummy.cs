@@ -32,12 +32,9 @@ public class DummyPlayServices : Singleton<DummyPlayServices>, IPlayerServices
 	public void Login()
     {
         Singleton<PlayServices>.GetInstance().ShowLoader("Dummy login");
-        // The handler stays attached, so every later Connected raise also hides the loader, and
-        // each Login adds one more.
-        Connected += () =>
-        {
-            Singleton<PlayServices>.GetInstance().HideLoader();
-        };
+        // The handler is attached once, however often Login runs.
+        Connected -= HideLoader;
+        Connected += HideLoader;
         StartCoroutine(Connecting());
     }
 
@@ -52,11 +49,14 @@ public class DummyPlayServices : Singleton<DummyPlayServices>, IPlayerServices
     public void Logout()
     {
         Singleton<PlayServices>.GetInstance().ShowLoader("Dummy login");
-        Disconnected += () =>
-        {
-            Singleton<PlayServices>.GetInstance().HideLoader();
-        };
+        Disconnected -= HideLoader;
+        Disconnected += HideLoader;
         StartCoroutine(Disconnecting());
+    }
+
+    private void HideLoader()
+    {
+        Singleton<PlayServices>.GetInstance().HideLoader();
     }
 
     private IEnumerator Disconnecting()

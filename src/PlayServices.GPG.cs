@@ -1,7 +1,7 @@
 /*
  * Wraps Google Play Games sign-in. It activates the platform with a default configuration,
  * authenticates, signs out and fetches a server auth code. The status and token of the last
- * successful request are kept in public fields.
+ * successful request are kept in public fields; a failed sign-in or request passes null.
  */
 using UnityEngine;
 using System;
@@ -53,15 +53,18 @@ public class GPGHelper : Singleton<GPGHelper>
 		{
 			InitializeGPG();
 		}
-		// Authentication is started with no callback and is not awaited before the auth code is
-		// requested.
+		// The auth code is requested once authentication has succeeded; a failed sign-in passes
+		// null to onTokenReceived.
 		if (!PlayGamesPlatform.Instance.IsAuthenticated())
-			Login(null);
+		{
+			Login(success => { if (success) GetAuthToken(onTokenReceived); else if (onTokenReceived != null) onTokenReceived(null); });
+			return;
+		}
 		
 		PlayGamesPlatform.Instance.GetServerAuthCode(
 		(codes, s) => 
 		{
-			// Only Success stores the token and calls onTokenReceived; other statuses are ignored.
+			// Only Success stores the token; other statuses pass null to onTokenReceived.
 			if(codes == CommonStatusCodes.Success)
 			{
 				code = CommonStatusCodes.Success;
@@ -70,6 +73,8 @@ public class GPGHelper : Singleton<GPGHelper>
 					onTokenReceived(Token);
 				}
 			}
+			else if(onTokenReceived!=null)
+				onTokenReceived(null);
 		});
 	}
 

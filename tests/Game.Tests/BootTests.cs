@@ -46,6 +46,14 @@ public class BootTests : GameTest
     }
 
     [Fact]
+    public void BootOnADeviceInALanguageOutsideTheAllowedListChoosesThePlainUnityShop()
+    {
+        Application.systemLanguage = SystemLanguage.Chinese;
+        Assert.IsType<UnityShop>(Singleton<Dispather>.GetInstance().Shop);
+        Assert.Contains(logs, l => l.StartsWith("Shop - UnityShop"));
+    }
+
+    [Fact]
     public void FileLoggerWritesRowsAndSendsTheLogAsACrashOnTheFirstError()
     {
         Singleton<Dispather>.GetInstance();
