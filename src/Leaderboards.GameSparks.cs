@@ -18,7 +18,7 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
     /// so they must keep the same length and order. LeaderboardIDs holds the row's board.
     /// </summary>
     List<string> LeaderboardNames = new List<string>();
-    List<long> LeaderboadrRanks = new List<long>();
+    List<long> LeaderboardRanks = new List<long>();
     List<long> LeaderboardValues = new List<long>();
     List<string> LeaderboardUserIDs = new List<string>();
     List<LeaderboardID> LeaderboardIDs = new List<LeaderboardID>();
@@ -53,7 +53,7 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
                 {
                     if (LeaderboardIDs[i] != id) continue;
                     LeaderboardNames.RemoveAt(i);
-                    LeaderboadrRanks.RemoveAt(i);
+                    LeaderboardRanks.RemoveAt(i);
                     LeaderboardValues.RemoveAt(i);
                     LeaderboardUserIDs.RemoveAt(i);
                     LeaderboardIDs.RemoveAt(i);
@@ -62,7 +62,7 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
                 foreach (var leaderboardEntry in response.Data)
                 {
                     LeaderboardNames.Add(leaderboardEntry.UserName);
-                    LeaderboadrRanks.Add(leaderboardEntry.Rank.Value);
+                    LeaderboardRanks.Add(leaderboardEntry.Rank.Value);
                     // The score is read from the entry's Score attribute as text and parsed to a
                     // long.
                     LeaderboardValues.Add(Convert.ToInt64(leaderboardEntry.JSONData[ScoreAttribute].ToString()));
@@ -90,7 +90,7 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
         if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return -1;
         if (!leaderboardsloaded) return -1;
         int i = FindRow(leaderboardId, row => LeaderboardUserIDs[row] == PlayerBinaryDataManager.PlayerData.PlayerID);
-        return i < 0 ? -1 : LeaderboadrRanks[i];
+        return i < 0 ? -1 : LeaderboardRanks[i];
     }
 
     int FindRow(LeaderboardID leaderboardId, Predicate<int> match)
@@ -133,7 +133,7 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
         {
             // Orders the board's rows by rank from 1 and stops at the first rank not loaded. For
             // ranks [3,1,2] the output takes rows 1, 2, 0. count, timeSpan and group are not used.
-            int index = FindRow(leaderboardId, row => LeaderboadrRanks[row] == (i + 1));
+            int index = FindRow(leaderboardId, row => LeaderboardRanks[row] == (i + 1));
             if (index < 0) break;
             LeaderboardEntry entry = new LeaderboardEntry();
             entry.Name = LeaderboardNames[index];
