@@ -30,12 +30,12 @@ public class UnityAdProvider : Singleton<UnityAdProvider>, IAdProvider
 
     public void InitAD()
     {
-        Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "Not implemented in UnityAdProvider" });
+        Singleton<Dispather>.GetInstance().Logger.WriteLog("Not implemented in UnityAdProvider");
     }
 
     public void LoadAD()
     {
-        Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "Not implemented in UnityAdProvider" });
+        Singleton<Dispather>.GetInstance().Logger.WriteLog("Not implemented in UnityAdProvider");
     }
 
 	public void ShowAD(Action onclose)
@@ -81,15 +81,15 @@ public class UnityAdProvider : Singleton<UnityAdProvider>, IAdProvider
         switch (result)
         {
             case ShowResult.Finished:
-                Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "The ad was successfully shown." });
+                Singleton<Dispather>.GetInstance().Logger.WriteLog("The ad was successfully shown.");
                 if (rewardCallback != null)
                     rewardCallback();
                 break;
             case ShowResult.Skipped:
-                Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "The ad was skipped before reaching the end." });
+                Singleton<Dispather>.GetInstance().Logger.WriteLog("The ad was skipped before reaching the end.");
                 break;
             case ShowResult.Failed:
-                Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { "The ad failed to be shown." });
+                Singleton<Dispather>.GetInstance().Logger.WriteLog("The ad failed to be shown.");
                 break;
         }
     }

@@ -43,7 +43,7 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
             {
                 if (response.HasErrors)
                 {
-                    Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { response.Errors.JSON });
+                    Singleton<Dispather>.GetInstance().Logger.WriteLog(response.Errors.JSON);
                     if (onFailed != null) onFailed();
                     return;
                 }
@@ -112,7 +112,7 @@ public class GameSparksLeaderboards : Singleton<GameSparksLeaderboards>, ILeader
             {
                 if (response.HasErrors)
                 {
-                    Singleton<Dispather>.GetInstance().Logger.WriteLog(new object[] { response.Errors.JSON });
+                    Singleton<Dispather>.GetInstance().Logger.WriteLog(response.Errors.JSON);
                 }
                 else
                 {
