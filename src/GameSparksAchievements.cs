@@ -85,17 +85,17 @@ public class GameSparksAchievements : Singleton<GameSparksAchievements>, IAchiev
     public void IncrementAchievement(AchievementListZD2 achievement, int value)
     {
         if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return;
-        Dictionary<string,object> tmp= new Dictionary<string, object>();
+        Dictionary<string,object> attributes= new Dictionary<string, object>();
         // The increment is sent as a single Value attribute on the event.
-        tmp.Add("Value", value);
-        Singleton<Dispather>.GetInstance().PlayerServices.EventAttributed(achievement.ToString(),tmp);
+        attributes.Add("Value", value);
+        Singleton<Dispather>.GetInstance().PlayerServices.EventAttributed(achievement.ToString(),attributes);
     }
 
     public void IncrementAchievement(AchievementListZD1 achievement, int value)
     {
         if (!Singleton<Dispather>.GetInstance().PlayerServices.ConnectedNow) return;
-        Dictionary<string,object> tmp= new Dictionary<string, object>();
-        tmp.Add("Value", value);
-        Singleton<Dispather>.GetInstance().PlayerServices.EventAttributed(achievement.ToString(),tmp);
+        Dictionary<string,object> attributes= new Dictionary<string, object>();
+        attributes.Add("Value", value);
+        Singleton<Dispather>.GetInstance().PlayerServices.EventAttributed(achievement.ToString(),attributes);
     }
 }
