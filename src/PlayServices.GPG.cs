@@ -62,13 +62,13 @@ public class GPGHelper : Singleton<GPGHelper>
 		}
 		
 		PlayGamesPlatform.Instance.GetServerAuthCode(
-		(codes, s) => 
+		(status, authCode) => 
 		{
 			// Only Success stores the token; other statuses pass null to onTokenReceived.
-			if(codes == CommonStatusCodes.Success)
+			if(status == CommonStatusCodes.Success)
 			{
 				code = CommonStatusCodes.Success;
-				Token = s;
+				Token = authCode;
 				if(onTokenReceived!=null){
 					onTokenReceived(Token);
 				}
