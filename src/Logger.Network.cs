@@ -41,7 +41,7 @@ public class NetworkLogger : Singleton<NetworkLogger>, ILogger
 
     private StringBuilder builder;
     private NetworkClient client = new NetworkClient();
-    private List<string> stack = new List<string>();
+    private List<string> pending = new List<string>();
     private DebugMessage message = new DebugMessage();
 
     private void InitOnAwake()
@@ -69,14 +69,14 @@ public class NetworkLogger : Singleton<NetworkLogger>, ILogger
         // The queue is flushed only when a new message arrives; connecting alone sends nothing.
         if (client.isConnected)
         {
-            if (stack.Count > 0)
+            if (pending.Count > 0)
             {
-                for (int i = 0; i < stack.Count; i++)
+                for (int i = 0; i < pending.Count; i++)
                 {
-                    message.logentry = stack[i];
+                    message.logentry = pending[i];
                     client.Send(DebugMsgType.DebugMsg, message);
                 }
-                stack.Clear();
+                pending.Clear();
             }
             message.logentry = builder.ToString();
             client.Send(DebugMsgType.DebugMsg, message);
@@ -84,7 +84,7 @@ public class NetworkLogger : Singleton<NetworkLogger>, ILogger
         else
         {
             // Queued entries are kept until a later write finds the connection up.
-            stack.Add(builder.ToString());
+            pending.Add(builder.ToString());
         }
     }
 
