@@ -132,13 +132,13 @@ public class Dispather : Singleton<Dispather>
         Debug.Log("Respawner - " + Respawner.GetType() + "\n\n", FindObjectOfType(Respawner.GetType()));
         Debug.Log("Logger - " + Logger.GetType() + "\n\n", FindObjectOfType(Logger.GetType()));
         Debug.Log("Ad -" + Ad.GetType() + "\n\n", FindObjectOfType(Ad.GetType()));
-        Debug.Log(("Analytics - " + Analytics.GetType() + "\n\n"), FindObjectOfType((Analytics.GetType())));
-        Debug.Log(("Leaderboards - " + Leaderboards.GetType() + "\n\n"), FindObjectOfType(Leaderboards.GetType()));
-        Debug.Log(("PlayServices - " + PlayerServices.GetType() + "\n\n"),
+        Debug.Log("Analytics - " + Analytics.GetType() + "\n\n", FindObjectOfType(Analytics.GetType()));
+        Debug.Log("Leaderboards - " + Leaderboards.GetType() + "\n\n", FindObjectOfType(Leaderboards.GetType()));
+        Debug.Log("PlayServices - " + PlayerServices.GetType() + "\n\n",
                  FindObjectOfType(PlayerServices.GetType()));
-        Debug.Log(("Achievements - " + Achievements.GetType() + "\n\n"), FindObjectOfType(Achievements.GetType()));
-        Debug.Log(("Shop - " + Shop.GetType() + "n\n"), FindObjectOfType(Shop.GetType()));
-        Debug.Log(("Signals - " + Signal.GetType() + "\n\n"), FindObjectOfType(Signal.GetType()));
+        Debug.Log("Achievements - " + Achievements.GetType() + "\n\n", FindObjectOfType(Achievements.GetType()));
+        Debug.Log("Shop - " + Shop.GetType() + "n\n", FindObjectOfType(Shop.GetType()));
+        Debug.Log("Signals - " + Signal.GetType() + "\n\n", FindObjectOfType(Signal.GetType()));
 
         Analytics.Init();
         Analytics.SendView("Main Menu");
