@@ -13,9 +13,9 @@ using UnityEngine;
 public class DummyLeaderboards : Singleton<DummyLeaderboards>, ILeaderboadrs
 {
 	/// <summary>
-	/// OnFailed is never called; the load always succeeds.
+	/// onFailed is never called; the load always succeeds.
 	/// </summary>
-	public void LoadLeaderboards(Action onLoad, Action OnFailed)
+	public void LoadLeaderboards(Action onLoad, Action onFailed)
 	{
 		StartCoroutine(LoadingLeaderboards(onLoad));
 	}
@@ -27,14 +27,14 @@ public class DummyLeaderboards : Singleton<DummyLeaderboards>, ILeaderboadrs
 			onLoad();
 	}
 
-	public long GetCurrentPlayerScore(LeaderboardID LeaderboardID)
+	public long GetCurrentPlayerScore(LeaderboardID leaderboardId)
 	{
 		return 100500;
 	}
 
-	public void PostScore(long score, LeaderboardID LeaderboardID, Action OnPost)
+	public void PostScore(long score, LeaderboardID leaderboardId, Action onPost)
 	{
-		StartCoroutine(PostingScore(OnPost));
+		StartCoroutine(PostingScore(onPost));
 	}
 
 	private IEnumerator PostingScore(Action onPost)
@@ -44,9 +44,9 @@ public class DummyLeaderboards : Singleton<DummyLeaderboards>, ILeaderboadrs
 			onPost();
 	}
 
-	public void LoadTopScores(LeaderboardID LeaderboardID, int count, Action OnLoad, string TimeSpan = null, string Group = null)
+	public void LoadTopScores(LeaderboardID leaderboardId, int count, Action onLoad, string timeSpan = null, string group = null)
 	{
-		StartCoroutine(LoadingTopLeaderboards(OnLoad));
+		StartCoroutine(LoadingTopLeaderboards(onLoad));
 	}
 
 	private IEnumerator LoadingTopLeaderboards(Action onLoad)
@@ -56,7 +56,7 @@ public class DummyLeaderboards : Singleton<DummyLeaderboards>, ILeaderboadrs
 			onLoad();
 	}
 
-	public long GetCurrentPlayerRank(LeaderboardID LeaderboardID)
+	public long GetCurrentPlayerRank(LeaderboardID leaderboardId)
 	{
 		return 1;
 	}
@@ -67,7 +67,7 @@ public class DummyLeaderboards : Singleton<DummyLeaderboards>, ILeaderboadrs
 	/// 10000*(count-i). For example, count 3 gives 100500, 20000, 10000. A count of 0 or less gives
 	/// an empty array.
 	/// </summary>
-	public LeaderboardEntry[] GetTop(LeaderboardID LeaderboardID, int count, string TimeSpan = null, string Group = null)
+	public LeaderboardEntry[] GetTop(LeaderboardID leaderboardId, int count, string timeSpan = null, string group = null)
 	{
 		List<LeaderboardEntry> list = new List<LeaderboardEntry>();
 		for (int i = 0; i < count; i++)
@@ -76,7 +76,7 @@ public class DummyLeaderboards : Singleton<DummyLeaderboards>, ILeaderboadrs
 			if (i == 0)
 			{
 				entry.Name = Singleton<Dispather>.GetInstance().PlayerServices.GetPlayerName();
-				entry.Score = GetCurrentPlayerScore(LeaderboardID);
+				entry.Score = GetCurrentPlayerScore(leaderboardId);
 			}
 			else
 			{
