@@ -4,7 +4,7 @@ using UnityEngine;
 using CodeStage.AntiCheat.ObscuredTypes;
 
 
-[Obsolete("Use PLayerBinaryDataManager")]
+[Obsolete("Use PlayerBinaryDataManager")]
 public static class PlayerDataManager
 {
     private const string d = "PlayerDataManager ";
