@@ -350,7 +350,7 @@ public class NewAI : Singleton<NewAI>
         private RaycastHit Hit;
         private NavMeshPath ChasePath = new NavMeshPath();
         private Vector3 AgentPosition;
-        private Vector3 TargetPositon;
+        private Vector3 TargetPosition;
         private NavMeshHit SampledTarget;
         public int LegsCount;
         public bool CanShootSecondLeg;
@@ -681,7 +681,7 @@ public class NewAI : Singleton<NewAI>
         void Chase()
         {
 
-            UdateAgent();
+            UpdateAgent();
         }
 
         void ChaseExit(AIActionDelegate action)
@@ -694,7 +694,7 @@ public class NewAI : Singleton<NewAI>
         /// against layer mask 1 (the Default layer), then snaps within 2 units to the NavMesh. If
         /// the target is airborne or off the Default layer, the old destination stays.
         /// </summary>
-        void UdateAgent()
+        void UpdateAgent()
         {
             if (ChaseTarget != null && agent.enabled && agent.isOnNavMesh && Physics.Raycast(ChaseTarget.transform.position, Vector3.down, out this.Hit, 2f, 1))
             {
@@ -710,7 +710,7 @@ public class NewAI : Singleton<NewAI>
             {
                 ChaseTargetAgent = aiAgent.CurrentTarget.GetComponent<AI_Agent>();
             }
-            UdateAgent();
+            UpdateAgent();
         }
 
         /// <summary>
@@ -726,10 +726,10 @@ public class NewAI : Singleton<NewAI>
                 return;
             }
             AgentPosition = go.transform.position;
-            TargetPositon = ChaseTarget.transform.position;
+            TargetPosition = ChaseTarget.transform.position;
             // If the downward ray misses, SampledTarget keeps the last sampled position and the
             // path test below uses it.
-            if (Physics.Raycast(TargetPositon, Vector3.down, out this.Hit, 2f, 1))
+            if (Physics.Raycast(TargetPosition, Vector3.down, out this.Hit, 2f, 1))
             {
                 NavMesh.SamplePosition(this.Hit.point, out this.SampledTarget, 2f, NavMesh.AllAreas);
             }
@@ -738,14 +738,14 @@ public class NewAI : Singleton<NewAI>
             {
                 // 2025 is 45 squared. A target more than 45 units away with no complete path ends
                 // the chase and despawns the unit.
-                if (Vector3.SqrMagnitude(AgentPosition - TargetPositon) > 2025f)
+                if (Vector3.SqrMagnitude(AgentPosition - TargetPosition) > 2025f)
                 {
                     StopChase();
                     return;
                 }
                 // A height gap over 3 units, together with a blocked line from target to agent
                 // that is not another enemy, also ends the chase when no complete path exists.
-                if (Mathf.Abs(AgentPosition.y - TargetPositon.y) > 3f && Utils.Raycast(TargetPositon + Vector3.up, AgentPosition + Vector3.up, ref this.Hit) && !this.Hit.collider.CompareTag("Enemy"))
+                if (Mathf.Abs(AgentPosition.y - TargetPosition.y) > 3f && Utils.Raycast(TargetPosition + Vector3.up, AgentPosition + Vector3.up, ref this.Hit) && !this.Hit.collider.CompareTag("Enemy"))
                 {
                     StopChase();
                     return;
@@ -755,7 +755,7 @@ public class NewAI : Singleton<NewAI>
             // real target is attacked only when a 2-unit ray from one unit above the agent hits a
             // tagged collider that is not an enemy. Untagged walls and fellow enemies in front
             // keep it chasing.
-            if (ChaseTarget != null && agent.enabled && Vector3.SqrMagnitude(AgentPosition - TargetPositon) <= aiAgent.AttackRange * aiAgent.AttackRange)
+            if (ChaseTarget != null && agent.enabled && Vector3.SqrMagnitude(AgentPosition - TargetPosition) <= aiAgent.AttackRange * aiAgent.AttackRange)
             {
                 if (ChaseTarget.CompareTag("Beacon"))
                 {
@@ -763,7 +763,7 @@ public class NewAI : Singleton<NewAI>
                     Init();
                     return;
                 }
-                if (Physics.Raycast(AgentPosition + Vector3.up, TargetPositon - (AgentPosition + Vector3.up), out ChaseHit, 2f) && !ChaseHit.collider.CompareTag("Untagged") && !ChaseHit.collider.CompareTag("Enemy"))
+                if (Physics.Raycast(AgentPosition + Vector3.up, TargetPosition - (AgentPosition + Vector3.up), out ChaseHit, 2f) && !ChaseHit.collider.CompareTag("Untagged") && !ChaseHit.collider.CompareTag("Enemy"))
                 {
                     AIDecision = SetAttack;
                 }
@@ -1373,8 +1373,8 @@ public class NewAI : Singleton<NewAI>
                         // The yaw of FromToRotation is in the 0 to 360 range, so targets to the
                         // left show up as values near 360.
                         var angle = Mathf.Abs(Quaternion.FromToRotation(DetectorForward, (DetectorTargetPosition - DetectorAgentPosition)).eulerAngles.y);
-                        float looKAtAngle = aiAgent.FieldsOfView[i].Angle / 2;
-                        if (angle < looKAtAngle || angle > 360 - looKAtAngle)
+                        float halfAngle = aiAgent.FieldsOfView[i].Angle / 2;
+                        if (angle < halfAngle || angle > 360 - halfAngle)
                         {
                             Found();
                         }
