@@ -247,7 +247,7 @@ public class Agent_Human : AI_Agent
         isInited = true;
     }
 
-    void CheckAllAmmo(int azaza)
+    void CheckAllAmmo(int id)
     {
         if (WeaponSlots[0].SlotWeapon.Ammo == WeaponSlots[0].SlotWeapon.ClipSize * WeaponSlots[0].SlotWeapon.MaxClips &&
             WeaponSlots[1].SlotWeapon.Ammo == WeaponSlots[1].SlotWeapon.ClipSize * WeaponSlots[1].SlotWeapon.MaxClips &&
@@ -342,7 +342,7 @@ public class Agent_Human : AI_Agent
         }
     }
 
-    private RaycastHit CheckFire;
+    private RaycastHit AimHit;
     private bool AutoFireLocal;
 
     void AutoFire()
@@ -351,9 +351,9 @@ public class Agent_Human : AI_Agent
         {
             // Only the first hit within the weapon's MaxRange counts, so anything in front of an
             // enemy stops fire.
-            if (Physics.Raycast(gameObject.transform.position,gameObject.transform.forward, out CheckFire, CurrentWeapon.MaxRange))
+            if (Physics.Raycast(gameObject.transform.position,gameObject.transform.forward, out AimHit, CurrentWeapon.MaxRange))
             {
-                if (CheckFire.collider.gameObject.layer == EnemyLayer)
+                if (AimHit.collider.gameObject.layer == EnemyLayer)
                 {
                     // Called every frame while aimed. StartFire ignores it when the weapon is
                     // already firing.
@@ -632,7 +632,7 @@ public class Agent_Human : AI_Agent
     [Space(10f)]
     public PhysicMaterial GrenadeFromLauncher;
 
-    private bool GrenadeLaucherCD;
+    private bool GrenadeLauncherCD;
 
     public GameObject GrenadeIcon;
     public GameObject GrenadeLauncherIcon;
@@ -640,13 +640,13 @@ public class Agent_Human : AI_Agent
     void FireGrenade()
     {
         // No launcher shot during a reload or within two seconds of the last shot.
-        if (CurrentWeapon.Reloading || GrenadeLaucherCD)
+        if (CurrentWeapon.Reloading || GrenadeLauncherCD)
         {
             return;
         }
         if (isActiveAndEnabled)
         {
-            StartCoroutine(GrenadeLaucnherCooldown());
+            StartCoroutine(GrenadeLauncherCooldown());
         }
 
         Grenade.Ammo -= 1;
@@ -660,11 +660,11 @@ public class Agent_Human : AI_Agent
         Singleton<EffectManager>.GetInstance().InstantiateEffect(GrenadeFromLauncher, CurrentWeapon.Attachments.Find(query => query.Type == Weapon.AttachmentType.GrenadeLauncher).AttachmentObject.transform.position + transform.forward, transform.forward, null, 1.5f);
     }
 
-    IEnumerator GrenadeLaucnherCooldown()
+    IEnumerator GrenadeLauncherCooldown()
     {
-        GrenadeLaucherCD = true;
+        GrenadeLauncherCD = true;
         yield return new WaitForSeconds(2);
-        GrenadeLaucherCD = false;
+        GrenadeLauncherCD = false;
     }
 
     IEnumerator _ThrowGrenade()
@@ -973,12 +973,12 @@ public class Agent_Human : AI_Agent
 
     Color GetGlovesColor()
     {
-        string _TempText = PlayerBinaryDataManager.PlayerData.GlovesColor;
+        string glovesColor = PlayerBinaryDataManager.PlayerData.GlovesColor;
         // GlovesColor must hold nine digits, three per channel from 0 to 255. "255128000" gives
         // (1, 0.5, 0). Shorter strings throw.
-        float R = System.Convert.ToSingle(_TempText.Substring(0, 3)) / 255;
-        float G = System.Convert.ToSingle(_TempText.Substring(3, 3)) / 255;
-        float B = System.Convert.ToSingle(_TempText.Substring(6, 3)) / 255;
+        float R = System.Convert.ToSingle(glovesColor.Substring(0, 3)) / 255;
+        float G = System.Convert.ToSingle(glovesColor.Substring(3, 3)) / 255;
+        float B = System.Convert.ToSingle(glovesColor.Substring(6, 3)) / 255;
         return new Color(R, G, B);
     }
 
