@@ -782,7 +782,7 @@ public class Agent_Human : AI_Agent
         // that.
         WeaponSlots.Add(new WeaponSlot());
         WeaponSlots[WeaponSlots.Count - 1].SlotName = "Extra";
-        WeaponSlots[WeaponSlots.Count - 1].SlotWeapon = Singleton<LoadWeapons>.GetInstance().LoadWeponForce(key);
+        WeaponSlots[WeaponSlots.Count - 1].SlotWeapon = Singleton<LoadWeapons>.GetInstance().LoadWeaponForce(key);
         WeaponSlots[WeaponSlots.Count - 1].SlotWeapon.gameObject.SetActive(false);
         // Running out of ammo removes it and returns to slot 0.
         WeaponSlots[WeaponSlots.Count - 1].SlotWeapon.OutOfAmmo += RemoveExtraWeapons;

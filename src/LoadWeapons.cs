@@ -16,8 +16,8 @@ public class LoadWeapons : Singleton<LoadWeapons>
         grenade.CollectableClipID = 9;
         return new[]
         {
-            LoadWeponForce(PlayerBinaryDataManager.WeaponsData.LightWeapon),
-            LoadWeponForce(PlayerBinaryDataManager.WeaponsData.HeavyWeapon),
+            LoadWeaponForce(PlayerBinaryDataManager.WeaponsData.LightWeapon),
+            LoadWeaponForce(PlayerBinaryDataManager.WeaponsData.HeavyWeapon),
             medkit,
             grenade,
         };
@@ -26,7 +26,7 @@ public class LoadWeapons : Singleton<LoadWeapons>
     /// <summary>
     /// The weapon of the SKU with its saved sight and attachments, clip and spare ammo full.
     /// </summary>
-    public Weapon LoadWeponForce(string sku)
+    public Weapon LoadWeaponForce(string sku)
     {
         Weapon weapon = Make<Weapon>(sku, Holder());
         weapon.CollectableClipID = weapon.WeaponClass == Weapon.WeaponClassType.Pistol ? Weapon.AmmoType.None : 1;
