@@ -70,16 +70,16 @@ public class AI_Agent_Enemy : AI_Agent  {
 		int view_face = Utils.RandomRange(0, 7);
 		// Blood colour takes x from 0 to 0.5 and z from 0 to 1, with y and w fixed at 1.
 		UnityEngine.Vector4 value = new UnityEngine.Vector4(UnityEngine.Random.Range(0f, 0.5f), 1.0f, UnityEngine.Random.Range(0.0f, 1f), 1f);
-		foreach (UnityEngine.Material z_a in this.ZombieMaterials)
+		foreach (UnityEngine.Material material in this.ZombieMaterials)
 		{
 			// Resets the burn amount so a pooled zombie that burned away shows fully again.
-			z_a.SetInt("_Value", (int)0);
-			z_a.SetInt("_Face", view_face);
-			z_a.SetVector("_BloodColor", value);
+			material.SetInt("_Value", (int)0);
+			material.SetInt("_Face", view_face);
+			material.SetVector("_BloodColor", value);
 		}
-		foreach (UnityEngine.Material h_a in this.HairMaterials)
+		foreach (UnityEngine.Material hairMaterial in this.HairMaterials)
 		{
-			h_a.SetFloat("_Value", (float)0);
+			hairMaterial.SetFloat("_Value", (float)0);
 		}
 	}
 
@@ -171,9 +171,9 @@ public class AI_Agent_Enemy : AI_Agent  {
 				ZombieMaterials[1].SetFloat("_Value", UnityEngine.Mathf.Clamp(Burn, 0f, 1f));
 				if ((object)HairMaterials != null)
 				{
-					for (int i_1 = 0; i_1 < HairMaterials.Count; i_1 = i_1 + 1)
+					for (int i = 0; i < HairMaterials.Count; i = i + 1)
 					{
-						HairMaterials[i_1].SetFloat("_Value", UnityEngine.Mathf.Clamp(Burn, 0f, 1f));
+						HairMaterials[i].SetFloat("_Value", UnityEngine.Mathf.Clamp(Burn, 0f, 1f));
 					}
 				}
 				yield return (object)null;
@@ -187,9 +187,9 @@ public class AI_Agent_Enemy : AI_Agent  {
 
 	private void SetColliders(bool isOn)
 	{
-		foreach (UnityEngine.Collider a_b in this.Colliders)
+		foreach (UnityEngine.Collider childCollider in this.Colliders)
 		{
-			a_b.enabled = isOn;
+			childCollider.enabled = isOn;
 		}
 	}
 
