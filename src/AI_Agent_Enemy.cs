@@ -49,22 +49,22 @@ public class AI_Agent_Enemy : AI_Agent  {
 			// Reading .material gives each renderer its own material instance, so colour and burn
 			// changes stay on this zombie. At least two SkinnedMeshRenderers are required. They
 			// are cached once, so later enables reuse the same instances.
-			this.ZombieMaterials.Add(((UnityEngine.Renderer)base.GetComponentsInChildren<UnityEngine.SkinnedMeshRenderer>(true)[0]).material);
-			this.ZombieMaterials.Add(((UnityEngine.Renderer)base.GetComponentsInChildren<UnityEngine.SkinnedMeshRenderer>(true)[1]).material);
+			this.ZombieMaterials.Add(base.GetComponentsInChildren<UnityEngine.SkinnedMeshRenderer>(true)[0].material);
+			this.ZombieMaterials.Add(base.GetComponentsInChildren<UnityEngine.SkinnedMeshRenderer>(true)[1].material);
 		}
 		// Hair materials are collected only when the Hairs node exists. Female models add three
 		// hair meshes, and a pumpkin mesh is added whatever the model.
 		if (this.HairMaterials.Count <= 0 && base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs") != null)
 		{
-			if (((UnityEngine.Object)base.transform).name.Contains("Female"))
+			if (base.transform.name.Contains("Female"))
 			{
-				this.HairMaterials.Add(((UnityEngine.Renderer)((UnityEngine.Component)base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/Hair_1")).GetComponent<UnityEngine.MeshRenderer>()).material);
-				this.HairMaterials.Add(((UnityEngine.Renderer)((UnityEngine.Component)base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/Hair_2")).GetComponent<UnityEngine.MeshRenderer>()).material);
-				this.HairMaterials.Add(((UnityEngine.Renderer)((UnityEngine.Component)base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/Hair_3")).GetComponent<UnityEngine.MeshRenderer>()).material);
+				this.HairMaterials.Add(base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/Hair_1").GetComponent<UnityEngine.MeshRenderer>().material);
+				this.HairMaterials.Add(base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/Hair_2").GetComponent<UnityEngine.MeshRenderer>().material);
+				this.HairMaterials.Add(base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/Hair_3").GetComponent<UnityEngine.MeshRenderer>().material);
 			}
 			if (base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/pumpkin/Sphere001") != null)
 			{
-				this.HairMaterials.Add(((UnityEngine.Renderer)((UnityEngine.Component)base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/pumpkin/Sphere001")).GetComponent<UnityEngine.MeshRenderer>()).material);
+				this.HairMaterials.Add(base.transform.Find("master/Reference/Hips/Spine/Spine1/Spine2/Neck/Head/Hairs/pumpkin/Sphere001").GetComponent<UnityEngine.MeshRenderer>().material);
 			}
 		}
 		int view_face = Utils.RandomRange(0, 7);
@@ -73,13 +73,13 @@ public class AI_Agent_Enemy : AI_Agent  {
 		foreach (UnityEngine.Material material in this.ZombieMaterials)
 		{
 			// Resets the burn amount so a pooled zombie that burned away shows fully again.
-			material.SetInt("_Value", (int)0);
+			material.SetInt("_Value", 0);
 			material.SetInt("_Face", view_face);
 			material.SetVector("_BloodColor", value);
 		}
 		foreach (UnityEngine.Material hairMaterial in this.HairMaterials)
 		{
-			hairMaterial.SetFloat("_Value", (float)0);
+			hairMaterial.SetFloat("_Value", 0f);
 		}
 	}
 
@@ -96,14 +96,14 @@ public class AI_Agent_Enemy : AI_Agent  {
 			this.Colliders.AddRange(base.GetComponentsInChildren<UnityEngine.Collider>(true));
 		}
 		// Keeps a root bone already set and otherwise takes it from the first skinned renderer.
-		this.root_bone = this.root_bone ?? ((UnityEngine.Component)base.GetComponentsInChildren<UnityEngine.SkinnedMeshRenderer>(true)[0].rootBone).gameObject;
+		this.root_bone = this.root_bone ?? base.GetComponentsInChildren<UnityEngine.SkinnedMeshRenderer>(true)[0].rootBone.gameObject;
 		if (this.Animator == null)
 		{
 			this.Animator = base.GetComponent<UnityEngine.Animator>();
 		}
 		this.AIType = AI_Agent._AI_Type.Enemy_AI;
 		base.gameObject.tag = "Enemy";
-		((UnityEngine.Collider)base.GetComponent<UnityEngine.CapsuleCollider>()).enabled = true;
+		base.GetComponent<UnityEngine.CapsuleCollider>().enabled = true;
 		this.CurrentTarget = null;
 		this.Health = 25;
 		this.SetColliders(true);
@@ -149,7 +149,7 @@ public class AI_Agent_Enemy : AI_Agent  {
 			}
 			this.point = null;
 			this.SetColliders(false);
-			((UnityEngine.Collider)base.GetComponent<UnityEngine.CapsuleCollider>()).enabled = false;
+			base.GetComponent<UnityEngine.CapsuleCollider>().enabled = false;
 			if (base.isActiveAndEnabled)
 			{
 				base.StartCoroutine(this.DieEnemy());
@@ -160,7 +160,7 @@ public class AI_Agent_Enemy : AI_Agent  {
 	{
         // The kill counts at the start of death, before the one-second delay.
         Singleton<StatisticsManager>.GetInstance().Kills++;
-		yield return (object)new UnityEngine.WaitForSeconds(1f);
+		yield return new UnityEngine.WaitForSeconds(1f);
 		float Burn = 0f;
         Singleton<EffectManager>.GetInstance().InstantiateEffect(FireSparks, root_bone.transform.position, root_bone.transform.up, null);
 			// Burn rises by 2 per second, so the fade takes about half a second, which is about 30
@@ -169,14 +169,14 @@ public class AI_Agent_Enemy : AI_Agent  {
 			{
 				ZombieMaterials[0].SetFloat("_Value", UnityEngine.Mathf.Clamp(Burn, 0f, 1f));
 				ZombieMaterials[1].SetFloat("_Value", UnityEngine.Mathf.Clamp(Burn, 0f, 1f));
-				if ((object)HairMaterials != null)
+				if (HairMaterials != null)
 				{
 					for (int i = 0; i < HairMaterials.Count; i = i + 1)
 					{
 						HairMaterials[i].SetFloat("_Value", UnityEngine.Mathf.Clamp(Burn, 0f, 1f));
 					}
 				}
-				yield return (object)null;
+				yield return null;
 				Burn += UnityEngine.Time.deltaTime * 2f;
 			}
 

@@ -12,7 +12,7 @@ public class AI_Agent_Neutral : AI_Agent  {
 		this.rb.isKinematic = true;
 		if (this.root_bone == null)
 		{
-			this.root_bone = ((UnityEngine.Component)base.GetComponentInChildren<UnityEngine.SkinnedMeshRenderer>().rootBone).gameObject;
+			this.root_bone = base.GetComponentInChildren<UnityEngine.SkinnedMeshRenderer>().rootBone.gameObject;
 		}
 		this.AIType = AI_Agent._AI_Type.Neutral_AI;
 		// EatTrigger is added again on every Init.
@@ -23,9 +23,9 @@ public class AI_Agent_Neutral : AI_Agent  {
 
 	protected override void TriggerEnterAction(UnityEngine.Collider other)
 	{
-		if (((UnityEngine.Component)other).tag == "Enemy")
+		if (other.tag == "Enemy")
 		{
-			AI_Agent_Enemy EnemyAgent = ((UnityEngine.Component)other).GetComponentInParent<AI_Agent_Enemy>();
+			AI_Agent_Enemy EnemyAgent = other.GetComponentInParent<AI_Agent_Enemy>();
 			// Only a living enemy with no current target and no eat target takes this character as
 			// food.
 			if (EnemyAgent.Health > 0 && EnemyAgent.CurrentTarget == null && EnemyAgent.EatTarget == null)
@@ -44,7 +44,7 @@ public class AI_Agent_Neutral : AI_Agent  {
 
 	public override void Die()
 	{
-		((UnityEngine.Behaviour)base.GetComponent<UnityEngine.NavMeshAgent>()).enabled = false;
+		base.GetComponent<UnityEngine.NavMeshAgent>().enabled = false;
 	}
 
 	private void OnDestroy()
