@@ -955,7 +955,7 @@ public class Agent_Human : AI_Agent
     void UpdatePlayerSpeed()
     {
         // Weight 0 gives 5, weight 5 gives 3 and weight 10 gives 1. Weights above 10 go below 1.
-        transform.parent.GetComponent<CharacterMoveAndLook>().Speed = 1f + (10f - (float)CurrentWeapon.Weight) / 10f * 4f;
+        transform.parent.GetComponent<CharacterMoveAndLook>().Speed = 1f + (10f - CurrentWeapon.Weight) / 10f * 4f;
     }
 
     IEnumerator RotateTotarget(Quaternion target, float speed)

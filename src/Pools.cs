@@ -36,7 +36,7 @@ public class Pools : MonoBehaviour {
 
         public static GameObject CreateEnemy(GameObject prefab)
         {
-            var enemy = GameObject.Instantiate(prefab) as GameObject;
+            var enemy = GameObject.Instantiate(prefab);
             GameObject.DontDestroyOnLoad(enemy);
             enemy.transform.localScale = enemy.transform.localScale * (BaseScale + UnityEngine.Random.Range(-RandomScale, RandomScale));
             enemy.GetComponent<AudioPlayer>().Init();
@@ -99,7 +99,7 @@ public class Pools : MonoBehaviour {
 
         public static GameObject CreateEffect(GameObject prefab, float scale)
         {
-            var effect = GameObject.Instantiate(prefab) as GameObject;
+            var effect = GameObject.Instantiate(prefab);
             effect.SetActive(false);
             effect.transform.SetParent(Singleton<EffectManager>.GetInstance().transform);
             ParticleSystem ps = effect.GetComponent<ParticleSystem>();
