@@ -107,9 +107,9 @@ public class Pools : MonoBehaviour {
             {
                 ps.startSize *= scale;
 
-                foreach (Transform old in effect.transform)
+                foreach (Transform child in effect.transform)
                 {
-                    ps = old.gameObject.GetComponent<ParticleSystem>();
+                    ps = child.gameObject.GetComponent<ParticleSystem>();
 
                     if (ps) { ps.startSize *= scale; }
                 }

@@ -27,15 +27,15 @@ public class Zombie_Body : Zombie_Damager
                 BodyBlow();
         }
 
-        foreach (Material tmpMat in Agent.ZombieMaterials)
+        foreach (Material material in Agent.ZombieMaterials)
         {
-            Vector4 v = tmpMat.GetVector("_BloodColor");
+            Vector4 v = material.GetVector("_BloodColor");
             // The tint grows by damage/10 per hit and is clamped at 1.07. A 25-damage hit adds
             // 2.5, which on its own already exceeds the cap.
             v.x += (damage / 10f);
             v.x = Mathf.Clamp(v.x, 0f, 1.07f);
 
-            tmpMat.SetVector("_BloodColor", v);
+            material.SetVector("_BloodColor", v);
         }
 
         Agent.TakeDamage(damage * DamageMultiplier);

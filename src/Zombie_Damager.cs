@@ -36,8 +36,8 @@ public abstract class Zombie_Damager : MonoBehaviour
         ScaleCache = Vector3.one;
 
         // Kinematic, so the added body is not moved by physics forces or gravity.
-        var tmp = gameObject.AddComponent<Rigidbody>();
-        tmp.isKinematic = true;
+        var body = gameObject.AddComponent<Rigidbody>();
+        body.isKinematic = true;
     }
 
     public abstract void Hit(int damage);
