@@ -103,11 +103,11 @@ public class SpawnArea : MonoBehaviour
                 }
             )));
 
-        float squareKM=Size.x * Size.z;
+        float boxArea=Size.x * Size.z;
 
         // The cast applies to the area before the integer division: a 100 by 60 box gives 6000 /
         // 40 = 150 points, while a 5 by 5 box gives 0, which is raised to 1.
-        int pointsNum = Mathf.Max(1, (int)squareKM / Population);
+        int pointsNum = Mathf.Max(1, (int)boxArea / Population);
         
         Utils.Shuffle<SpawnPoint>(ref p);
 
@@ -173,11 +173,11 @@ public class SpawnArea : MonoBehaviour
 
             // Uses this area's lists as they currently stand; renderers change in the same frame,
             // while spawn points follow over several frames.
-            ByeCulling(ref ActivationList, ref DeactivationList);
+            SwitchRenderers(ref ActivationList, ref DeactivationList);
         }
     }
 
-    void ByeCulling(ref List<SpawnArea> activationList, ref List<SpawnArea> deactivationList)
+    void SwitchRenderers(ref List<SpawnArea> activationList, ref List<SpawnArea> deactivationList)
     {
         for (int shown = 0; shown < activationList.Count; shown++)
         {
