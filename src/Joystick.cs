@@ -96,8 +96,7 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IEndDr
         if(ShowPointer)
             Joystick_Image.position = Touch_Position;
 
-        Vector2 pointerDelta = GetJoystickOffset(eventData);
-        JoystickLocalPosition = pointerDelta;
+        JoystickLocalPosition = GetJoystickOffset(eventData);
 
         if (OnStartJoystickMovement != null)
         {
@@ -112,8 +111,7 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IDragHandler, IEndDr
     {
         if (!InputAxisWrapper.DisableKeyboardInput && ControllerType == _ControllerType.Movement) { return; }
 
-        Vector2 pointerDelta = GetJoystickOffset(eventData);
-        JoystickLocalPosition = pointerDelta;
+        JoystickLocalPosition = GetJoystickOffset(eventData);
 
         if (OnJoystickMovement != null)
         {
