@@ -824,7 +824,7 @@ public class Agent_Human : AI_Agent
     void AmmoChanged()
     {
         // Weapons with clip id 0 show ∞ instead of a count.
-        Ammo.text = CurrentWeapon.CollectableClipID == 0 ? "∞" : CurrentWeapon.Ammo.ToString();
+        Ammo.text = CurrentWeapon.CollectableClipID == Weapon.AmmoType.Infinity ? "∞" : CurrentWeapon.Ammo.ToString();
     }
 
     private System.Action<int> OnAmmoPickup;
