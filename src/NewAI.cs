@@ -188,8 +188,8 @@ public class NewAI : Singleton<NewAI>
             return;
         }
         Beacon.transform.position = hit.point;
-        NavMeshHit hit2;
-        NavMesh.SamplePosition(hit.point, out hit2, 5f, NavMesh.AllAreas);
+        NavMeshHit navMeshHit;
+        NavMesh.SamplePosition(hit.point, out navMeshHit, 5f, NavMesh.AllAreas);
         for (int i = 0; i < AIEnemies.Count; i++)
         {
             // Because of operator precedence, Idle units qualify only while their GameObject is
@@ -197,7 +197,7 @@ public class NewAI : Singleton<NewAI>
             if ((AIEnemies[i].agent.gameObject.activeSelf && AIEnemies[i].State == AIUnitState.Idle) || AIEnemies[i].State == AIUnitState.Walk)
             {
                 nmpath = new NavMeshPath();
-                NavMesh.CalculatePath(hit2.position, AIEnemies[i].agent.transform.position, NavMesh.AllAreas, nmpath);
+                NavMesh.CalculatePath(navMeshHit.position, AIEnemies[i].agent.transform.position, NavMesh.AllAreas, nmpath);
                 // The corners' sqrMagnitude value is compared with distance squared first, so with
                 // distance 10 it must be under 100.
                 if (nmpath.status == NavMeshPathStatus.PathComplete && nmpath.corners.sqrMagnitude() < distance * distance)
