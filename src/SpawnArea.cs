@@ -70,9 +70,9 @@ public class SpawnArea : MonoBehaviour
         inited = true;
         ChildRenderers = GetComponentsInChildren<MeshRenderer>();
 
-        List<SpawnPoint> gos = new List<SpawnPoint>();
+        List<SpawnPoint> allPoints = new List<SpawnPoint>();
 
-        gos.AddRange(FindObjectsOfType<SpawnPoint>());
+        allPoints.AddRange(FindObjectsOfType<SpawnPoint>());
 
         BoxCollider box = GetComponent<BoxCollider>();
 
@@ -82,11 +82,11 @@ public class SpawnArea : MonoBehaviour
 
         Vector3 Position = transform.position;
 
-        List<SpawnPoint> p = new List<SpawnPoint>();
+        List<SpawnPoint> inside = new List<SpawnPoint>();
 
         // Keeps only points strictly inside the box. The bounds add the box center and half its
         // size directly to the world position, so the box is treated as axis-aligned and unscaled.
-        p.AddRange(gos.FindAll(
+        inside.AddRange(allPoints.FindAll(
             new Predicate<SpawnPoint>((SpawnPoint query) =>
                 {
                     float x = query.transform.position.x, y = query.transform.position.y, z = query.transform.position.z;
@@ -109,21 +109,21 @@ public class SpawnArea : MonoBehaviour
         // 40 = 150 points, while a 5 by 5 box gives 0, which is raised to 1.
         int pointsNum = Mathf.Max(1, (int)boxArea / Population);
         
-        Utils.Shuffle<SpawnPoint>(ref p);
+        Utils.Shuffle<SpawnPoint>(ref inside);
 
         Points = new SpawnPoint[pointsNum];
 
         // After the shuffle, the first pointsNum candidates are kept and the SpawnPoint components
         // of the rest are destroyed; with fewer candidates, the remaining slots stay null.
-        for (int i = 0; i < p.Count; i++)
+        for (int i = 0; i < inside.Count; i++)
         {
             if (i < pointsNum)
             {
-                Points[i] = p[i];
+                Points[i] = inside[i];
             }
             else
             {
-                Destroy(p[i]);
+                Destroy(inside[i]);
             }
         }
 
