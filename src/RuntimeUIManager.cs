@@ -636,30 +636,30 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         Content.GetComponent<RectTransform>().sizeDelta = new Vector2(0, Mathf.Max(64*count,512));
 
         // Start at zero so an unexpected type leaves a zero-sized bar instead of failing.
-        Vector4 ScrollbarVericalMeetRules=Vector4.zero;
-        Vector4 ScrollbarVericalMeetRulesOffset=Vector4.zero;
-        Vector2 ScrollbarVericalPivot = Vector2.zero;
+        Vector4 ScrollbarVerticalAnchors=Vector4.zero;
+        Vector4 ScrollbarVerticalOffsets=Vector4.zero;
+        Vector2 ScrollbarVerticalPivot = Vector2.zero;
         if(type == ScrollBarType.Right) {
             // For Right, the bar hugs the left edge of the list and is one unit wide, pivoted at
             // the top-left.
-            ScrollbarVericalMeetRules = new Vector4(0,0,0,1);
-            ScrollbarVericalMeetRulesOffset = new Vector4(0,1,0,0);
-            ScrollbarVericalPivot = new Vector2(0, 1);
+            ScrollbarVerticalAnchors = new Vector4(0,0,0,1);
+            ScrollbarVerticalOffsets = new Vector4(0,1,0,0);
+            ScrollbarVerticalPivot = new Vector2(0, 1);
         }
         if (type == ScrollBarType.Left) {
             // For Left, the bar hugs the right edge, extending one unit inward from it, with a
             // top-right pivot.
-            ScrollbarVericalMeetRules = new Vector4(1, 1, 0, 1);
-            ScrollbarVericalMeetRulesOffset = new Vector4(-1, 0, 0, 0);
-            ScrollbarVericalPivot = new Vector2(1, 1);
+            ScrollbarVerticalAnchors = new Vector4(1, 1, 0, 1);
+            ScrollbarVerticalOffsets = new Vector4(-1, 0, 0, 0);
+            ScrollbarVerticalPivot = new Vector2(1, 1);
         }
 
-        var ScrollbarVerical = AddImage(BuildRect(ScrollView, "ScrollbarVertical", ScrollbarVericalPivot, ScrollbarVericalMeetRules, ScrollbarVericalMeetRulesOffset), new Color(250f / 255f, 220f / 255f, 20f / 255f, 150f / 255f), SvgFill);
-        var HandleVertical = AddImage(BuildRect(ScrollbarVerical, "Handle", new Vector4(0, 1, 0.568f, 1f), UIStyleDefault.ZeroOffset), new Color(250f / 255f, 220f / 255f, 20f / 255f, 1f), SvgFill);
+        var ScrollbarVertical = AddImage(BuildRect(ScrollView, "ScrollbarVertical", ScrollbarVerticalPivot, ScrollbarVerticalAnchors, ScrollbarVerticalOffsets), new Color(250f / 255f, 220f / 255f, 20f / 255f, 150f / 255f), SvgFill);
+        var HandleVertical = AddImage(BuildRect(ScrollbarVertical, "Handle", new Vector4(0, 1, 0.568f, 1f), UIStyleDefault.ZeroOffset), new Color(250f / 255f, 220f / 255f, 20f / 255f, 1f), SvgFill);
 
         Viewport.gameObject.AddComponent<Mask>().showMaskGraphic = false;
 
-        var srv = ScrollbarVerical.gameObject.AddComponent<Scrollbar>();
+        var srv = ScrollbarVertical.gameObject.AddComponent<Scrollbar>();
         srv.handleRect = HandleVertical as RectTransform;
         // BottomToTop is the direction Unity uses for a vertical scrollbar whose value 1 is the
         // top of the content.
@@ -727,7 +727,7 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
     /// </summary>
     private void BuildSlotInfo(Transform parent, Vector4 rect, StoreItem item) {
         var Slot = BuildRect(parent, "SlotInfo", rect, UIStyleDefault.ZeroOffset);
-        var HGPP = AddImage(BuildRect(Slot, "ItemImage", new Vector4(0, 1, 0.5f, 1), new Vector4(10f, -10, 0, 0)), new Color(1, 1, 1, 1), item.ItemObject.WeaponShopIcon);
+        var ItemImage = AddImage(BuildRect(Slot, "ItemImage", new Vector4(0, 1, 0.5f, 1), new Vector4(10f, -10, 0, 0)), new Color(1, 1, 1, 1), item.ItemObject.WeaponShopIcon);
         // Right part of the lower half, spaced 10 apart, for the sight dropdown and the three
         // toggles.
         var ItemAttachments = AddVLayout(BuildRect(Slot, "ItemAttachmentsList", new Vector4(0.45f, 1f, 0f, 0.5f), new Vector4(0, -5, 0, 0)), 10,
@@ -898,13 +898,13 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         DropdownScript.itemText = TemplateItemLabel.gameObject.GetComponent<Text>();
         List<Dropdown.OptionData> Dropdown1Options = new List<Dropdown.OptionData>();
         for (int i = 0; i < item.ItemObject.Sights.Count; i++) {
-            var iteop = item.ItemObject.Sights[i].Type;
+            var sightType = item.ItemObject.Sights[i].Type;
             // Undefined sights and sights whose scope_ purchase check passes get a plain option.
             // All others get CoinsSprite as their option image.
-            if (iteop== Weapon.SightType._undefined || Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_"+ iteop.ToString())) {
-                Dropdown1Options.Add(new Dropdown.OptionData(iteop.ToString()));
+            if (sightType== Weapon.SightType._undefined || Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_"+ sightType.ToString())) {
+                Dropdown1Options.Add(new Dropdown.OptionData(sightType.ToString()));
             }else {
-                Dropdown1Options.Add(new Dropdown.OptionData(iteop.ToString(),CoinsSprite));
+                Dropdown1Options.Add(new Dropdown.OptionData(sightType.ToString(),CoinsSprite));
             }
         }
         // Options are listed in the order of the weapon's Sights list. A weapon with no sights
@@ -930,7 +930,7 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
             false, false, TextAnchor.UpperLeft);
         // A 30 by 30 box with the checkmark inset 5 units inside it.
         var TCB = AddLayoutElement(AddImage(BuildRect(TC, "ToggleBackground", new Vector2(0, 0), new Vector4(0, 0, 1, 1), new Vector4(0, 30, -30, 0)), new Color(250f / 255f, 220f / 255f, 20f / 255f, 1f), SvgBorder, false, SVGImporter.SVGImage.Type.Sliced),30,30,30,30,0,0);
-        var Toggle11Checkmark = AddImage(BuildRect(TCB, "Toggle11Checkmark", UIStyleDefault.FillRect, new Vector4(5, -5, 5, -5)), new Color(250f / 255f, 220f / 255f, 20f / 255f, 1f), SvgCheckmark,pixelPerfect:true);
+        var ToggleCheckmark = AddImage(BuildRect(TCB, "Toggle11Checkmark", UIStyleDefault.FillRect, new Vector4(5, -5, 5, -5)), new Color(250f / 255f, 220f / 255f, 20f / 255f, 1f), SvgCheckmark,pixelPerfect:true);
         var TCL = AddLayoutElement(AddText(BuildRect(TC, "ToggleLabel", new Vector4(0, 0, 1, 1), new Vector4(40, 105.8f, -30f, 0)),
             Singleton<LocalizationManager>.GetInstance().Localize(toggleName),
             new Color(250f / 255f, 220f / 255f, 20f / 255f, 1f),
@@ -941,15 +941,15 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         var ToggleComponentToggle = TC.gameObject.AddComponent<Toggle>();
         ToggleComponentToggle.isOn = isOn;
         // Synced once here because the checkmark is also switched by hand in the listener.
-        Toggle11Checkmark.gameObject.SetActive(ToggleComponentToggle.isOn);
-        ToggleComponentToggle.graphic = Toggle11Checkmark.gameObject.GetComponent<Graphic>();
+        ToggleCheckmark.gameObject.SetActive(ToggleComponentToggle.isOn);
+        ToggleComponentToggle.graphic = ToggleCheckmark.gameObject.GetComponent<Graphic>();
         // onChange runs before the checkmark is updated, and the new state is read back from the
         // toggle rather than from the event argument.
         ToggleComponentToggle.onValueChanged.AddListener(delegate (bool newstate) {
             if(onChange!=null) {
                 onChange();
             }
-            Toggle11Checkmark.gameObject.SetActive(ToggleComponentToggle.isOn);
+            ToggleCheckmark.gameObject.SetActive(ToggleComponentToggle.isOn);
         });
 
         // Point-anchored at 0.9 across and half height of the group, placing the plus button right
@@ -1046,9 +1046,9 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         AddText(BuildRect(Btn1, "price", new Vector4(0, 1, 0f, 0.15f), UIStyleDefault.ZeroOffset), Singleton<Dispather>.GetInstance().Shop.GetItemPrice(SKU)+" "+Singleton<Dispather>.GetInstance().Shop.GetItemCurrecny(SKU), UIStyleTools.SetFontSize(UIStyleTools.Clone(MainStyle), 14));
 
         // A 2-unit yellow outline offset down-right around each button.
-        var Profile1 = Btn1.gameObject.AddComponent<Outline>();
-        Profile1.effectColor = MainStyle.HighlightColor;
-        Profile1.effectDistance = new Vector2(2, -2);
+        var outline = Btn1.gameObject.AddComponent<Outline>();
+        outline.effectColor = MainStyle.HighlightColor;
+        outline.effectDistance = new Vector2(2, -2);
     }
 
     /// <summary>
@@ -1142,13 +1142,13 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
                         WaitFor(4, () => {
                             // The code string from this callback is what the connect request sends
                             // to the backend.
-                            PlayGamesPlatform.Instance.GetServerAuthCode(new Action<CommonStatusCodes, string>((arg1, arg2) => {
+                            PlayGamesPlatform.Instance.GetServerAuthCode(new Action<CommonStatusCodes, string>((status, authCode) => {
                                 // The connect request is sent from inside the
                                 // device-authentication reply, so it always goes out after that
                                 // request completes.
                                 new DeviceAuthenticationRequest().Send((obj) => {
                                     new GooglePlayConnectRequest()
-                                        .SetCode(arg2)
+                                        .SetCode(authCode)
                                         .SetRedirectUri("http://gamesparks.com/oauth2callback")
                                         .SetDisplayName(PlayGamesPlatform.Instance.GetUserDisplayName())
                                         .SetDoNotLinkToCurrentPlayer(false)
