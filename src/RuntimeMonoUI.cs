@@ -15,8 +15,8 @@ public abstract class RuntimeMonoUI : MonoBehaviour {
         if (parent != null) {
             go.transform.SetParent(parent);
         }
-        var monobeh = go.AddComponent<T>();
-        monobeh.Construct();
+        var window = go.AddComponent<T>();
+        window.Construct();
         return go;
     }
 
@@ -24,8 +24,8 @@ public abstract class RuntimeMonoUI : MonoBehaviour {
 
         var windows = FindObjectsOfType<RuntimeMonoUI>();
 
-        foreach( var W in windows ) {
-            W.Destruct();
+        foreach( var window in windows ) {
+            window.Destruct();
         }
     }
 }
