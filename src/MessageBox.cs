@@ -182,7 +182,7 @@ public class MessageBox : Singleton<MessageBox>, IDestroyable
         // forced.
         isMoveTipShowed = true;
         ShowMessage(LocalizationManager.GetInstance().Localize("<TipMove>"),
-            MessageType.Info, 2, 0.3f);
+            MessageType.Info, DefaultShowTime, DefaultDelayTime);
     }
 
     public void ShowStopTip(bool force = false)
@@ -193,7 +193,7 @@ public class MessageBox : Singleton<MessageBox>, IDestroyable
             return;
         iStopTipShowed = true;
         ShowMessage(LocalizationManager.GetInstance().Localize("<TipStop>"),
-            MessageType.Info, 2, 0.3f);
+            MessageType.Info, DefaultShowTime, DefaultDelayTime);
     }
 	
 	public void ShowAimTip(bool force = false)
@@ -204,7 +204,7 @@ public class MessageBox : Singleton<MessageBox>, IDestroyable
             return;
         isAimTipShowed = true;
         ShowMessage(LocalizationManager.GetInstance().Localize("<TipAim>"),
-            MessageType.Info, 2, 0.3f);
+            MessageType.Info, DefaultShowTime, DefaultDelayTime);
     }
 
     public void ShowFireTip(bool force = false)
