@@ -48,7 +48,7 @@ public class MessageBox : Singleton<MessageBox>, IDestroyable
     public GameObject Handler, Info, Warning, Done, BigMessage;
     public Text BigMessageText;
 
-    private bool isMoveTipShowed, iStopTipShowed, isAimTipShowed, isFireTipShowed,
+    private bool isMoveTipShowed, isStopTipShowed, isAimTipShowed, isFireTipShowed,
                  isSettingsTipShowed, isInteractTipShowed, isMedkitTipShowed,
                  isGrenadeTipShowed, isSilenceTipShowed, isFlashlightTipShowed, isArrowTipShowed;
 
@@ -132,14 +132,14 @@ public class MessageBox : Singleton<MessageBox>, IDestroyable
     {
         // The new message waits until the queue ahead of it has ended, the last one's show time
         // and delay included.
-        float k = Mathf.Max(QueueEnd - Time.time, 0);
-        QueueEnd = Time.time + k + timer + delayafter;
+        float wait = Mathf.Max(QueueEnd - Time.time, 0);
+        QueueEnd = Time.time + wait + timer + delayafter;
 
         Messages.Add(new Message(message, timer, delayafter, mtype));
         // Show always reads the head of the list, so each scheduled Show must fire only after the
         // earlier messages have been removed by Hide. The method name is passed as a string, so
         // renaming Show or Hide breaks scheduling without a compile error.
-        Invoke("Show", k);
+        Invoke("Show", wait);
     }
 
     /// <summary>
@@ -189,9 +189,9 @@ public class MessageBox : Singleton<MessageBox>, IDestroyable
     {
         if (!isTooltipEnabled())
             return;
-        if (iStopTipShowed && !force)
+        if (isStopTipShowed && !force)
             return;
-        iStopTipShowed = true;
+        isStopTipShowed = true;
         ShowMessage(LocalizationManager.GetInstance().Localize("<TipStop>"),
             MessageType.Info, DefaultShowTime, DefaultDelayTime);
     }
