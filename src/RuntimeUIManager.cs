@@ -229,7 +229,7 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         // Shows the clip size, then the total rounds. For example, ClipSize 30 with MaxClips 4
         // gives "30/120"; when the product is below Mathf.Epsilon, as with MaxClips 0, the total
         // shows as the infinity sign.
-        var shopAmmunition = ItemProps.ClipSize + "/" + ((ItemProps.ClipSize * ItemProps.MaxClips < Mathf.Epsilon) ? "∞" : ((int)(ItemProps.ClipSize * ItemProps.MaxClips)).ToString());
+        var shopAmmunition = ItemProps.ClipSize + "/" + ((ItemProps.ClipSize * ItemProps.MaxClips < Mathf.Epsilon) ? "∞" : (ItemProps.ClipSize * ItemProps.MaxClips).ToString());
         BuildItemProperty(ItemDetails, "<Ammunition>", shopAmmunition, 20);
         BuildItemProperty(ItemDetails, "<Weight>", ItemProps.Weight.ToString("N"), 20);
 
@@ -758,7 +758,7 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         BuildItemProperty(ItemDetails, "<ReloadTime>", ItemProps.ReloadTime.ToString("N"),8);
         // Same ammunition text as the shop: "30/120" for a clip of 30 and 4 clips, and the
         // infinity sign when the product is below Mathf.Epsilon.
-        var shopAmmunition = ItemProps.ClipSize + "/" + ((ItemProps.ClipSize * ItemProps.MaxClips < Mathf.Epsilon) ? "∞" : ((int)(ItemProps.ClipSize * ItemProps.MaxClips)).ToString());
+        var shopAmmunition = ItemProps.ClipSize + "/" + ((ItemProps.ClipSize * ItemProps.MaxClips < Mathf.Epsilon) ? "∞" : (ItemProps.ClipSize * ItemProps.MaxClips).ToString());
         BuildItemProperty(ItemDetails, "<Ammunition>", shopAmmunition,8);
         BuildItemProperty(ItemDetails, "<Weight>", ItemProps.Weight.ToString("N"),8);
 

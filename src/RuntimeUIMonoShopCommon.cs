@@ -950,7 +950,7 @@ abstract public class RuntimeUIMonoShopCommon : RuntimeMonoUI
         CurrentWeaponSlot.ReloadTime.text = item.ReloadTime.ToString("N");
         // Shows clip size over total rounds. ClipSize 30 with MaxClips 4 gives "30/120". When the
         // integer product is zero or less, as with MaxClips 0, it gives "30/∞".
-        string ammo = item.ClipSize + "/" + ((int)item.ClipSize * (int)item.MaxClips < Mathf.Epsilon ? "∞" : ((int)item.ClipSize * (int)item.MaxClips).ToString());
+        string ammo = item.ClipSize + "/" + (item.ClipSize * item.MaxClips < Mathf.Epsilon ? "∞" : (item.ClipSize * item.MaxClips).ToString());
         CurrentWeaponSlot.Ammunition.text = ammo;
         CurrentWeaponSlot.Weight.text = item.Weight.ToString("N");
     }

@@ -342,42 +342,42 @@ public class ShopGoodsInfo : MonoBehaviour
         BuyGrenade.SetActive(!Grenade.interactable);
 
         //Caliber
-        Caliber.transform.parent.parent.gameObject.SetActive((float)CurrentItem.Caliber > Mathf.Epsilon);
+        Caliber.transform.parent.parent.gameObject.SetActive(CurrentItem.Caliber > Mathf.Epsilon);
         Caliber.text = (CurrentItem.Caliber).ToString("N");
         // Remember the bar's current value as the animation start, and the item stat as the
         // target.
         CaliberSlidervalue_old = CaliberSlider.value;
         CaliberSlidervalue = CurrentItem.Caliber;
         //Accuracy
-        Accuracy.transform.parent.parent.gameObject.SetActive((float)CurrentItem.Spread > Mathf.Epsilon);
+        Accuracy.transform.parent.parent.gameObject.SetActive(CurrentItem.Spread > Mathf.Epsilon);
         // Maps spread to a 10..100 score. Lower spread gives higher accuracy. Spread 0 gives 100,
         // and spread 5 gives 1/(1+1)*90+10 = 55. Large spread approaches MinValue.
-        AccuracyPercentage = 1f / (((float)CurrentItem.Spread * Scale) + 1f) * 90f + MinValue;
+        AccuracyPercentage = 1f / ((CurrentItem.Spread * Scale) + 1f) * 90f + MinValue;
         Accuracy.text = ((int)AccuracyPercentage).ToString();
         AccuracySlidervalue_old = AccuracySlider.value;
         AccuracySlidervalue = AccuracyPercentage;
         //Distance
-        Distance.transform.parent.parent.gameObject.SetActive((float)CurrentItem.MaxRange > Mathf.Epsilon);
+        Distance.transform.parent.parent.gameObject.SetActive(CurrentItem.MaxRange > Mathf.Epsilon);
         Distance.text = CurrentItem.MaxRange + "m";
         DistanceSlidervalue_old = DistanceSlider.value;
         DistanceSlidervalue = CurrentItem.MaxRange;
         //FireRate
-        FireRate.transform.parent.parent.gameObject.SetActive((float)CurrentItem.FireRate > Mathf.Epsilon);
+        FireRate.transform.parent.parent.gameObject.SetActive(CurrentItem.FireRate > Mathf.Epsilon);
         FireRate.text = CurrentItem.FireRate.ToString();
         FireRateSlidervalue_old = FireRateSlider.value;
         FireRateSlidervalue = CurrentItem.FireRate;
         //ReloadTime
-        ReloadTime.transform.parent.parent.gameObject.SetActive((float)CurrentItem.ReloadTime > Mathf.Epsilon);
+        ReloadTime.transform.parent.parent.gameObject.SetActive(CurrentItem.ReloadTime > Mathf.Epsilon);
         ReloadTime.text = CurrentItem.ReloadTime.ToString("N");
         ReloadTimeSlidervalue_old = ReloadTimeSlider.value;
         ReloadTimeSlidervalue = CurrentItem.ReloadTime;
         //Ammunition
-        Ammunition.transform.parent.parent.gameObject.SetActive((int)CurrentItem.ClipSize > Mathf.Epsilon);
+        Ammunition.transform.parent.parent.gameObject.SetActive(CurrentItem.ClipSize > Mathf.Epsilon);
         // Shows clip size over total rounds: ClipSize 30 with MaxClips 4 gives "30/120". A total
         // of 0 shows "∞", and the bar then targets 0.
-        Ammunition.text = CurrentItem.ClipSize + "/" + (((int)CurrentItem.ClipSize * (int)CurrentItem.MaxClips) < Mathf.Epsilon ? "∞" : (((int)CurrentItem.ClipSize * (int)CurrentItem.MaxClips).ToString()));
+        Ammunition.text = CurrentItem.ClipSize + "/" + ((CurrentItem.ClipSize * CurrentItem.MaxClips) < Mathf.Epsilon ? "∞" : ((CurrentItem.ClipSize * CurrentItem.MaxClips).ToString()));
         AmmunitionSlidervalue_old = AmmunitionSlider.value;
-        AmmunitionSlidervalue = (int)CurrentItem.ClipSize * (int)CurrentItem.MaxClips;
+        AmmunitionSlidervalue = CurrentItem.ClipSize * CurrentItem.MaxClips;
         //Loudnes
         Loudnes.transform.parent.parent.gameObject.SetActive(CurrentItem.Slot != Weapon._Slot.None);
         // The loudness row depends on the weapon having a slot, not on the value itself.
@@ -385,10 +385,10 @@ public class ShopGoodsInfo : MonoBehaviour
         LoudnesSlidervalue_old = LoudnesSlider.value;
         LoudnesSlidervalue = CurrentItem.Loudness;
         //Weight
-        Weight.transform.parent.parent.gameObject.SetActive((float)CurrentItem.Weight > Mathf.Epsilon);
+        Weight.transform.parent.parent.gameObject.SetActive(CurrentItem.Weight > Mathf.Epsilon);
         Weight.text = CurrentItem.Weight.ToString("N");
         WeightSlidervalue_old = WeightSlider.value;
-        WeightSlidervalue = (float)CurrentItem.Weight;
+        WeightSlidervalue = CurrentItem.Weight;
 
         //Item title and balance
         isPurchased = SKU == IAPid.defaultLightWeapon.ToString() || SKU == IAPid.defaultHeavyWeapon.ToString() || Singleton<Dispather>.GetInstance().Shop.CheckIAP(SKU);
