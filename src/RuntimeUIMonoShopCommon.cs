@@ -305,11 +305,7 @@ abstract public class RuntimeUIMonoShopCommon : RuntimeMonoUI
 
         // Items are split into three groups so the list shows them in the order equipped, bought,
         // not bought. Within each group the order of the items argument is kept.
-        List<StoreItem> allEquipped = items.FindAll(item =>
-        {
-            bool checkEquipped = true;
-            return item.isBuyed && item.isEquiped == checkEquipped;
-        });
+        List<StoreItem> allEquipped = items.FindAll(item => item.isBuyed && item.isEquiped);
         List<StoreItem> allBuyed = items.FindAll(item => item.isBuyed && !item.isEquiped);
         // Only the horizontal list includes items that are neither bought nor equipped.
         // AddScrollListItem gives them no label.
@@ -398,11 +394,7 @@ abstract public class RuntimeUIMonoShopCommon : RuntimeMonoUI
             .AddVLayout(0, new RectOffset(0, 0, 0, 0), true, false, TextAnchor.UpperLeft);
 
         // Equipped items come first, then bought but unequipped ones.
-        List<StoreItem> allEquipped = items.FindAll(item =>
-            {
-                bool checkEquipped = true;
-                return item.isBuyed && item.isEquiped == checkEquipped;
-            });
+        List<StoreItem> allEquipped = items.FindAll(item => item.isBuyed && item.isEquiped);
         List<StoreItem> allBuyed = items.FindAll(item => item.isBuyed && !item.isEquiped);
 
         int count = 0;
