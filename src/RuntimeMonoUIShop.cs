@@ -95,83 +95,83 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		{
 			Destruct();
 		});
-		Transform transform = PBGUITools.UIExtensions.BuildRect(Canvas, "Item", new Vector4(0f, 1f, 0.25f, 0.875f), PBGUITools.UIStyleDefault.ZeroOffset);
+		Transform itemPanel = PBGUITools.UIExtensions.BuildRect(Canvas, "Item", new Vector4(0f, 1f, 0.25f, 0.875f), PBGUITools.UIStyleDefault.ZeroOffset);
 		// Both slot tabs get a starting graphic here, but FillSlot replaces it through
 		// GetTabVector on every fill.
-		BuildTab(transform, new Vector4(0.5f, 0.7f, 0.875f, 1f), new Vector4(5f, 0f, -1f, 0f), Localize("<Secondary>"), SvgBorder, out LightSlot);
-		BuildTab(transform, new Vector4(0.3f, 0.5f, 0.875f, 1f), new Vector4(0f, -5f, -1f, 0f), Localize("<Primary>"), SvgTabActive, out HeavySlot);
+		BuildTab(itemPanel, new Vector4(0.5f, 0.7f, 0.875f, 1f), new Vector4(5f, 0f, -1f, 0f), Localize("<Secondary>"), SvgBorder, out LightSlot);
+		BuildTab(itemPanel, new Vector4(0.3f, 0.5f, 0.875f, 1f), new Vector4(0f, -5f, -1f, 0f), Localize("<Primary>"), SvgTabActive, out HeavySlot);
 		// ItemInfo holds the stats panel, attachment toggles, price and action button; the border
 		// rects below only decorate it.
-		Transform transform2 = PBGUITools.UIExtensions.BuildRect(transform, "ItemInfo", new Vector4(0f, 1f, 0f, 0.875f), PBGUITools.UIStyleDefault.ZeroOffset);
-		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderTop1", new Vector2(0.5f, 1f), new Vector4(0f, 0.3f, 1f, 1f), new Vector4(0f, 0f, -1f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
-		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderTop2", new Vector2(0.5f, 1f), new Vector4(0.5f, 0.5f, 1f, 1f), new Vector4(-5f, 5f, -1f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
-		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderTop3", new Vector2(0.5f, 1f), new Vector4(0.7f, 1f, 1f, 1f), new Vector4(0f, 0f, -1f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
-		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderBottom", new Vector2(0.5f, 0f), new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, 0f, 1f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
-		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderLeft", new Vector2(0f, 0.5f), new Vector4(0f, 0f, 0f, 1f), new Vector4(0f, 1f, 0f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
-		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BorderRight", new Vector2(1f, 0.5f), new Vector4(1f, 1f, 0f, 1f), new Vector4(-1f, 0f, 0f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
-		Transform transform3 = PBGUITools.UIExtensions.AddVLayout(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "ItemPropertiesList", new Vector4(0f, 0.3f, 0f, 1f), new Vector4(10f, -10f, 10f, -10f)), new Color(0f, 0f, 0f, 0.5019608f), null, Image.Type.Sliced), 0, new RectOffset(10, 10, 10, 5), true, false, TextAnchor.UpperLeft);
+		Transform itemInfo = PBGUITools.UIExtensions.BuildRect(itemPanel, "ItemInfo", new Vector4(0f, 1f, 0f, 0.875f), PBGUITools.UIStyleDefault.ZeroOffset);
+		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "BorderTop1", new Vector2(0.5f, 1f), new Vector4(0f, 0.3f, 1f, 1f), new Vector4(0f, 0f, -1f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
+		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "BorderTop2", new Vector2(0.5f, 1f), new Vector4(0.5f, 0.5f, 1f, 1f), new Vector4(-5f, 5f, -1f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
+		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "BorderTop3", new Vector2(0.5f, 1f), new Vector4(0.7f, 1f, 1f, 1f), new Vector4(0f, 0f, -1f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
+		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "BorderBottom", new Vector2(0.5f, 0f), new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, 0f, 1f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
+		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "BorderLeft", new Vector2(0f, 0.5f), new Vector4(0f, 0f, 0f, 1f), new Vector4(0f, 1f, 0f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
+		PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "BorderRight", new Vector2(1f, 0.5f), new Vector4(1f, 1f, 0f, 1f), new Vector4(-1f, 0f, 0f, 0f)), new Color(0.98039216f, 0.8627451f, 0.07843138f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple);
+		Transform propertiesList = PBGUITools.UIExtensions.AddVLayout(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "ItemPropertiesList", new Vector4(0f, 0.3f, 0f, 1f), new Vector4(10f, -10f, 10f, -10f)), new Color(0f, 0f, 0f, 0.5019608f), null, Image.Type.Sliced), 0, new RectOffset(10, 10, 10, 5), true, false, TextAnchor.UpperLeft);
 		// This name label and the class label below are kept in SelectedWeapon so later fills can
 		// overwrite their starting text.
-		Transform transform4 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(transform3, "ItemName", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 210f, -45f, -10f)), "model: Gavno", new Color(1f, 1f, 1f, 1f), DefaultFont, 18, TextAnchor.UpperLeft), -1f, 35f, -1f, -1f, -1f, -1f);
-		SelectedWeapon.WeaponName = transform4.GetComponent<Text>();
-		Transform transform5 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(transform3, "ItemClass", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 210f, -80f, -45f)), "class: rifle", new Color(0.51470584f, 0.51470584f, 0.51470584f), DefaultFont, 14, TextAnchor.UpperLeft), -1f, 35f, -1f, -1f, -1f, -1f);
-		SelectedWeapon.WeaponClass = transform5.GetComponent<Text>();
+		Transform itemName = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(propertiesList, "ItemName", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 210f, -45f, -10f)), "model: Gavno", new Color(1f, 1f, 1f, 1f), DefaultFont, 18, TextAnchor.UpperLeft), -1f, 35f, -1f, -1f, -1f, -1f);
+		SelectedWeapon.WeaponName = itemName.GetComponent<Text>();
+		Transform itemClass = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(propertiesList, "ItemClass", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 210f, -80f, -45f)), "class: rifle", new Color(0.51470584f, 0.51470584f, 0.51470584f), DefaultFont, 14, TextAnchor.UpperLeft), -1f, 35f, -1f, -1f, -1f, -1f);
+		SelectedWeapon.WeaponClass = itemClass.GetComponent<Text>();
 		// Stat rows are built with empty values; the out parameters keep their Text references in
 		// SelectedWeapon so later fills can write the numbers.
-		BuildItemProperty(transform3, "<Caliber>", string.Empty, out SelectedWeapon.Caliber, 20, 11);
-		BuildItemProperty(transform3, "<Accuracy>", string.Empty, out SelectedWeapon.Accuracy, 20, 11);
-		BuildItemProperty(transform3, "<FireRate>", string.Empty, out SelectedWeapon.Firerate, 20, 11);
-		BuildItemProperty(transform3, "<ReloadTime>", string.Empty, out SelectedWeapon.ReloadTime, 20, 11);
-		BuildItemProperty(transform3, "<Ammunition>", string.Empty, out SelectedWeapon.Ammunition, 20, 11);
-		BuildItemProperty(transform3, "<Weight>", string.Empty, out SelectedWeapon.Weight, 20, 11);
-		Transform transform6 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.BuildRect(transform3, "Spacer1", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 111.5f, -36f, -26f)), -1f, 10f, -1f, 10f, 0f, 0f);
-		Transform transform7 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform6, "Image", new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, -0.5f, 0.5f)), new Color(0.5019608f, 0.5019608f, 0.5019608f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple), -1f, -1f, -1f, -1f, -1f, -1f);
+		BuildItemProperty(propertiesList, "<Caliber>", string.Empty, out SelectedWeapon.Caliber, 20, 11);
+		BuildItemProperty(propertiesList, "<Accuracy>", string.Empty, out SelectedWeapon.Accuracy, 20, 11);
+		BuildItemProperty(propertiesList, "<FireRate>", string.Empty, out SelectedWeapon.Firerate, 20, 11);
+		BuildItemProperty(propertiesList, "<ReloadTime>", string.Empty, out SelectedWeapon.ReloadTime, 20, 11);
+		BuildItemProperty(propertiesList, "<Ammunition>", string.Empty, out SelectedWeapon.Ammunition, 20, 11);
+		BuildItemProperty(propertiesList, "<Weight>", string.Empty, out SelectedWeapon.Weight, 20, 11);
+		Transform spacer = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.BuildRect(propertiesList, "Spacer1", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 111.5f, -36f, -26f)), -1f, 10f, -1f, 10f, 0f, 0f);
+		Transform spacerLine = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(spacer, "Image", new Vector4(0f, 1f, 0f, 0f), new Vector4(0f, 0f, -0.5f, 0.5f)), new Color(0.5019608f, 0.5019608f, 0.5019608f), SvgFill, preserveAspect: false, SVGImporter.SVGImage.Type.Simple), -1f, -1f, -1f, -1f, -1f, -1f);
 		// Row2 is added to the vertical layout before Row1, so laser, silencer and launcher icons
 		// sit above the sight icons.
-		Transform transform8 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform3, "SlotWeaponAttachmentsRow2", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -61f, -36f)), 3, new RectOffset(0, 0, 0, 0), false, false, TextAnchor.LowerLeft), -1f, 20f, -1f, -1f, -1f, -1f);
-		SelectedWeapon.ALaser = BuildAttachment(transform8, ShopLaser, 40f, 30f);
-		SelectedWeapon.ASilencer = BuildAttachment(transform8, ShopSilencer, 40f, 30f);
-		SelectedWeapon.AGlauncher = BuildAttachment(transform8, ShopGLauncher, 40f, 30f);
-		Transform transform9 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform3, "SlotWeaponAttachmentsRow1", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -86f, -61f)), 3, new RectOffset(0, 0, 0, 0), false, false, TextAnchor.LowerLeft), -1f, 20f, -1f, -1f, -1f, -1f);
-		SelectedWeapon.ACP70301 = BuildAttachment(transform9, ShopCP70301, 40f, 30f);
-		SelectedWeapon.APDP2ST = BuildAttachment(transform9, ShopCP2ST, 40f, 30f);
-		SelectedWeapon.AACOG = BuildAttachment(transform9, ShopACOG, 40f, 30f);
+		Transform attachmentsRow = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(propertiesList, "SlotWeaponAttachmentsRow2", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -61f, -36f)), 3, new RectOffset(0, 0, 0, 0), false, false, TextAnchor.LowerLeft), -1f, 20f, -1f, -1f, -1f, -1f);
+		SelectedWeapon.ALaser = BuildAttachment(attachmentsRow, ShopLaser, 40f, 30f);
+		SelectedWeapon.ASilencer = BuildAttachment(attachmentsRow, ShopSilencer, 40f, 30f);
+		SelectedWeapon.AGlauncher = BuildAttachment(attachmentsRow, ShopGLauncher, 40f, 30f);
+		Transform sightsRow = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(propertiesList, "SlotWeaponAttachmentsRow1", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -86f, -61f)), 3, new RectOffset(0, 0, 0, 0), false, false, TextAnchor.LowerLeft), -1f, 20f, -1f, -1f, -1f, -1f);
+		SelectedWeapon.ACP70301 = BuildAttachment(sightsRow, ShopCP70301, 40f, 30f);
+		SelectedWeapon.APDP2ST = BuildAttachment(sightsRow, ShopCP2ST, 40f, 30f);
+		SelectedWeapon.AACOG = BuildAttachment(sightsRow, ShopACOG, 40f, 30f);
 		// Right-hand panel with the sight dropdown and the three attachment toggles; each toggle
 		// comes with a plus button that leads to buying that attachment.
-		Transform transform10 = PBGUITools.UIExtensions.AddVLayout(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "ItemAttachmentsList", new Vector4(0.7f, 1f, 0f, 1f), new Vector4(10f, -10f, 10f, -10f)), new Color(0f, 0f, 0f, 0.5019608f), null, Image.Type.Sliced), 20, new RectOffset(30, 30, 10, 5), true, false, TextAnchor.UpperLeft);
-		SelectedWeapon.SightsDropdown = BuildSightDropDown(transform10, out SelectedWeapon.Sights, out SelectedWeapon.PlusSight);
-		SelectedWeapon.TGLauncher = BuildToggle(transform10, "<GrenadeLauncher>", out SelectedWeapon.Glauncher, out SelectedWeapon.PlusGLauncher);
-		SelectedWeapon.TSilencer = BuildToggle(transform10, "<Silencer>", out SelectedWeapon.Silencer, out SelectedWeapon.PlusSilencer);
-		SelectedWeapon.TLaser = BuildToggle(transform10, "<LaserSight>", out SelectedWeapon.Laser, out SelectedWeapon.PlusLaser);
+		Transform attachmentsList = PBGUITools.UIExtensions.AddVLayout(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "ItemAttachmentsList", new Vector4(0.7f, 1f, 0f, 1f), new Vector4(10f, -10f, 10f, -10f)), new Color(0f, 0f, 0f, 0.5019608f), null, Image.Type.Sliced), 20, new RectOffset(30, 30, 10, 5), true, false, TextAnchor.UpperLeft);
+		SelectedWeapon.SightsDropdown = BuildSightDropDown(attachmentsList, out SelectedWeapon.Sights, out SelectedWeapon.PlusSight);
+		SelectedWeapon.TGLauncher = BuildToggle(attachmentsList, "<GrenadeLauncher>", out SelectedWeapon.Glauncher, out SelectedWeapon.PlusGLauncher);
+		SelectedWeapon.TSilencer = BuildToggle(attachmentsList, "<Silencer>", out SelectedWeapon.Silencer, out SelectedWeapon.PlusSilencer);
+		SelectedWeapon.TLaser = BuildToggle(attachmentsList, "<LaserSight>", out SelectedWeapon.Laser, out SelectedWeapon.PlusLaser);
 		// One button serves for Buy, Equip and the disabled Armed state; FillActionButton rewires
 		// its listener and recolours it on each fill.
-		Transform transform11 = PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform2, "BuyButton", new Vector4(0.5f, 0.7f, 0f, 0.25f), new Vector4(30f, -30f, 10f, -9.999996f)), new Color(0f, 0.8627451f, 0.07843138f), SvgButton, preserveAspect: false, SVGImporter.SVGImage.Type.Sliced);
-		SelectedWeapon.ActionButton = transform11.gameObject.AddComponent<Button>();
-		Transform transform12 = PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(transform11, "BuyButtonText", PBGUITools.UIStyleDefault.FillRect, new Vector4(5f, -5f, 5f, -5f)), Localize("<Buy>"), new Color(0f, 0f, 0f), DefaultFont, 25, TextAnchor.MiddleCenter);
-		SelectedWeapon.ActionButtonText = transform12.GetComponent<Text>();
-		Transform transform13 = PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(transform2, "ItemPrice", new Vector4(0.3f, 0.5f, 0f, 0.25f), new Vector4(10f, -10f, 10f, -10f)), 10, new RectOffset(5, 5, 5, 5), false, false, TextAnchor.MiddleCenter);
+		Transform buyButton = PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemInfo, "BuyButton", new Vector4(0.5f, 0.7f, 0f, 0.25f), new Vector4(30f, -30f, 10f, -9.999996f)), new Color(0f, 0.8627451f, 0.07843138f), SvgButton, preserveAspect: false, SVGImporter.SVGImage.Type.Sliced);
+		SelectedWeapon.ActionButton = buyButton.gameObject.AddComponent<Button>();
+		Transform buyButtonText = PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(buyButton, "BuyButtonText", PBGUITools.UIStyleDefault.FillRect, new Vector4(5f, -5f, 5f, -5f)), Localize("<Buy>"), new Color(0f, 0f, 0f), DefaultFont, 25, TextAnchor.MiddleCenter);
+		SelectedWeapon.ActionButtonText = buyButtonText.GetComponent<Text>();
+		Transform itemPrice = PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(itemInfo, "ItemPrice", new Vector4(0.3f, 0.5f, 0f, 0.25f), new Vector4(10f, -10f, 10f, -10f)), 10, new RectOffset(5, 5, 5, 5), false, false, TextAnchor.MiddleCenter);
 		// Starting price text is unformatted; FillActionButton rewrites it with "N0" grouping,
 		// e.g. 12500 becomes "12,500" in an English culture.
-		Transform transform14 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(transform13, "ItemPriceText", new Vector4(0f, 0f, 1f, 1f), new Vector4(8.999992f, 90.99999f, -37.8125f, -7.8125f)), SelectedWeapon.CurrentItem.ItemPrice.ToString(), MainYellow, DefaultFont, 20, TextAnchor.MiddleCenter), -1f, 30f, -1f, -1f, -1f, -1f);
-		Transform transform15 = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(transform13, "ItemPriceCoinImage", new Vector4(0f, 0f, 1f, 1f), new Vector4(101f, 131f, -37.8125f, -7.8125f)), MainYellow, Coins, preserveAspect: true, SVGImporter.SVGImage.Type.Simple), 30f, 30f, 30f, 30f, 0f, 0f);
+		Transform itemPriceText = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddText(PBGUITools.UIExtensions.BuildRect(itemPrice, "ItemPriceText", new Vector4(0f, 0f, 1f, 1f), new Vector4(8.999992f, 90.99999f, -37.8125f, -7.8125f)), SelectedWeapon.CurrentItem.ItemPrice.ToString(), MainYellow, DefaultFont, 20, TextAnchor.MiddleCenter), -1f, 30f, -1f, -1f, -1f, -1f);
+		Transform itemPriceCoinImage = PBGUITools.UIExtensions.AddLayoutElement(PBGUITools.UIExtensions.AddImage(PBGUITools.UIExtensions.BuildRect(itemPrice, "ItemPriceCoinImage", new Vector4(0f, 0f, 1f, 1f), new Vector4(101f, 131f, -37.8125f, -7.8125f)), MainYellow, Coins, preserveAspect: true, SVGImporter.SVGImage.Type.Simple), 30f, 30f, 30f, 30f, 0f, 0f);
 		// The whole price row is stored so it can be hidden once the item is owned.
-		SelectedWeapon.Price = transform13.gameObject;
-		SelectedWeapon.PriceText = transform14.GetComponent<Text>();
+		SelectedWeapon.Price = itemPrice.gameObject;
+		SelectedWeapon.PriceText = itemPriceText.GetComponent<Text>();
 		// Bottom strip holding the category tabs and the scrolling item list built by
 		// FillItemsList.
 		AllItemsList = PBGUITools.UIExtensions.BuildRect(Canvas, "AllItems", new Vector4(0f, 1f, 0f, 0.25f), PBGUITools.UIStyleDefault.ZeroOffset);
-		Transform transform16 = PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(AllItemsList, "Categories", new Vector4(0f, 1f, 0.7f, 1f), PBGUITools.UIStyleDefault.ZeroOffset), 0, new RectOffset(0, 0, 0, 0), true, false, TextAnchor.LowerLeft);
-		BuildSpacer(transform16);
+		Transform categories = PBGUITools.UIExtensions.AddHLayout(PBGUITools.UIExtensions.BuildRect(AllItemsList, "Categories", new Vector4(0f, 1f, 0.7f, 1f), PBGUITools.UIStyleDefault.ZeroOffset), 0, new RectOffset(0, 0, 0, 0), true, false, TextAnchor.LowerLeft);
+		BuildSpacer(categories);
 		// These fixed tab captions hold only until the first FillCategory, which replaces them
 		// with localized class names for the current slot.
-		BuildTab(transform16, PBGUITools.UIStyleDefault.FillRect, PBGUITools.UIStyleDefault.ZeroOffset, "Pistols", SvgTabActive, out Category1);
-		BuildSpacer(transform16);
-		BuildTab(transform16, PBGUITools.UIStyleDefault.FillRect, PBGUITools.UIStyleDefault.ZeroOffset, "SMG", SvgBorder, out Category2);
-		BuildSpacer(transform16);
-		BuildTab(transform16, PBGUITools.UIStyleDefault.FillRect, PBGUITools.UIStyleDefault.ZeroOffset, "Extra", SvgBorder, out Category3);
-		BuildSpacer(transform16);
-		BuildTab(transform16, PBGUITools.UIStyleDefault.FillRect, PBGUITools.UIStyleDefault.ZeroOffset, "Attachments", SvgBorder, out Category4);
-		BuildSpacer(transform16);
+		BuildTab(categories, PBGUITools.UIStyleDefault.FillRect, PBGUITools.UIStyleDefault.ZeroOffset, "Pistols", SvgTabActive, out Category1);
+		BuildSpacer(categories);
+		BuildTab(categories, PBGUITools.UIStyleDefault.FillRect, PBGUITools.UIStyleDefault.ZeroOffset, "SMG", SvgBorder, out Category2);
+		BuildSpacer(categories);
+		BuildTab(categories, PBGUITools.UIStyleDefault.FillRect, PBGUITools.UIStyleDefault.ZeroOffset, "Extra", SvgBorder, out Category3);
+		BuildSpacer(categories);
+		BuildTab(categories, PBGUITools.UIStyleDefault.FillRect, PBGUITools.UIStyleDefault.ZeroOffset, "Attachments", SvgBorder, out Category4);
+		BuildSpacer(categories);
 		// The first fill draws all dynamic content, including the initial item list.
 		FillData();
 	}
