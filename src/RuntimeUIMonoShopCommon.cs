@@ -149,37 +149,37 @@ abstract public class RuntimeUIMonoShopCommon : RuntimeMonoUI
 
         // The grenade area covers 65% to 80% of the bar: icon in its first 30%, count text from
         // 33% to 66%, and the plus button centered at 82.5% across.
-        Transform GR = MainRect.BuildRect("GrenadesButton", new Vector4(0.65f, 0.8f, 0, 1), new Vector4(5, -5, 5, -5))
+        Transform grenadeButton = MainRect.BuildRect("GrenadesButton", new Vector4(0.65f, 0.8f, 0, 1), new Vector4(5, -5, 5, -5))
             .AddImage(Color.clear, null, Image.Type.Sliced);
 
-        Transform TGR = GR.BuildRect("GrenadesButtonText", new Vector4(0.33f, 0.66f, 0, 1))
+        Transform grenadeText = grenadeButton.BuildRect("GrenadesButtonText", new Vector4(0.33f, 0.66f, 0, 1))
             .AddText("5\x03", Color.white, DefaultFont, 20, TextAnchor.MiddleLeft);
 
         // Kept so FillTopRow can write the grenade count from player data.
-        GrenadesValue = TGR.GetComponent<Text>();
+        GrenadesValue = grenadeText.GetComponent<Text>();
 
-        GR.BuildRect("GrenadesButtonImage", new Vector4(0, 0.3f, 0, 1), new Vector4(5, -5, 5, -5))
+        grenadeButton.BuildRect("GrenadesButtonImage", new Vector4(0, 0.3f, 0, 1), new Vector4(5, -5, 5, -5))
             .AddImage(MainYellow, Grenade, true, SVGImporter.SVGImage.Type.Simple);
 
         // The point anchor (0.825, 0.5) centers the 28-unit plus square there. The offset (-80, 0,
         // -10, 10) widens the invisible hit area 80 units to the left and 10 units above and
         // below, so a tap on the count or icon also hits it, giving a 108 by 48 target.
-        PlusGrenade = BuildPlusButton(GR, new Vector4(0.5f+0.325f, 0.5f + 0.325f, 0.5f, 0.5f), new Vector4(-80, 0, -10, 10));
+        PlusGrenade = BuildPlusButton(grenadeButton, new Vector4(0.5f+0.325f, 0.5f + 0.325f, 0.5f, 0.5f), new Vector4(-80, 0, -10, 10));
 
         // The medkit area repeats the grenade layout over 80% to 95% of the bar, with a slightly
         // smaller inset on its icon.
-        Transform M = MainRect.BuildRect("MedkitButton", new Vector4(0.8f, 0.95f, 0, 1), new Vector4(5, -5, 5, -5))
+        Transform medkitButton = MainRect.BuildRect("MedkitButton", new Vector4(0.8f, 0.95f, 0, 1), new Vector4(5, -5, 5, -5))
             .AddImage(Color.clear, null, Image.Type.Sliced);
 
-        Transform TM = M.BuildRect("MedkitButtonText", new Vector4(0.33f, 0.66f, 0, 1))
+        Transform medkitText = medkitButton.BuildRect("MedkitButtonText", new Vector4(0.33f, 0.66f, 0, 1))
             .AddText("5\x03", Color.white, DefaultFont, 20, TextAnchor.MiddleLeft);
 
-        MedkitsValue = TM.GetComponent<Text>();
+        MedkitsValue = medkitText.GetComponent<Text>();
 
-        M.BuildRect("MedkitButtonImage", new Vector4(0, 0.3f, 0, 1), new Vector4(3, -3, 3, -3))
+        medkitButton.BuildRect("MedkitButtonImage", new Vector4(0, 0.3f, 0, 1), new Vector4(3, -3, 3, -3))
             .AddImage(MainYellow, MedkitBox, true, SVGImporter.SVGImage.Type.Simple);
 
-        PlusMedkit = BuildPlusButton(M, new Vector4(0.5f + 0.325f, 0.5f + 0.325f, 0.5f, 0.5f), new Vector4(-80, 0, -10, 10));
+        PlusMedkit = BuildPlusButton(medkitButton, new Vector4(0.5f + 0.325f, 0.5f + 0.325f, 0.5f, 0.5f), new Vector4(-80, 0, -10, 10));
 
         //Dividers
         MainRect.BuildRect("TopDivider2", new Vector2(0.5f, 0f), new Vector4(0.375f, 1f, 0, 0), new Vector4(0, 0, 0, 1))
@@ -236,16 +236,16 @@ abstract public class RuntimeUIMonoShopCommon : RuntimeMonoUI
 
         // With a point anchor (min equal to max), offsets of plus or minus 14 give a square of
         // exactly 28 units around that point.
-        Transform P = parent.BuildRect("PlusButton", rect, new Vector4(-width/2, width / 2, -width / 2, width / 2))
+        Transform plusRect = parent.BuildRect("PlusButton", rect, new Vector4(-width/2, width / 2, -width / 2, width / 2))
             .AddLayoutElement(width, width, width, width, 0, 0);
 
-        P.BuildRect("Back", UIStyleDefault.FillRect)
+        plusRect.BuildRect("Back", UIStyleDefault.FillRect)
             .AddImage(Green, SvgBorder, false, SVGImporter.SVGImage.Type.Sliced);
-        P.BuildRect("PlusButtonImage", UIStyleDefault.FillRect, new Vector4(8, -8, 8, -8))
+        plusRect.BuildRect("PlusButtonImage", UIStyleDefault.FillRect, new Vector4(8, -8, 8, -8))
             .AddImage(Green, Medkit, true, SVGImporter.SVGImage.Type.Simple);
         // A clear image is added so the Button has a raycast target even though nothing visible is
         // drawn.
-        return P.BuildRect("Button", UIStyleDefault.FillRect, offset)
+        return plusRect.BuildRect("Button", UIStyleDefault.FillRect, offset)
             .AddImage(Color.clear, null, Image.Type.Simple)
             .gameObject.AddComponent<Button>();
     }
