@@ -187,7 +187,7 @@ public class ShopGoodsInfo : MonoBehaviour
         });
         Grenade.onValueChanged.AddListener(delegate (bool a)
         {
-            EquipGreande();
+            EquipGrenade();
         });
 
         //Wait one frame
@@ -647,7 +647,7 @@ public class ShopGoodsInfo : MonoBehaviour
         Reload();
     }
 
-    private void EquipGreande()
+    private void EquipGrenade()
     {
         //When loading operations
         if (!Grenade.gameObject.activeSelf)
