@@ -896,24 +896,24 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         DropdownScript.captionText = DropdownLabel.gameObject.GetComponent<Text>();
         // Cloned once per option, with each option's text written into the copy.
         DropdownScript.itemText = TemplateItemLabel.gameObject.GetComponent<Text>();
-        List<Dropdown.OptionData> Dropdown1Options = new List<Dropdown.OptionData>();
+        List<Dropdown.OptionData> SightOptions = new List<Dropdown.OptionData>();
         for (int i = 0; i < item.ItemObject.Sights.Count; i++) {
             var sightType = item.ItemObject.Sights[i].Type;
             // Undefined sights and sights whose scope_ purchase check passes get a plain option.
             // All others get CoinsSprite as their option image.
             if (sightType== Weapon.SightType._undefined || Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_"+ sightType.ToString())) {
-                Dropdown1Options.Add(new Dropdown.OptionData(sightType.ToString()));
+                SightOptions.Add(new Dropdown.OptionData(sightType.ToString()));
             }else {
-                Dropdown1Options.Add(new Dropdown.OptionData(sightType.ToString(),CoinsSprite));
+                SightOptions.Add(new Dropdown.OptionData(sightType.ToString(),CoinsSprite));
             }
         }
         // Options are listed in the order of the weapon's Sights list. A weapon with no sights
         // gives an empty list.
-        DropdownScript.options = Dropdown1Options;
+        DropdownScript.options = SightOptions;
         // Selects the first sight, which refreshes the caption text from options[0].
         DropdownScript.value = 0;
-        var ValueDropdown1 = DropdownScript.value;
-        DropdownScript.onValueChanged.AddListener(delegate (int NewDropdown1DropdownValue) {
+        var SelectedValue = DropdownScript.value;
+        DropdownScript.onValueChanged.AddListener(delegate (int newValue) {
 
         });
     }
