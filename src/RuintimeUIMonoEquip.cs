@@ -105,7 +105,7 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
             BuildItemProperty(ItemPropertiesList, "<Weight>", string.Empty, out CurrentSlot.Weight);
 
             var Spacer1 = UIExtensions.AddLayoutElement(UIExtensions.BuildRect(ItemPropertiesList, "Spacer1", new Vector4(0.0f, 0.0f, 1f, 1f), new Vector4(10f, 111.5f, -36f, -26f)), -1, 10, -1, 10, 0, 0);
-            var SpacerDevider9 = UIExtensions.AddLayoutElement(UIExtensions.AddImage(UIExtensions.BuildRect(Spacer1, "Image", new Vector4(0.0f, 1f, 0.0f, 0.0f), new Vector4(0f, 0f, -0.5f, 0.5f)), new Color(128.0f / 255.0f, 128.0f / 255.0f, 128.0f / 255.0f, 1.0f), SvgFill), -1, -1, -1, -1, -1, -1);
+            var SpacerDivider = UIExtensions.AddLayoutElement(UIExtensions.AddImage(UIExtensions.BuildRect(Spacer1, "Image", new Vector4(0.0f, 1f, 0.0f, 0.0f), new Vector4(0f, 0f, -0.5f, 0.5f)), new Color(128.0f / 255.0f, 128.0f / 255.0f, 128.0f / 255.0f, 1.0f), SvgFill), -1, -1, -1, -1, -1, -1);
 
 
             var SlotWeaponAttachmentsRow2 = UIExtensions.AddLayoutElement(UIExtensions.AddHLayout(UIExtensions.BuildRect(ItemPropertiesList, "SlotWeaponAttachmentsRow2", new Vector4(0f, 0f, 1f, 1f), new Vector4(10f, 115f, -61f, -36f)), 3, new RectOffset(0, 0, 0, 0), false, false, TextAnchor.LowerLeft), -1, 20, -1, -1, -1, -1);
