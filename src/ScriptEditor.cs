@@ -716,7 +716,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	}
 
 	// Сохраняем чекпоинт на чекпоинте
-	private void Checkpoint(int index, string levelID)
+	private void Checkpoint(int checkpointID, string levelID)
 	{
 		// Мы можем вызвать чекпоинт дважды, но данные в конечном итоге перезапишутся
 		// Хак: в slot[1] всегда лежит тяжлое вооружение (brr, boomer shooter!)
@@ -725,7 +725,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		LevelData data = PlayerBinaryDataManager.GetLevelData(levelID);
 		LevelData.Checkpoint check = new LevelData.Checkpoint();
 
-		check.CheckpointID = index;
+		check.CheckpointID = checkpointID;
 		check.Health 				= player.Health;
 		check.Batteries 			= player.Flashlight.Clip;
 		// Slot 0 is stored as the light weapon and slot 1 as the heavy one. The extra weapon comes
@@ -745,7 +745,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		
 		// One entry per ID, so saving the same checkpoint again replaces the earlier entry. It goes
 		// last either way, as loading reads only the last entry.
-		int i = data.Checkpoints.FindIndex(query => (query.CheckpointID == index));
+		int i = data.Checkpoints.FindIndex(query => (query.CheckpointID == checkpointID));
 		if (i != -1)
 			data.Checkpoints.RemoveAt(i);
 		data.Checkpoints.Add(check);
