@@ -426,7 +426,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		Agent_Human player = Camera.main.GetComponent<Agent_Human>();
 		for (int i = 0; i < n; i++)
 		{
-			player.CollectAmmo(-2);		// -2 for batteries
+			player.CollectAmmo(Weapon.AmmoType.Batteries);
 		}
 		NextStep();
 	}
@@ -458,7 +458,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	{
 		Agent_Human player = Camera.main.GetComponent<Agent_Human>();
 		// Adds one battery before making the flashlight infinite.
-		player.CollectAmmo(-2);
+		player.CollectAmmo(Weapon.AmmoType.Batteries);
 		player.Flashlight.CollectableClipID = Weapon.AmmoType.None;
 		NextStep();
 	}
