@@ -506,11 +506,11 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		// Weapons whose CollectableClipID is None, as set by InifinityAmmo, get a full clip.
 		// Others start empty.
 		if (player.WeaponSlots[0].SlotWeapon.CollectableClipID == Weapon.AmmoType.None)
-			player.WeaponSlots[0].SlotWeapon.Clip = (int)player.WeaponSlots[0].SlotWeapon.ClipSize;
+			player.WeaponSlots[0].SlotWeapon.Clip = player.WeaponSlots[0].SlotWeapon.ClipSize;
 		else 
 			player.WeaponSlots[0].SlotWeapon.Clip = 0;
 		if (player.WeaponSlots[1].SlotWeapon.CollectableClipID == Weapon.AmmoType.None)
-			player.WeaponSlots[1].SlotWeapon.Clip = (int)player.WeaponSlots[1].SlotWeapon.ClipSize;
+			player.WeaponSlots[1].SlotWeapon.Clip = player.WeaponSlots[1].SlotWeapon.ClipSize;
 		else 
 			player.WeaponSlots[1].SlotWeapon.Clip = 0;
 		NextStep();
