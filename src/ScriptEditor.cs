@@ -196,9 +196,9 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		{
 			Singleton<Dispather>.GetInstance().Logger.WriteLog(_tag,"Checkpoint found");
 			string currentmethod = string.Empty;
-			List<LevelData.Checkpoint> cs = PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).Checkpoints;
+			List<LevelData.Checkpoint> checkpoints = PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).Checkpoints;
 			// Only the last entry in the saved list counts, whatever its ID.
-			LevelData.Checkpoint check = cs[cs.Count - 1];
+			LevelData.Checkpoint check = checkpoints[checkpoints.Count - 1];
 			// IDs 0 to 2 map to Checkpoint1 to Checkpoint3. Any other ID, such as the -1 that
 			// EndOfLevel saves, leaves currentmethod empty, and the level runs from its first
 			// step.
@@ -676,9 +676,9 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	// Переключить на рандомного
 	private void SwitchToRandomLM()
 	{
-		int p = Utils.RandomRange(0, Singleton<Lightmap_Controller>.GetInstance().Lightmaps.Count-1);
-		Singleton<Lightmap_Controller>.GetInstance().LoadLM(p);
-		if (Singleton<Lightmap_Controller>.GetInstance().Lightmaps[p].LightmapType == Lightmap_Controller._LigtmapType.Night)
+		int lightmap = Utils.RandomRange(0, Singleton<Lightmap_Controller>.GetInstance().Lightmaps.Count-1);
+		Singleton<Lightmap_Controller>.GetInstance().LoadLM(lightmap);
+		if (Singleton<Lightmap_Controller>.GetInstance().Lightmaps[lightmap].LightmapType == Lightmap_Controller._LigtmapType.Night)
 			TakeBatteries(1);
 		NextStep();
 	}
@@ -913,21 +913,21 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 			int LinesCount = 1;
 			int maxlength = 300;
 			string output = Singleton<LocalizationManager>.GetInstance().Localize(binaryScript.Dialogues[(int)n].Text);
-			string[] ps = phraseparser.Split(output);
+			string[] sentences = phraseparser.Split(output);
 			StringBuilder builder = new StringBuilder();
-			for (int i = 0; i < ps.Length; i++)
+			for (int i = 0; i < sentences.Length; i++)
 			{
 				// Sentences are packed into chunks under 300 characters, each sentence followed by
 				// a space. Take sentences of 200, 150 and 50 characters. 201 + 150 reaches 300, so
 				// a first chunk of 201 is flushed. 151 + 50 stays under, giving a second chunk of
 				// 202.
-				if (builder.Length + ps[i].Length >= maxlength)
+				if (builder.Length + sentences[i].Length >= maxlength)
 				{
 					// A single sentence of 300 characters or more becomes its own chunk, without
 					// the trailing space.
 					if (builder.Length == 0)
 					{
-						builder.Append(ps[i]);
+						builder.Append(sentences[i]);
 						AddSplittedDialogue((int)n, ref builder, LinesCount);
 						LinesCount++;
 						continue;
@@ -938,7 +938,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 						LinesCount++;
 					}
 				}
-				builder.Append(ps[i]);
+				builder.Append(sentences[i]);
 				builder.Append(" ");
 			}
 
