@@ -131,7 +131,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	#endregion
 	
 	private int cache; 						// Level script cache for light editing instead map
-	private Regex regex;					// Parse regex
+	private Regex numberRegex;					// Parse regex
 	private Regex phraseparser;
 
 	private int index = -1;					// last index of Levelscript is current 
@@ -148,7 +148,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		// Splits on whitespace that follows ., ! or ?, so each piece is one sentence with its
 		// punctuation, and the whitespace is dropped.
 		phraseparser = new Regex(@"(?<=[\.!\?])\s+");
-		regex = new Regex(@"^\d+(\.\d+)*$", RegexOptions.IgnoreCase);
+		numberRegex = new Regex(@"^\d+(\.\d+)*$", RegexOptions.IgnoreCase);
 		LevelScript = new List<ScriptEntry>();
 	}
 	
@@ -386,7 +386,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 				// Digits with optional dot parts become a float: "12" gives 12f and "0.5" gives
 				// 0.5f. Anything else stays a string. The handler's parameter type must match,
 				// which is why ShowDialogue takes its index as a float.
-				if (!regex.IsMatch(input))
+				if (!numberRegex.IsMatch(input))
 					LevelScript.Add(new ScriptEntry(method , parameter, skippable));
 				else 
 					LevelScript.Add(new ScriptEntry(method , Convert.ToSingle(input, CultureInfo.InvariantCulture), skippable));
