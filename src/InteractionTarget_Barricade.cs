@@ -13,7 +13,7 @@ public class InteractionTarget_Barricade : InteractionTarget
 	{
         // Keeps an agent already set. Otherwise one must exist on this object.
         aiAgent = aiAgent ?? GetComponent<AI_Agent>();
-        aiAgent.OnHealthChanged += ShowBarrcadeMesh;
+        aiAgent.OnHealthChanged += ShowBarricadeMesh;
         // Arena levels start destroyed at health 0 and can be built. Other levels start at 300 and
         // not interactable.
         aiAgent.Health = Singleton<Levels_Manager>.GetInstance().currentLevel.isArena ? 0 : 300;
@@ -33,7 +33,7 @@ public class InteractionTarget_Barricade : InteractionTarget
     /// Thresholds use integer BaseHealth / 2. With 300, above 150 shows Full, 1–150 shows Half, and
     /// 0 or below shows Destroyed.
     /// </summary>
-    private void ShowBarrcadeMesh()
+    private void ShowBarricadeMesh()
     {
         Full.SetActive(aiAgent.Health > aiAgent.BaseHealth / 2);
         Half.SetActive((aiAgent.Health > 0) && !(aiAgent.Health > aiAgent.BaseHealth / 2));
