@@ -26,7 +26,7 @@ public abstract class InteractionTarget : MonoBehaviour
         // Anything else goes to NotPlayer, including the player while this is not interactable.
         if ((other.tag == "Player") && Interactable)
         {
-            isPlayer();
+            OnPlayerEnter();
         }
         else
         {
@@ -43,7 +43,7 @@ public abstract class InteractionTarget : MonoBehaviour
         }
     }
 
-    public abstract void isPlayer();
+    public abstract void OnPlayerEnter();
 
     public abstract void NotPlayer(Collider other);
 

@@ -57,7 +57,7 @@ public class InteractionTarget_Barricade : InteractionTarget
         Interactable = true;
     }
 
-    public override void isPlayer()
+    public override void OnPlayerEnter()
     {
         UpdateTarget();
     }

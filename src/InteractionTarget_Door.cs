@@ -121,7 +121,7 @@ public class InteractionTarget_Door : InteractionTarget
         Obstacle.enabled = State == _State.Close;
     }
 
-    public override void isPlayer()
+    public override void OnPlayerEnter()
     {
         UpdateTarget();
     }

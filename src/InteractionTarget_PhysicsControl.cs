@@ -15,7 +15,7 @@ public class InteractionTarget_PhysicsControl : InteractionTarget
         Interactable = this.InteractableByDefault;
     }
 
-    public override void isPlayer()
+    public override void OnPlayerEnter()
     {
         Singleton<InteractionManager>.GetInstance().SetTarget(this, TimeToFill, text, true);
     }

@@ -13,7 +13,7 @@ public class InteractionTarget_SendMessage : InteractionTarget
         Interactable = this.InteractableByDefault;
     }
 
-    public override void isPlayer()
+    public override void OnPlayerEnter()
     {
         Singleton<InteractionManager>.GetInstance().SetTarget(this, TimeToFill, text, true);
     }
