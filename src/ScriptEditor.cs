@@ -251,11 +251,11 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		Ray ray = new Ray(Point.position, Vector3.down);
 		RaycastHit info;
 		Physics.Raycast(ray,out info,10f);
-		CharacterController ch = Player.gameObject.GetComponent<CharacterController>();
+		CharacterController controller = Player.gameObject.GetComponent<CharacterController>();
 		// Sets the bottom of the controller capsule on the ground hit below the point. With center
 		// y 1, height 2 and ground at y 0, position y is 0 - 1 + 1 = 0, plus epsilon. The ray
 		// reaches 10 units down.
-		Vector3 position = info.point - ch.center + new Vector3(0, ch.height/2+Mathf.Epsilon, 0);
+		Vector3 position = info.point - controller.center + new Vector3(0, controller.height/2+Mathf.Epsilon, 0);
 		Player.position = position;
 		Player.rotation = Point.rotation;
 	}
@@ -533,9 +533,9 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		Ray ray = new Ray(obj.position, Vector3.down);
 		RaycastHit info;
 		Physics.Raycast(ray,out info,10f);
-		CharacterController ch = Player.GetComponent<CharacterController>();
+		CharacterController controller = Player.GetComponent<CharacterController>();
 		// Same placement as SetPlayerToPoint, but the rotation is left unchanged.
-		Vector3 position = info.point - ch.center + new Vector3(0, ch.height/2+Mathf.Epsilon, 0);
+		Vector3 position = info.point - controller.center + new Vector3(0, controller.height/2+Mathf.Epsilon, 0);
 		Player.position = position;
 		NextStep();
 	}
