@@ -131,7 +131,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	#endregion
 	
 	private int cache; 						// Level script cache for light editing instead map
-	private Regex regex;					// Parse regex
+	private Regex numberRegex;					// Parse regex
 	private Regex phraseparser;
 
 	private int index = -1;					// last index of Levelscript is current 
@@ -148,7 +148,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		// Splits on whitespace that follows ., ! or ?, so each piece is one sentence with its
 		// punctuation, and the whitespace is dropped.
 		phraseparser = new Regex(@"(?<=[\.!\?])\s+");
-		regex = new Regex(@"^\d+(\.\d+)*$", RegexOptions.IgnoreCase);
+		numberRegex = new Regex(@"^\d+(\.\d+)*$", RegexOptions.IgnoreCase);
 		LevelScript = new List<ScriptEntry>();
 	}
 	
@@ -196,9 +196,9 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		{
 			Singleton<Dispather>.GetInstance().Logger.WriteLog(_tag,"Checkpoint found");
 			string currentmethod = string.Empty;
-			List<LevelData.Checkpoint> cs = PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).Checkpoints;
+			List<LevelData.Checkpoint> checkpoints = PlayerBinaryDataManager.GetLevelData(Singleton<Levels_Manager>.GetInstance().currentLevel.ID).Checkpoints;
 			// Only the last entry in the saved list counts, whatever its ID.
-			LevelData.Checkpoint check = cs[cs.Count - 1];
+			LevelData.Checkpoint check = checkpoints[checkpoints.Count - 1];
 			// IDs 0 to 2 map to Checkpoint1 to Checkpoint3. Any other ID, such as the -1 that
 			// EndOfLevel saves, leaves currentmethod empty, and the level runs from its first
 			// step.
@@ -251,11 +251,11 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		Ray ray = new Ray(Point.position, Vector3.down);
 		RaycastHit info;
 		Physics.Raycast(ray,out info,10f);
-		CharacterController ch = Player.gameObject.GetComponent<CharacterController>();
+		CharacterController controller = Player.gameObject.GetComponent<CharacterController>();
 		// Sets the bottom of the controller capsule on the ground hit below the point. With center
 		// y 1, height 2 and ground at y 0, position y is 0 - 1 + 1 = 0, plus epsilon. The ray
 		// reaches 10 units down.
-		Vector3 position = info.point - ch.center + new Vector3(0, ch.height/2+Mathf.Epsilon, 0);
+		Vector3 position = info.point - controller.center + new Vector3(0, controller.height/2+Mathf.Epsilon, 0);
 		Player.position = position;
 		Player.rotation = Point.rotation;
 	}
@@ -386,7 +386,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 				// Digits with optional dot parts become a float: "12" gives 12f and "0.5" gives
 				// 0.5f. Anything else stays a string. The handler's parameter type must match,
 				// which is why ShowDialogue takes its index as a float.
-				if (!regex.IsMatch(input))
+				if (!numberRegex.IsMatch(input))
 					LevelScript.Add(new ScriptEntry(method , parameter, skippable));
 				else 
 					LevelScript.Add(new ScriptEntry(method , Convert.ToSingle(input, CultureInfo.InvariantCulture), skippable));
@@ -426,7 +426,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		Agent_Human player = Camera.main.GetComponent<Agent_Human>();
 		for (int i = 0; i < n; i++)
 		{
-			player.CollectAmmo(-2);		// -2 for batteries
+			player.CollectAmmo(Weapon.AmmoType.Batteries);
 		}
 		NextStep();
 	}
@@ -458,7 +458,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	{
 		Agent_Human player = Camera.main.GetComponent<Agent_Human>();
 		// Adds one battery before making the flashlight infinite.
-		player.CollectAmmo(-2);
+		player.CollectAmmo(Weapon.AmmoType.Batteries);
 		player.Flashlight.CollectableClipID = Weapon.AmmoType.None;
 		NextStep();
 	}
@@ -506,11 +506,11 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		// Weapons whose CollectableClipID is None, as set by InifinityAmmo, get a full clip.
 		// Others start empty.
 		if (player.WeaponSlots[0].SlotWeapon.CollectableClipID == Weapon.AmmoType.None)
-			player.WeaponSlots[0].SlotWeapon.Clip = (int)player.WeaponSlots[0].SlotWeapon.ClipSize;
+			player.WeaponSlots[0].SlotWeapon.Clip = player.WeaponSlots[0].SlotWeapon.ClipSize;
 		else 
 			player.WeaponSlots[0].SlotWeapon.Clip = 0;
 		if (player.WeaponSlots[1].SlotWeapon.CollectableClipID == Weapon.AmmoType.None)
-			player.WeaponSlots[1].SlotWeapon.Clip = (int)player.WeaponSlots[1].SlotWeapon.ClipSize;
+			player.WeaponSlots[1].SlotWeapon.Clip = player.WeaponSlots[1].SlotWeapon.ClipSize;
 		else 
 			player.WeaponSlots[1].SlotWeapon.Clip = 0;
 		NextStep();
@@ -533,9 +533,9 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		Ray ray = new Ray(obj.position, Vector3.down);
 		RaycastHit info;
 		Physics.Raycast(ray,out info,10f);
-		CharacterController ch = Player.GetComponent<CharacterController>();
+		CharacterController controller = Player.GetComponent<CharacterController>();
 		// Same placement as SetPlayerToPoint, but the rotation is left unchanged.
-		Vector3 position = info.point - ch.center + new Vector3(0, ch.height/2+Mathf.Epsilon, 0);
+		Vector3 position = info.point - controller.center + new Vector3(0, controller.height/2+Mathf.Epsilon, 0);
 		Player.position = position;
 		NextStep();
 	}
@@ -676,9 +676,9 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	// Переключить на рандомного
 	private void SwitchToRandomLM()
 	{
-		int p = Utils.RandomRange(0, Singleton<Lightmap_Controller>.GetInstance().Lightmaps.Count-1);
-		Singleton<Lightmap_Controller>.GetInstance().LoadLM(p);
-		if (Singleton<Lightmap_Controller>.GetInstance().Lightmaps[p].LightmapType == Lightmap_Controller._LigtmapType.Night)
+		int lightmap = Utils.RandomRange(0, Singleton<Lightmap_Controller>.GetInstance().Lightmaps.Count-1);
+		Singleton<Lightmap_Controller>.GetInstance().LoadLM(lightmap);
+		if (Singleton<Lightmap_Controller>.GetInstance().Lightmaps[lightmap].LightmapType == Lightmap_Controller._LigtmapType.Night)
 			TakeBatteries(1);
 		NextStep();
 	}
@@ -716,7 +716,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 	}
 
 	// Сохраняем чекпоинт на чекпоинте
-	private void Checkpoint(int index, string levelID)
+	private void Checkpoint(int checkpointID, string levelID)
 	{
 		// Мы можем вызвать чекпоинт дважды, но данные в конечном итоге перезапишутся
 		// Хак: в slot[1] всегда лежит тяжлое вооружение (brr, boomer shooter!)
@@ -725,7 +725,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		LevelData data = PlayerBinaryDataManager.GetLevelData(levelID);
 		LevelData.Checkpoint check = new LevelData.Checkpoint();
 
-		check.CheckpointID = index;
+		check.CheckpointID = checkpointID;
 		check.Health 				= player.Health;
 		check.Batteries 			= player.Flashlight.Clip;
 		// Slot 0 is stored as the light weapon and slot 1 as the heavy one. The extra weapon comes
@@ -745,7 +745,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 		
 		// One entry per ID, so saving the same checkpoint again replaces the earlier entry. It goes
 		// last either way, as loading reads only the last entry.
-		int i = data.Checkpoints.FindIndex(query => (query.CheckpointID == index));
+		int i = data.Checkpoints.FindIndex(query => (query.CheckpointID == checkpointID));
 		if (i != -1)
 			data.Checkpoints.RemoveAt(i);
 		data.Checkpoints.Add(check);
@@ -913,21 +913,21 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 			int LinesCount = 1;
 			int maxlength = 300;
 			string output = Singleton<LocalizationManager>.GetInstance().Localize(binaryScript.Dialogues[(int)n].Text);
-			string[] ps = phraseparser.Split(output);
+			string[] sentences = phraseparser.Split(output);
 			StringBuilder builder = new StringBuilder();
-			for (int i = 0; i < ps.Length; i++)
+			for (int i = 0; i < sentences.Length; i++)
 			{
 				// Sentences are packed into chunks under 300 characters, each sentence followed by
 				// a space. Take sentences of 200, 150 and 50 characters. 201 + 150 reaches 300, so
 				// a first chunk of 201 is flushed. 151 + 50 stays under, giving a second chunk of
 				// 202.
-				if (builder.Length + ps[i].Length >= maxlength)
+				if (builder.Length + sentences[i].Length >= maxlength)
 				{
 					// A single sentence of 300 characters or more becomes its own chunk, without
 					// the trailing space.
 					if (builder.Length == 0)
 					{
-						builder.Append(ps[i]);
+						builder.Append(sentences[i]);
 						AddSplittedDialogue((int)n, ref builder, LinesCount);
 						LinesCount++;
 						continue;
@@ -938,7 +938,7 @@ public class ScriptEditor : Singleton<ScriptEditor>, IDestroyable
 						LinesCount++;
 					}
 				}
-				builder.Append(ps[i]);
+				builder.Append(sentences[i]);
 				builder.Append(" ");
 			}
 
