@@ -130,7 +130,7 @@ public class OnlineTests : GameTest
         return m;
     }
 
-    // J17 + J16: register in the dialog, log out, log in again; the menu then shows the name.
+    // Register in the dialog, log out, log in again; the menu then shows the name.
     [Fact]
     public void DialogRegistersThenLogsInAndTheMenuShowsThePlayer()
     {
@@ -205,7 +205,7 @@ public class OnlineTests : GameTest
         Assert.NotEmpty(d.ErrorText.text);
     }
 
-    // J16: on sign-in the menu reconciles saved and online scores and shows the rank.
+    // On sign-in the menu reconciles saved and online scores and shows the rank.
     [Fact]
     public void MenuPostsHigherLocalScoresOnSignInAndHidesThePlayerOnLogout()
     {
@@ -260,7 +260,7 @@ public class OnlineTests : GameTest
         Assert.Equal(20, PlayerBinaryDataManager.PlayerData.Arena);
     }
 
-    // J18: posted scores fill the leaderboard rows in order, with rank pips for XP; each board
+    // Posted scores fill the leaderboard rows in order, with rank pips for XP; each board
     // shows its own scores.
     [Fact]
     public void LeaderboardScreenShowsPostedScoresWithRankPips()
@@ -323,7 +323,7 @@ public class OnlineTests : GameTest
         Assert.Null(Boards.GetTop(LeaderboardID.PlayersTop, 5));
     }
 
-    // J22: around-me load, post, getters and the top list through GameSparks.
+    // Around-me load, post, getters and the top list through GameSparks.
     [Fact]
     public void GameSparksLeaderboardsPostLoadAndRankAroundThePlayer()
     {
@@ -358,7 +358,7 @@ public class OnlineTests : GameTest
         Assert.Equal(new long[] { 100500, 20000, 10000 }, Boards.GetTop(LeaderboardID.PlayersTop, 3).Select(e => e.Score));
     }
 
-    // J21: the session toggles with its callbacks; events reach the server only while signed in.
+    // The session toggles with its callbacks; events reach the server only while signed in.
     [Fact]
     public void LoginLogoutTogglesTheSessionAndEventsReachTheServerWhileSignedIn()
     {
@@ -428,7 +428,7 @@ public class OnlineTests : GameTest
         Assert.Equal(1, connected);
     }
 
-    // J19 + J23: an unlock is a server event; the earned message raises AchievementUnlocked and
+    // An unlock is a server event; the earned message raises AchievementUnlocked and
     // the achievements screen shows every shipped achievement, the earned ones unlocked.
     [Fact]
     public void UnlockedAchievementIsAnnouncedAndShowsEarnedOnTheScreen()
