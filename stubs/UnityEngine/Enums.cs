@@ -75,15 +75,4 @@ namespace UnityEngine
         ChineseTraditional = 41,
         Unknown = 42,
     }
-
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        Landscape = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-    }
 }

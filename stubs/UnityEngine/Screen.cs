@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         public static void SetResolution(int width, int height, bool fullscreen)
@@ -17,7 +16,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             SetResolution(1280, 720, true);
-            orientation = ScreenOrientation.LandscapeLeft;
             sleepTimeout = SleepTimeout.SystemSetting;
         }
     }
