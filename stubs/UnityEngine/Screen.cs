@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -16,13 +15,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             SetResolution(1280, 720, true);
-            sleepTimeout = SleepTimeout.SystemSetting;
         }
-    }
-
-    public sealed class SleepTimeout
-    {
-        public const int SystemSetting = -2;
     }
 
     public static class QualitySettings
