@@ -12,7 +12,6 @@ namespace UnityEngine
 
         public static string version => "1.0";
         public static bool isMobilePlatform => true;
-        public static int targetFrameRate { get; set; } = -1;
 
         // Settable by the host and tests (stand-in only); the real ones come from the device.
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
@@ -48,7 +47,6 @@ namespace UnityEngine
         {
             systemLanguage = SystemLanguage.English;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            targetFrameRate = -1;
         }
     }
 }
