@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public static float time => (float)scaled;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => (float)unscaled;
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -16,7 +15,6 @@ namespace UnityEngine
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             unscaled += dt;
             scaled += deltaTime;
@@ -25,7 +23,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             scaled = unscaled = 0;
-            deltaTime = unscaledDeltaTime = 0f;
+            deltaTime = 0f;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;
