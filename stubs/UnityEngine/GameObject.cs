@@ -172,8 +172,6 @@ namespace UnityEngine
             return found.Length > 0 ? found[0] : null;
         }
 
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
         public T[] GetComponentsInParent<T>(bool includeInactive) => Cast<T>(GetComponentsInParent(typeof(T), includeInactive));
 
         public Component[] GetComponentsInParent(Type type, bool includeInactive)
