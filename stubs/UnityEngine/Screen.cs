@@ -5,28 +5,17 @@ namespace UnityEngine
     {
         public static int width { get; private set; } = 1280;
         public static int height { get; private set; } = 720;
-        public static bool fullScreen { get; set; } = true;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             Screen.width = width;
             Screen.height = height;
-            fullScreen = fullscreen;
         }
 
         internal static void Reset()
         {
             SetResolution(1280, 720, true);
-            orientation = ScreenOrientation.LandscapeLeft;
-            sleepTimeout = SleepTimeout.SystemSetting;
         }
-    }
-
-    public sealed class SleepTimeout
-    {
-        public const int SystemSetting = -2;
     }
 
     public static class QualitySettings
