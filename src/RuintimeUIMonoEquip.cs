@@ -196,16 +196,16 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
 
         bool CP70301 = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.scope_cp70301.ToString());
         bool CP2ST = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.scope_pdp2st.ToString());
-        bool ACOG = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.scope_acog.ToString());
+        bool AOGC = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.scope_acog.ToString());
 
         bool HASCP70301 = CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Find( s => s.Type == Weapon.SightType.cp70301 ) != null;
         bool HASCP2ST = CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Find(s => s.Type == Weapon.SightType.pdp2st) != null;
         bool HASACOG = CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Find(s => s.Type == Weapon.SightType.acog) != null;
 
-        // anySightToBuy is true when the weapon supports a scope the player has not bought. For example,
+        // CHANGE is true when the weapon supports a scope the player has not bought. For example,
         // a weapon whose Sights include acog while scope_acog is not owned shows the sight plus
         // button.
-        bool anySightToBuy = ( HASCP70301 && !CP70301 ) || ( HASCP2ST && !CP2ST ) || (HASACOG && !ACOG);
+        bool CHANGE = ( HASCP70301 && !CP70301 ) || ( HASCP2ST && !CP2ST ) || (HASACOG && !AOGC);
 
         CurrentWeaponSlot.SightsDropdown.SetActive( CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Count > 1);
 
@@ -215,10 +215,10 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
         // option text is the bare enum name, because the code below parses it back with
         // Enum.Parse.
         for (var i = 0; i < CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Count; ++i) {
-            Weapon.SightType sightType = CurrentWeaponSlot.CurrentItem.ItemObject.Sights[i].Type;
+            Weapon.SightType T = CurrentWeaponSlot.CurrentItem.ItemObject.Sights[i].Type;
      
-            if (sightType == Weapon.SightType.normal || Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_" + sightType.ToString())) {
-                Options.Add(new UnityEngine.UI.Dropdown.OptionData(sightType.ToString()));
+            if (T == Weapon.SightType.normal || Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_" + T.ToString())) {
+                Options.Add(new UnityEngine.UI.Dropdown.OptionData(T.ToString()));
             }
         }
         CurrentWeaponSlot.Sights.options = Options;
@@ -243,7 +243,7 @@ public class RuintimeUIMonoEquip : RuntimeUIMonoShopCommon {
         });
 
         // The plus button sits inside a container, and that parent is what gets shown or hidden.
-        CurrentWeaponSlot.PlusSight.transform.parent.gameObject.SetActive(anySightToBuy);
+        CurrentWeaponSlot.PlusSight.transform.parent.gameObject.SetActive(CHANGE);
         CurrentWeaponSlot.PlusSight.onClick.RemoveAllListeners();
         CurrentWeaponSlot.PlusSight.onClick.AddListener(() => {
             Destruct();

@@ -323,13 +323,13 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		// handler, so a click acts on the values from the last fill.
 		bool isCPPurchased = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.scope_cp70301.ToString());
 		bool isPDPPurchased = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.scope_pdp2st.ToString());
-		bool isACOGPurchased = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.scope_acog.ToString());
+		bool IsACOGOurchased = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.scope_acog.ToString());
 		bool isCPCanUsed = CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Find((Weapon.Sight s) => s.Type == Weapon.SightType.cp70301) != null;
 		bool isPDPCanUsed = CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Find((Weapon.Sight s) => s.Type == Weapon.SightType.pdp2st) != null;
 		bool IsACOGCanUsed = CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Find((Weapon.Sight s) => s.Type == Weapon.SightType.acog) != null;
 		// True when the weapon supports at least one sight the player has not bought; it controls
 		// whether the plus-sight button is shown.
-		bool anySightToBuy = (isCPCanUsed && !isCPPurchased) || (isPDPCanUsed && !isPDPPurchased) || (IsACOGCanUsed && !isACOGPurchased);
+		bool flag = (isCPCanUsed && !isCPPurchased) || (isPDPCanUsed && !isPDPPurchased) || (IsACOGCanUsed && !IsACOGOurchased);
 		// The dropdown shows only when the weapon has more than one sight.
 		CurrentWeaponSlot.SightsDropdown.SetActive(CurrentWeaponSlot.CurrentItem.ItemObject.Sights.Count > 1);
 		List<Dropdown.OptionData> list = new List<Dropdown.OptionData>();
@@ -358,7 +358,7 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 			PlayerBinaryDataManager.SaveBinaryPrefs();
 			FillData();
 		});
-		CurrentWeaponSlot.PlusSight.transform.parent.gameObject.SetActive(anySightToBuy);
+		CurrentWeaponSlot.PlusSight.transform.parent.gameObject.SetActive(flag);
 		CurrentWeaponSlot.PlusSight.onClick.RemoveAllListeners();
 		// Jumps the list to the Attachment category and selects a missing sight's store item. When
 		// several are missing, the later checks overwrite earlier ones, so ACOG wins over pdp2st,
@@ -374,7 +374,7 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 			{
 				CurrentWeaponSlot.CurrentItem = AllItems.Find((StoreItem i) => i.SKUid == IAPid.scope_pdp2st);
 			}
-			if (IsACOGCanUsed && !isACOGPurchased)
+			if (IsACOGCanUsed && !IsACOGOurchased)
 			{
 				CurrentWeaponSlot.CurrentItem = AllItems.Find((StoreItem i) => i.SKUid == IAPid.scope_acog);
 			}
@@ -384,21 +384,21 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 		CurrentWeaponSlot.TGLauncher.SetActive(CurrentWeaponSlot.CurrentItem.ItemObject.Attachments.Find((Weapon.Attachment a) => a.Type == Weapon.AttachmentType.GrenadeLauncher) != null);
 		CurrentWeaponSlot.TSilencer.SetActive(CurrentWeaponSlot.CurrentItem.ItemObject.Attachments.Find((Weapon.Attachment a) => a.Type == Weapon.AttachmentType.Silencer) != null);
 		CurrentWeaponSlot.TLaser.SetActive(CurrentWeaponSlot.CurrentItem.ItemObject.Attachments.Find((Weapon.Attachment a) => a.Type == Weapon.AttachmentType.Laser) != null);
-		bool isGLauncherPurchased = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.attachment_grenade_launcher.ToString());
-		bool isSilencerPurchased = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.attachment_silencer.ToString());
-		bool isLaserPurchased = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.attachment_laser_pointer.ToString());
+		bool flag2 = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.attachment_grenade_launcher.ToString());
+		bool flag3 = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.attachment_silencer.ToString());
+		bool flag4 = Singleton<Dispather>.GetInstance().Shop.CheckIAP(IAPid.attachment_laser_pointer.ToString());
 		// A toggle can be changed only if its attachment is owned; its shown state is the saved
 		// choice ANDed with ownership, so an unowned attachment always shows as off.
-		CurrentWeaponSlot.Glauncher.interactable = isGLauncherPurchased;
-		CurrentWeaponSlot.Silencer.interactable = isSilencerPurchased;
-		CurrentWeaponSlot.Laser.interactable = isLaserPurchased;
+		CurrentWeaponSlot.Glauncher.interactable = flag2;
+		CurrentWeaponSlot.Silencer.interactable = flag3;
+		CurrentWeaponSlot.Laser.interactable = flag4;
 		// The old handlers go first, so the isOn assignments below save and redraw nothing.
 		CurrentWeaponSlot.Glauncher.onValueChanged.RemoveAllListeners();
 		CurrentWeaponSlot.Silencer.onValueChanged.RemoveAllListeners();
 		CurrentWeaponSlot.Laser.onValueChanged.RemoveAllListeners();
-		CurrentWeaponSlot.Glauncher.isOn = PlayerBinaryDataManager.WeaponsData.GetGrenadeLaucher(CurrentWeaponSlot.CurrentItem.SKU) && isGLauncherPurchased;
-		CurrentWeaponSlot.Silencer.isOn = PlayerBinaryDataManager.WeaponsData.GetSilencer(CurrentWeaponSlot.CurrentItem.SKU) && isSilencerPurchased;
-		CurrentWeaponSlot.Laser.isOn = PlayerBinaryDataManager.WeaponsData.GetLaser(CurrentWeaponSlot.CurrentItem.SKU) && isLaserPurchased;
+		CurrentWeaponSlot.Glauncher.isOn = PlayerBinaryDataManager.WeaponsData.GetGrenadeLaucher(CurrentWeaponSlot.CurrentItem.SKU) && flag2;
+		CurrentWeaponSlot.Silencer.isOn = PlayerBinaryDataManager.WeaponsData.GetSilencer(CurrentWeaponSlot.CurrentItem.SKU) && flag3;
+		CurrentWeaponSlot.Laser.isOn = PlayerBinaryDataManager.WeaponsData.GetLaser(CurrentWeaponSlot.CurrentItem.SKU) && flag4;
 		// The checkmark graphic is switched directly to match isOn.
 		CurrentWeaponSlot.Glauncher.graphic.gameObject.SetActive(CurrentWeaponSlot.Glauncher.isOn);
 		CurrentWeaponSlot.Silencer.graphic.gameObject.SetActive(CurrentWeaponSlot.Silencer.isOn);
@@ -427,9 +427,9 @@ public class RuntimeMonoUIShop : RuntimeUIMonoShopCommon
 			FillData();
 		});
 		// Plus buttons show only for attachments the player does not own.
-		CurrentWeaponSlot.PlusGLauncher.transform.parent.gameObject.SetActive(!isGLauncherPurchased);
-		CurrentWeaponSlot.PlusSilencer.transform.parent.gameObject.SetActive(!isSilencerPurchased);
-		CurrentWeaponSlot.PlusLaser.transform.parent.gameObject.SetActive(!isLaserPurchased);
+		CurrentWeaponSlot.PlusGLauncher.transform.parent.gameObject.SetActive(!flag2);
+		CurrentWeaponSlot.PlusSilencer.transform.parent.gameObject.SetActive(!flag3);
+		CurrentWeaponSlot.PlusLaser.transform.parent.gameObject.SetActive(!flag4);
 		CurrentWeaponSlot.PlusGLauncher.onClick.RemoveAllListeners();
 		// Selects the store item for that attachment and switches to the Attachment category, so
 		// the next FillData rebuilds the list and shows its Buy button.

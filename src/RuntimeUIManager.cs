@@ -898,13 +898,13 @@ public class  RuntimeUIManager : Singleton<RuntimeUIManager> {
         DropdownScript.itemText = TemplateItemLabel.gameObject.GetComponent<Text>();
         List<Dropdown.OptionData> SightOptions = new List<Dropdown.OptionData>();
         for (int i = 0; i < item.ItemObject.Sights.Count; i++) {
-            var sightType = item.ItemObject.Sights[i].Type;
+            var iteop = item.ItemObject.Sights[i].Type;
             // Undefined sights and sights whose scope_ purchase check passes get a plain option.
             // All others get CoinsSprite as their option image.
-            if (sightType== Weapon.SightType._undefined || Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_"+ sightType.ToString())) {
-                SightOptions.Add(new Dropdown.OptionData(sightType.ToString()));
+            if (iteop== Weapon.SightType._undefined || Singleton<Dispather>.GetInstance().Shop.CheckIAP("scope_"+ iteop.ToString())) {
+                SightOptions.Add(new Dropdown.OptionData(iteop.ToString()));
             }else {
-                SightOptions.Add(new Dropdown.OptionData(sightType.ToString(),CoinsSprite));
+                SightOptions.Add(new Dropdown.OptionData(iteop.ToString(),CoinsSprite));
             }
         }
         // Options are listed in the order of the weapon's Sights list. A weapon with no sights
